@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GroupMeshComp : MonoBehaviour
+{
+    public virtual int GetGroupIdx()
+    {
+        return 0;
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+
+namespace TaskQueue
+{
+    /// <summary>
+    /// Local Pake  Front (Texture ,XML) Res
+    /// </summary>
+    //path =（Application.dataPath+Save_Zip_Dir）
+    public class LocalFrontTask : FrontTask
+    {
+        public LocalFrontTask(string path)
+        {
+            isPureTask = true;
+            DataPath = path;
+        }
+
+        public override void InitTask(TaskDesc desc, MemCache.TaskTable table)
+        {
+            mTaskDesc = desc;
+            mTaskTable = table;
+            mFrontTask = new List<TaskContent<ResouseDesc>>();
+        }
+        public override void StartTask()
+        {
+            var _scenes = mTaskTable.getCacheOrNew(mTaskDesc.img_id).getScenes();
+            foreach (var scene in _scenes)
+            {
+                var _fronts = scene.frontLists;
+                foreach (var front in _fronts)
+                {
+                    front.Reserve1 = mTaskDesc.img_id;
+                    front.Reserve2 = scene.parentSceneName;
+                    front.Reserve3 = scene.sceneName;
+                    front.MODELID = _fronts.Count;
+                    mTaskDesc.coroutine_task_event(DownloadFrontRes, mTaskDesc, front);
+                }
+            }
+        }
+
+    }
+
+}

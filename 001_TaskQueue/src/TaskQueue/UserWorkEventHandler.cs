@@ -1,0 +1,4 @@
+namespace TaskQueue
+{
+    public delegate void UserWorkEventHandler<T>(object sender, TaskQueue<T>.EnqueueEventArgs e);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UICoreScript : MonoBehaviour
+{
+    public virtual void HandleMsg(UICoreMsg msg)
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+using LitJson;
+using TinyJpegDecoder;
+
+public class CustomerItems
+{
+	public CustomerInfo customer;
+	public List<ItemInfo> items;
+}

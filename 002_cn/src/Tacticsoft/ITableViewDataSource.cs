@@ -1,0 +1,9 @@
+namespace Tacticsoft
+{
+    public interface ITableViewDataSource
+    {
+        int GetNumberOfRowsForTableView(TableView tableView);
+        float GetHeightForRowInTableView(TableView tableView, int row);
+        TableViewCell GetCellForRowInTableView(TableView tableView, int row);
+    }
+}

@@ -1,0 +1,11 @@
+namespace cn.sharesdk.unity3d
+{
+    public enum ResponseState
+    {
+        Begin = 0,
+        Success = 1,
+        Fail = 2,
+        Cancel = 3,
+        BeginUPLoad = 4,
+    }
+}
