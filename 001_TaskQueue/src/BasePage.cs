@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static HeritableEnum;
+using HeritableEnum;
 
 using Loader;
 using ZentaTo.Mutual;
@@ -46,6 +46,12 @@ public abstract class BasePage : MonoBehaviour
 
     public virtual void OnDestory()
     { }
+
+    // Unity sends OnDestroy; the pages' cleanup is written under OnDestory.
+    void OnDestroy()
+    {
+        OnDestory();
+    }
     #endregion
 
     #region 我拓展出的可能会用到的方法

@@ -564,7 +564,7 @@ public class CoreConfig
                 {
                     if (onFavoriteResp != null)
                     {
-                        onFavoriteResp(new ModelBase(1, -1, msg));
+                        onFavoriteResp(new ModelBase(1, status, msg));
                     }
                 }
             });
@@ -639,7 +639,7 @@ public class CoreConfig
         }
         if (!exist)
         {
-            V.m_History.Add(info);
+            V.m_History.Insert(0, info);
 
             List<string> list = new List<string>();
             if (V.m_History.Count > 0)

@@ -23,4 +23,22 @@ public enum EventTag
     EVENT_USER8,
     EVENT_USER9,
     EVENT_USER10,
+    EVENT_NEWPAGE,
+
+    // The pages register their handlers under these names; each one is the loaders' EVENT_* tag.
+    EVENT_WEB = EVENT_WEBVIEW,
+    EVENT_RESWEBURL = EVENT_WEBVIEW,
+    OnOpenWebPage = EVENT_WEBVIEW,
+    OnWebPageOpen = EVENT_WEBVIEW,
+    OnModelLoaded = EVENT_MODEL,
+    ON_MODEL_LOADED = EVENT_MODEL,
+    OnFoundTarget = EVENT_FOUND,
+    OnLostTarget = EVENT_LOST,
+    OnGetModelItem = EVENT_ITEM,
+    OnActiveDatabase = EVENT_ACTIVEDB,
+    UICOREEVENT_STRING = EVENT_ACTIVEDB,
+    OnLoadingDB = EVENT_STAGE_CONFIG,
+    OnAimScan = EVENT_STAGE_AIM,
+    OnSwitchModel = EVENT_SWITCH,
+    OnNewPageEvent = EVENT_NEWPAGE,
 }

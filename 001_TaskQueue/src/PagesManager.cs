@@ -14,6 +14,11 @@ public class PagesManager : MonoBehaviour
 
     protected bool mIsDeviceMode = false;
 
+    protected virtual void Awake()
+    {
+        mInstance = this;
+    }
+
     public virtual void Start()
     {
         mMainThreadID = Thread.CurrentThread.ManagedThreadId;

@@ -8,6 +8,8 @@ public class UICoreMsg
         NEWDIALOG   = 3,
         NEWSINGLE   = 4,
         NEWSCRIPT   = 5,
+        Async       = 6,
+        Sync        = 7,
     }
 
     public MsgType mType;

@@ -63,7 +63,7 @@ public class AgentLoginPage : LoginPage {
             JsonData data = new JsonData();
             data["user_name"] = m_PhoneInput.text.Trim();
             data["invite"] = m_VisitCodeInput.text.Trim();
-            data["user_pass"] = MixGoUtils.GetMD5(MixGoUtils.GetMD5("PASSWORD_SALT").Substring(10, 20) + m_VisitPasswordInput.text.Trim());
+            data["user_pass"] = MixGoUtils.GetMD5(MixGoUtils.GetMD5("BriveBex").Substring(10, 20) + m_VisitPasswordInput.text.Trim());
 
             MixDebug.Log(data.ToJson());
 
@@ -116,7 +116,7 @@ public class AgentLoginPage : LoginPage {
         t = true;
         JsonData data = new JsonData();
         data["user_name"] = name;
-        data["user_pass"] = MixGoUtils.GetMD5(MixGoUtils.GetMD5("PASSWORD_SALT").Substring(10, 20) + password);
+        data["user_pass"] = MixGoUtils.GetMD5(MixGoUtils.GetMD5("BriveBex").Substring(10, 20) + password);
 
         // json request
         string url = CoreConfig.HomeUrl + "/app/api/login?p=-1" + CoreConfig.GetOne().ApiCommonParams();

@@ -7,15 +7,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Loader = ZentaTo.Loader;
 
 using System;
 
 using DG.Tweening;
-using PathologicalGames;
 
 
-using HeritableEnum = ZentaTo.HeritableEnum;
 
 public class ConfirmDialog : BasePage
 {

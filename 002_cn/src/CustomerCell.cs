@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Tacticsoft;
 using LitJson;
-using TinyJpegDecoder;
 using UnityEngine.Events;
 
 public class CustomerCell : TableViewCell

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using TinyJpegDecoder;
 
 public class CustomerItems
 {

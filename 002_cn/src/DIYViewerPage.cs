@@ -6,9 +6,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using HUD;
 using ZentaTo;
-using ZentaTo.Biz;
 using ZentaTo.Mutual;
 
 public class DIYViewerPage : BasePage
@@ -1265,8 +1263,8 @@ public class DIYViewerPage : BasePage
         }
         else
         {
-            ZentaTo.MixUIManager.GetOne().PopPage();
-            ZentaTo.MixUIManager.GetOne().PopPage();
+            MixUIManager.GetOne().PopPage();
+            MixUIManager.GetOne().PopPage();
             MixGoSDKMain.GetOne().Logout();
         }
 
@@ -1756,7 +1754,7 @@ public class DIYViewerPage : BasePage
         }
 
         ItemInfo info = mLoadedItems[id];
-        Pages.WebViewPage page = (Pages.WebViewPage)main.NewPage(PageTag.WebPage);
+        WebViewPage page = (WebViewPage)main.NewPage(PageTag.WebPage);
         page.m_Title = info.title;
         page.m_Site = CoreConfig.HomeUrl + "/app/detail?id=" + info.id + CoreConfig.GetOne().ApiCommonParams();
         main.PushDialogPage(page);
@@ -1822,8 +1820,8 @@ public class DIYViewerPage : BasePage
         }
         else
         {
-            ZentaTo.MixUIManager.GetOne().PopPage();
-            ZentaTo.MixUIManager.GetOne().PopPage();
+            MixUIManager.GetOne().PopPage();
+            MixUIManager.GetOne().PopPage();
             MixGoSDKMain.GetOne().Logout();
         }
     }

@@ -8,16 +8,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Loader = ZentaTo.Loader;
 
 using DG.Tweening;
-using PathologicalGames;
 
 using Vuforia;
-using GraphsUtil;
 
 
-using HeritableEnum = ZentaTo.HeritableEnum;
 
 /// <summary>
 /// 数据包管理界面

@@ -80,7 +80,7 @@ public class HomePage : BasePage
 	    // buttons' object names below.
 	    string countrySimpleName = CoreConfig.GetOne().GetCountryName().ToLower();
 		
-		foreach (Button b in m_FilterPanel.transform.Find("Filter").Find("Target").GetComponentsInChildren<Button>()) {
+		foreach (Button b in m_FilterPanel.transform.Find("Filter").Find("Target").GetComponentsInChildren<Button>(true)) {
 			if (b.name.ToLower().Equals(countrySimpleName))
 				m_StoreFilter = b;
 			if (m_LastFilter == null) {
@@ -94,7 +94,7 @@ public class HomePage : BasePage
 		
 		// Each list view is instantiated from the shared table-view prefab with its cell prefab, a
 		// page size of 20 and an empty URL; Refresh fills in the URL later.
-		var SubsOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath((int)PageTag.TableViewLayout))) as GameObject;
+		var SubsOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
 		m_SubsTableView = SubsOjb.GetComponent<UITableView>();
 		m_SubsTableView.m_CellPrefab = m_SubsCell;
 		m_SubsTableView.m_DoubleCell = true;
@@ -112,7 +112,7 @@ public class HomePage : BasePage
 										GetComponent<RectTransform>().sizeDelta.y-258);
 		m_SubsTableView.gameObject.SetActive(true);
 
-		var BrandOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath((int)PageTag.TableViewLayout))) as GameObject;
+		var BrandOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
 		m_BrandsTableView = BrandOjb.GetComponent<UITableView>();
 		m_BrandsTableView.m_CellPrefab = m_BrandCell;
 		m_BrandsTableView.m_DoubleCell = true;
@@ -126,7 +126,7 @@ public class HomePage : BasePage
 										GetComponent<RectTransform>().sizeDelta.y-258);
 		m_BrandsTableView.gameObject.SetActive(true);
 		
-		var SearchOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath((int)PageTag.TableViewLayout))) as GameObject;
+		var SearchOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
 		m_SearchTableView = SearchOjb.GetComponent<UITableView>();
 		m_SearchTableView.m_CellPrefab = m_ItemCell;
 		m_SearchTableView.m_DoubleCell = true;
@@ -213,7 +213,7 @@ public class HomePage : BasePage
 			int nOldCount = int.Parse(item.view_count) + 1;
 			item.view_count = string.Empty + nOldCount;
 
-			ProductDetailPage dp = MixUIManager.GetOne ().NewPage ((int)MixPageTag.ProductDetailPage) as ProductDetailPage;
+			ProductDetailPage dp = MixUIManager.GetOne ().NewPage (MixPageTag.ProductDetailPage) as ProductDetailPage;
 			dp.m_ItemInfo = item;
 			// Entering the detail page stamps the time, and leaving it reports the elapsed seconds
 			// with the product id, so the stamp must be set before the back event reads it.
@@ -231,14 +231,14 @@ public class HomePage : BasePage
 		SubsCell.OnClick = ((int pos, CategoryItem obj) => {			
 			// A category cell opens the product list for that category name, which also serves as
 			// its title.
-			ProductsListPage lp = MixUIManager.GetOne().NewPage((int)MixPageTag.ProductsListPage) as ProductsListPage;
+			ProductsListPage lp = MixUIManager.GetOne().NewPage(MixPageTag.ProductsListPage) as ProductsListPage;
 			lp.m_Title = obj.cate;
 			lp.m_Category = obj.cate;
 			MixUIManager.GetOne().PushPage(lp);
 		});
 		
 		BrandCell.OnClick = ((int pos, BrandItem info) => {
-			BrandDetailPage bp = MixUIManager.GetOne().NewPage((int)MixPageTag.BrandDetailPage) as BrandDetailPage;
+			BrandDetailPage bp = MixUIManager.GetOne().NewPage(MixPageTag.BrandDetailPage) as BrandDetailPage;
 			bp.m_BrandInfo = info;
 			MixUIManager.GetOne().PushPage(bp);
 		});

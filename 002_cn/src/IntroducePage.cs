@@ -46,7 +46,7 @@ public class IntroducePage : BasePage
 			m_Introduces.transform.GetChild(0).SetAsLastSibling();
 		} else {
 			gameObject.SetActive(false);
-			MixUIManager.GetOne().ShowMainPage((int)MixPageTag.IntroducePage);
+			MixUIManager.GetOne().ShowMainPage(MixPageTag.IntroducePage);
 		}
 	}
 
@@ -60,6 +60,6 @@ public class IntroducePage : BasePage
 
 	public void SkipClick() {
 		gameObject.SetActive(false);
-		MixUIManager.GetOne().ShowMainPage((int)MixPageTag.IntroducePage);
+		MixUIManager.GetOne().ShowMainPage(MixPageTag.IntroducePage);
 	}
 }

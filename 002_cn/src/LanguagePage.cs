@@ -61,14 +61,14 @@ public class LanguagePage : BasePage
 			CoreConfig.GetOne().SetLang((MultiLang.LangType)m_LangList.IndexOf(target));
 
             // The active language is chosen by the button's label: exactly "English" selects
-            // Language_EN, and any other label selects Language_CH.
+            // ENGLISH, and any other label selects CHINESE.
             if (target.GetComponentInChildren<Text>().text.Equals("English"))
             {
-                MultiLang.setLanguage(MultiLang.LangType.Language_EN);
+                MultiLang.setLanguage(MultiLang.LangType.ENGLISH);
             }
             else
             {
-                MultiLang.setLanguage(MultiLang.LangType.Language_CH);
+                MultiLang.setLanguage(MultiLang.LangType.CHINESE);
             }
 
             // Each stored language package is requested again for the new language, and then the

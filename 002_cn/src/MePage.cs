@@ -1,6 +1,5 @@
 using HeritableEnum;
 using UnityEngine;
-using QFramework;
 using UnityEngine.UI;
 using System;
 using LitJson;
@@ -187,7 +186,7 @@ public class MePage : BasePage
 	{
 		if(CoreConfig.GetOne().V.UserId != string.Empty)
 		{
-			MixUIManager.GetOne().PushPage(MixPageTag.CustomerManager);
+			MixUIManager.GetOne().PushPage(MixPageTag.MyARPage);
 		}
 		else
 		{

@@ -2,7 +2,6 @@
  * Static helpers for MD5 hashing, Base64 encoding and checking sign-up input with regular
  * expressions; they keep no state.
  */
-using SimpleJSON;
 using System;
 using System.Text;
 using System.Text.RegularExpressions;

@@ -112,6 +112,7 @@ public class MixUIManager : MixGoSDKMain
     
     override public void Logout()
     {
+        base.Logout();
         TabPage tab = GetComponentInParent<TabPage>();
         if (tab != null)
         {

@@ -995,7 +995,7 @@ public class ModelViewerPage : BasePage
     public virtual void OnShareClick()
     {
         MixGoSDKMain.GetOne().ShowShareDialog(m_ItemInfo.title, MultiLang.text("share/webpage"), m_ItemInfo.desc, m_ItemInfo.image_urls[0], m_ItemInfo.image_urls[0],
-        CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site);
+        CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, 4);
     }
 
     public virtual void OnFavoriteClick()

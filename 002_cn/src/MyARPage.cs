@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using BestHTTP;
-using QFramework;
 using LitJson;
 
 public class MyARPage : BasePage, Tacticsoft.ITableViewDataSource

@@ -67,7 +67,7 @@ public class PasswordPage : BasePage
                     if (resp.IsSuccess)
                     {
                         JsonData jsonData = JsonMapper.ToObject(new JsonReader(resp.DataAsText));
-                        status = jsonData.Inst_Object.ContainsKey("msg") ? (string)jsonData["msg"] : "Update success!";
+                        status = jsonData.ContainsKey("msg") ? (string)jsonData["msg"] : "Update success!";
                         if ((int)jsonData["status"] == 0)
                         {
                             // 更换多语言/成功

@@ -29,7 +29,6 @@ public class ProductDetailPage : WebViewPage
     public override void OnEnable()
     {
         base.OnEnable();
-        InitAllEvents();        // 注意从客服详情面板放回来后--客服列表正确显示!
 
         if (m_FavoriteBtn != null)
         {
@@ -89,13 +88,13 @@ public class ProductDetailPage : WebViewPage
 
         if (CoreConfig.GetOne().V.Language.Equals("us-en/"))
         {
-            this.transform.Find("BottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>().sprite = e_Sprite;
-            this.transform.Find("CommonBottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>().sprite = e_Sprite;
+            this.transform.Find("BottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>(true).sprite = e_Sprite;
+            this.transform.Find("CommonBottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>(true).sprite = e_Sprite;
         }
         if (CoreConfig.GetOne().V.Language.Equals("zh-cn/"))
         {
-            this.transform.Find("BottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>().sprite = c_Sprite;
-            this.transform.Find("CommonBottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>().sprite = c_Sprite;
+            this.transform.Find("BottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>(true).sprite = c_Sprite;
+            this.transform.Find("CommonBottomBar/Play/3DVeiwImage").GetComponentInChildren<Image>(true).sprite = c_Sprite;
         }
 
         // 无3D模型的情况下--屏蔽模型按键

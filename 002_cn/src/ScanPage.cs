@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Tacticsoft;
 using LitJson;
-using TinyJpegDecoder;
 
 public class ScanPage : BasePage
 {
@@ -15,7 +14,7 @@ public class ScanPage : BasePage
 
 	public override void Start()
 	{
-		Button[] filters = m_FilterPanel.transform.Find("Filter").Find("Target").GetComponentsInChildren<Button>();
+		Button[] filters = m_FilterPanel.transform.Find("Filter").Find("Target").GetComponentsInChildren<Button>(true);
 		for (int t = 0; t < filters.Length; ++t)
 		{
 			if (m_LastFilter == null)

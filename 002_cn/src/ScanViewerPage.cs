@@ -558,8 +558,8 @@ public class ScanViewerPage : BasePage
         }
 
 
-        if (MixGoSDKMain.GetOne().getTopPage().mPageName != rd.meta)
-            SendMsg(UICoreMsg.MsgType.Async, rd.meta, msg_req);
+        if (MixGoSDKMain.GetOne().getTopPage().mPageName != (HeritableEnum.HEnum)rd.meta)
+            SendMsg(UICoreMsg.MsgType.Async, (HeritableEnum.HEnum)rd.meta, msg_req);
 
 
     }

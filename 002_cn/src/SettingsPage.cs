@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Tacticsoft;
 using LitJson;
-using TinyJpegDecoder;
 
 public class SettingsPage : BasePage
 {

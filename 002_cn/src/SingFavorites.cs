@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Tacticsoft;
 using LitJson;
-using TinyJpegDecoder;
 
 public class SingFavorites : BasePage, ITableViewDataSource
 {

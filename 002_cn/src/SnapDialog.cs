@@ -44,7 +44,7 @@ public class SnapDialog : BasePage
         {
             return;
         }
-        RalraToSDKMain.GetOne().ShowShareDialog(MultiLang.text("share/imgtitle"),
+        MixGoSDKMain.GetOne().ShowShareDialog(MultiLang.text("share/imgtitle"),
                                                 MultiLang.text("share/imgdesc"),
                                                 MultiLang.text("share/imgcomment"),
                                                 mCapturePath,
@@ -63,7 +63,7 @@ public class SnapDialog : BasePage
 		yield return www;
         if (www.text != string.Empty)
 		{
-            RalraToSDKMain.GetOne().ShowShareDialog(MultiLang.text("share/imgtitle"),
+            MixGoSDKMain.GetOne().ShowShareDialog(MultiLang.text("share/imgtitle"),
                                                 MultiLang.text("share/imgdesc"),
                                                 MultiLang.text("share/imgcomment"),
                                                 www.text,

@@ -3,7 +3,6 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using HeritableEnum;
-using MixGo.Framework;
 
 // 自定义cell，当做模板
 public class SubsCell : Tacticsoft.TableViewCell

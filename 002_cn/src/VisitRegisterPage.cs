@@ -5,6 +5,9 @@ using UnityEngine.UI;
 
 public class VisitRegisterPage : RegisterPage
 {
+    // Where registration is sent; the start points it at this machine.
+    public static string RegisterUrl = "http://203.0.113.7/brivebex";
+
     private InputField m_PhoneInput;
     private InputField m_VisitCodeInput;
     private InputField m_VerifyCodeInput;
@@ -30,7 +33,7 @@ public class VisitRegisterPage : RegisterPage
 
         MixGoSDKMain.GetOne().onSMSSuccessCallback = () =>
         {
-            CoreConfig.HomeUrl = "http://203.0.113.7/brivebex";
+            CoreConfig.HomeUrl = RegisterUrl;
             JsonData json = new JsonData();
             json["user_name"] = m_PhoneInput.text.Trim();
             json["invite"] = m_VisitCodeInput.text.Trim();

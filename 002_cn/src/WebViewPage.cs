@@ -61,7 +61,7 @@ public class WebViewPage: BasePage
     public override void OnBackClick()
     {
         // The page is popped first, and only then are listeners told through onWebPageClose.
-        RalraToSDKMain.GetOne().PopPage();
+        MixGoSDKMain.GetOne().PopPage();
         if (onWebPageClose != null)
         {
             onWebPageClose();

@@ -1,10 +1,8 @@
 using UnityEngine;
 using LitJson;
 using MemCache;
-using FileAccess;
 using TaskQueue;
 using ZentaTo.Mutual;
-using ZentaTo.SceneObject;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
@@ -129,6 +127,12 @@ namespace Loader
 
         public virtual void OnDestory()
         {
+        }
+
+        // Unity sends OnDestroy; the pages' cleanup is written under OnDestory.
+        void OnDestroy()
+        {
+            OnDestory();
         }
 
         public virtual void Init ( BasePage page, Camera camera )

@@ -8,7 +8,6 @@
  * position, settings, object or scene data, while DataCache tracks a current scene index that
  * switchScene moves.
  */
-using MixFramework;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System.IO;
-using Utils;
 using System.Threading.Tasks;
 namespace TaskQueue
 {

@@ -4,6 +4,7 @@
  */
 using System;
 using UnityEngine.SocialPlatforms;
+using Range = UnityEngine.SocialPlatforms.Range;
 
 namespace Tacticsoft
 {
