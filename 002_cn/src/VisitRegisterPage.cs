@@ -17,9 +17,11 @@ public class VisitRegisterPage : RegisterPage
     private Button m_GetCodeButton;
     private int m_CodeCount;
     private cn.SMSSDK.Unity.SMSSDK sdk;
+    private Action m_PrevSuccess, m_PrevFail;
 
     public override void Start()
     {
+        m_PrevSuccess = MixGoSDKMain.GetOne().onSMSSuccessCallback; m_PrevFail = MixGoSDKMain.GetOne().onSMSFailCallback;
         m_ComfirmPasswordInput = transform.Find("Image_bg/InputField_Comfirm").GetComponent<InputField>();
         m_VisitPasswordInput = transform.Find("Image_bg/InputField_Password").GetComponent<InputField>();
         m_PhoneInput = transform.Find("Image_bg/InputField_PhoneId").GetComponent<InputField>();
@@ -60,6 +62,9 @@ public class VisitRegisterPage : RegisterPage
             m_Status.text = MultiLang.text("login/errorcode-invalid");
         };
     }
+
+    // The SMS callbacks go back to the page below (the sign-in page's visitor panel) when this page closes.
+    public override void OnDestory() { MixGoSDKMain.GetOne().onSMSSuccessCallback = m_PrevSuccess; MixGoSDKMain.GetOne().onSMSFailCallback = m_PrevFail; }
 
     public override void Update()
     {

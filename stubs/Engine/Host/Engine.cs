@@ -31,7 +31,16 @@ namespace UnityEngine.Host
         public static void BeginWork() => Interlocked.Increment(ref s_Work);
         public static void EndWork() => Interlocked.Decrement(ref s_Work);
         public static void Post(Action a) { lock (s_Posted) s_Posted.Add(a); }
-        internal static int PendingWork => Volatile.Read(ref s_Work);
+        // Requests in flight, and work the app runs on pool threads (its own worker threads).
+        internal static int PendingWork
+        {
+            get
+            {
+                ThreadPool.GetAvailableThreads(out int free, out _);
+                ThreadPool.GetMaxThreads(out int max, out _);
+                return Volatile.Read(ref s_Work) + (max - free) + (int)ThreadPool.PendingWorkItemCount;
+            }
+        }
 
         // ---- scene registry
         internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
