@@ -40,7 +40,7 @@ public class StringArrEvent : UICoreEvent
             foreach (UICoreEventParam uiparam in param) {
                 // The cast throws InvalidCastException if a param yields a non-string, such as the
                 // boxed int from IntParam; a null string is added as null.
-                l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
             }
 
             StringArrParam intparam = new StringArrParam (l);
@@ -62,7 +62,7 @@ public class StringArrEvent : UICoreEvent
 
             List<string> l = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
-                l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
             }
 
             StringArrParam intparam = new StringArrParam (l);
@@ -84,7 +84,7 @@ public class StringArrEvent : UICoreEvent
 
             List<string> l = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
-                l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
             }
 
             StringArrParam intparam = new StringArrParam (l);
@@ -105,7 +105,7 @@ public class StringArrEvent : UICoreEvent
             }
             List<string> l = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
-                l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
             }
 
             StringArrParam intparam = new StringArrParam (l);

@@ -30,7 +30,10 @@ public class DIYPage : BasePage
         {
             gameObject.SetActive(false);
             if (mTabPage != null)
+            {
+                mTabPage.gameObject.SetActive(true); // the tab bar's inactive images are not found otherwise
                 mTabPage.OnTab(mLastIdx);
+            }
         };
         MixGoSDKMain.GetOne().PushPage(page);
     }

@@ -22,6 +22,7 @@ public class DatabasePage : BasePage
 {
     protected Loader.DownloadGlobal m_loader;
     protected ObjectTracker mTracker;
+    protected System.Collections.Generic.List<string> mActived = new System.Collections.Generic.List<string>();
     // Use this for initialization
     public DatabasePage()
     {
@@ -97,7 +98,7 @@ public class DatabasePage : BasePage
 
         MixDebug.Log("Active Database:" + param.stringParam);
 
-        if (VuforiaRuntimeUtilities.IsVuforiaEnabled() && !string.IsNullOrEmpty(databasePath))
+        if (VuforiaRuntimeUtilities.IsVuforiaEnabled() && !string.IsNullOrEmpty(databasePath) && !mActived.Contains(databasePath))
         {
             string dataBasePath = databasePath;
             if (string.IsNullOrEmpty(dataBasePath))
@@ -126,6 +127,7 @@ public class DatabasePage : BasePage
             if (mDataset.Load(dataBasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
             {
                 mTracker.ActivateDataSet(mDataset);
+                mActived.Add(dataBasePath);
                 MixDebug.Log("Active Success at:" + dataBasePath);
             }
         }

@@ -67,6 +67,10 @@ public class DefaultTrackableEventHandler : MonoBehaviour, ITrackableEventHandle
 			newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
 		{
 			MixDebug.Log("Trackable found:"+mTrackableBehaviour.TrackableName);
+			// The template may be enabled before it is put under DownloadGlobal, and the scan loader may
+			// come later (the database object stays active in Scan_Mode 2): look them up again.
+			if (!isScanGroundStage && mAssertLoader == null && (mDatabaseGlobal = GetComponentInParent<DownloadGlobal> ()) != null)
+				mAssertLoader = mDatabaseGlobal.transform.parent.GetComponentInChildren<DownloadDevice> ();
 			if (isScanGroundStage) {
 				isGroundFound = true;
 				if(OnLocateEvent != null)

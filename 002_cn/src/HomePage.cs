@@ -370,8 +370,8 @@ public class HomePage : BasePage
 		// If the stored country is not the first filter button, the highlight moves to it; HSV
 		// value 0.29 with no saturation is the grey used for every inactive button.
 		if (m_StoreFilter != null && m_LastFilter != null && m_StoreFilter != m_LastFilter) {
-			m_LastFilter.GetComponentInChildren<Text>().color = Color.HSVToRGB(0,0,0.29f);
-			m_StoreFilter.GetComponentInChildren<Text>().color = MixUIManager.GetOne().ActiveColor;
+			m_LastFilter.GetComponentInChildren<Text>(true).color = Color.HSVToRGB(0,0,0.29f);
+			m_StoreFilter.GetComponentInChildren<Text>(true).color = MixUIManager.GetOne().ActiveColor;
 			m_LastFilter = m_StoreFilter;
 		}
 
@@ -542,6 +542,7 @@ public class HomePage : BasePage
 		// An empty submission hides the results and the cancel button; in both cases the mask
 		// raised while typing is lowered.
 		if (keywords != string.Empty) {
+			InitAllEvents();
 			m_SearchPanel.gameObject.SetActive(true);
 			if (m_SearchTableView != null) {
 				m_SearchTableView.m_ReqUrl = GetSearchRequestUrl();

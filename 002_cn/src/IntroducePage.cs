@@ -25,9 +25,6 @@ public class IntroducePage : BasePage
 		transform.Find("Prev/Text").GetComponent<Text>().text = MultiLang.text("welcome/prev");
 		transform.Find("Next/Text").GetComponent<Text>().text = MultiLang.text("welcome/next");
 		transform.Find("Skip/Text").GetComponent<Text>().text = MultiLang.text("welcome/skip");
-
-		// Launch is scheduled 1.2 s after Awake.
-		Invoke("Launch", 1.2f);
 	}
 	
 	public override void Update()
@@ -45,7 +42,7 @@ public class IntroducePage : BasePage
 		if((++m_IntroIdx) < m_Introduces.transform.childCount) {
 			m_Introduces.transform.GetChild(0).SetAsLastSibling();
 		} else {
-			gameObject.SetActive(false);
+			MixUIManager.GetOne().PopPage();
 			MixUIManager.GetOne().ShowMainPage(MixPageTag.IntroducePage);
 		}
 	}
@@ -58,8 +55,10 @@ public class IntroducePage : BasePage
 		}
 	}
 
+	public override void OnBackClick() { SkipClick(); }
+
 	public void SkipClick() {
-		gameObject.SetActive(false);
+		MixUIManager.GetOne().PopPage();
 		MixUIManager.GetOne().ShowMainPage(MixPageTag.IntroducePage);
 	}
 }

@@ -48,8 +48,8 @@ public class MePage : BasePage
 		ContactButton = transform.Find("Panel/ContactButton").gameObject;
 		SettingsButton = transform.Find("Panel/SettingsButton").gameObject;
 		
-		MyARButton.GetComponentInChildren<Text>().text = MultiLang.text("me/list");
-		InviteButton.GetComponentInChildren<Text>().text = MultiLang.text("me/invite");
+		MyARButton.GetComponentInChildren<Text>(true).text = MultiLang.text("me/list");
+		InviteButton.GetComponentInChildren<Text>(true).text = MultiLang.text("me/invite");
 		
 		HistoryButton.GetComponentInChildren<Text>().text = MultiLang.text("me/history");
 		FavoritesButton.GetComponentInChildren<Text>().text = MultiLang.text("me/favorites");

@@ -291,7 +291,10 @@ public class MixGoSDKMain : PagesManager
         ShareSDK.shareHandler = OnShareResultHandler;
         SmsSDK.setHandler(new MixSMSHandler(OnSMSResultSuccess, OnSMSResultFail));
 
-        StartUI();
+        StartAdvPage adv = NewPage(StartAdvViewPage) as StartAdvPage;
+        adv.OnDoneEvent = delegate () { PopPage(); if (CoreConfig.GetOne().CheckFirstLaunch()) PushPage(MixPageTag.IntroducePage); else StartUI(); };
+        adv.OnTriggerEvent = delegate (string url) { Application.OpenURL(url); adv.OnDoneEvent(); };
+        PushPage(adv);
     }
 
     public virtual void StartUI()

@@ -17,7 +17,7 @@ public class ScanPage : BasePage
 		Button[] filters = m_FilterPanel.transform.Find("Filter").Find("Target").GetComponentsInChildren<Button>(true);
 		for (int t = 0; t < filters.Length; ++t)
 		{
-			if (m_LastFilter == null)
+			if (m_LastFilter == null || filters[t].name.ToLower().Equals(CoreConfig.GetOne().GetScanMode() == 2 ? "dynamic" : "static"))
 			{
 				m_LastFilter = filters[t];
 			}

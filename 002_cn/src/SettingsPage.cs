@@ -48,13 +48,13 @@ public class SettingsPage : BasePage
 		Caching.ClearCache();
 
 		string dataPath = Application.persistentDataPath;
-		if (Directory.Exists(dataPath + "/torvatix/caches/"))
+		if (Directory.Exists(dataPath + "/gxg/caches/"))
 		{
-			Directory.Delete(dataPath + "/torvatix/caches/", true);
+			Directory.Delete(dataPath + "/gxg/caches/", true);
 		}
-		if (Directory.Exists(dataPath + "/torvatix/diy/"))
+		if (Directory.Exists(dataPath + "/gxg/singar/"))
 		{
-			Directory.Delete(dataPath + "/torvatix/diy/", true);
+			Directory.Delete(dataPath + "/gxg/singar/", true);
 		}
 		if (Directory.Exists(dataPath + "/torvatix/singar/"))
 		{
@@ -77,7 +77,7 @@ public class SettingsPage : BasePage
 		CoreConfig.GetOne().RequestVersionForce((info) =>
 		{
 			string current = CoreConfig.GetOne().V.Version;
-			if (info.status == 2)
+			if (info.status == 0)
 			{
 				if (Application.platform == RuntimePlatform.IPhonePlayer)
 				{

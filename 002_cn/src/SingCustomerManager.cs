@@ -64,7 +64,7 @@ public class SingCustomerManager
     public void AddCustomer(string name, int sex, string phone, string desc)
     {
         CustomerItems customerItems = new CustomerItems();
-        customerItems.customer = new CustomerInfo(DateTime.Now.ToString(), name, sex, phone, desc);
+        customerItems.customer = new CustomerInfo(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), name, sex, phone, desc);
         customerItems.items = new List<ItemInfo>();
         m_CustomerItems.Add(customerItems);
         SaveData();

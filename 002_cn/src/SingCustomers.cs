@@ -27,6 +27,7 @@ public class SingCustomers : BasePage, ITableViewDataSource
         m_PhoneInput = transform.Find("AddPanel/Panel/PhoneInput").GetComponentInChildren<InputField>();
         m_SexInput = transform.Find("AddPanel/Panel/SexDropdown").GetComponentInChildren<Dropdown>();
         m_DescInput = transform.Find("AddPanel/Panel/DescInput").GetComponentInChildren<InputField>();
+        m_AddPanel.gameObject.SetActive(false);
         m_NoDataPanel = transform.Find("NoDataPanel");
 
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);

@@ -29,6 +29,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 		m_PhoneInput = transform.Find("AddPanel/Panel/PhoneInput").GetComponentInChildren<InputField>();
 		m_SexInput = transform.Find("AddPanel/Panel/SexDropdown").GetComponentInChildren<Dropdown>();
 		m_DescInput = transform.Find("AddPanel/Panel/DescInput").GetComponentInChildren<InputField>();
+		m_AddPanel.gameObject.SetActive(false);
 
 		string path = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
 		GameObject loading = Instantiate(Resources.Load(path)) as GameObject;

@@ -86,6 +86,11 @@ public sealed class ModelHost
         var env = cfg["env"] as JsonObject;
         var res = V(new JsonObject { ["subtype"] = parts.Count > 0 ? 64 : 0 });
         if (parts.Count > 0) res["materials"] = V(new JsonObject { ["mattype"] = 601, ["parts"] = parts });
+        if (cfg["website"] is JsonObject web)   // a web page the model opens (content type bit 8)
+        {
+            res["subtype"] = (int)res["subtype"] | 8;
+            res["websites"] = V(new JsonObject { ["webtype"] = 1, ["title"] = Store.S(web, "title"), ["url"] = imgBase + Store.S(web, "url") });
+        }
         var meta = new JsonArray();
         foreach (var kv in cfg["meta"] as JsonObject ?? new JsonObject()) meta.Add(new JsonObject { ["key"] = kv.Key, ["value"] = kv.Value.ToString() });
         return new JsonObject

@@ -35,7 +35,7 @@ namespace Loader
             base.Init(page, camera);
             if (page != null)
                 page.TriggerEvent(EventTag.EVENT_ACTIVEDB);
-            page.On((loader) =>
+            page.On((LoaderBase loader) =>
             {
                 mGlobal = loader as DownloadGlobal;
             });;

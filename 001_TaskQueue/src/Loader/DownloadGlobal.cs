@@ -82,9 +82,9 @@ namespace Loader
         {
             mPrepareStatus = 1;
 
-            TaskQueue.DBConfigTask.Scan_Mode = 1;
-            TaskQueue.DBConfigTask.Scan_Split_Mode = 1;
-            TaskQueue.DBConfigTask.Scan_Subscribes = new string[] { "all" };
+            TaskQueue.DBConfigTask.Scan_Mode = CoreConfig.GetOne().GetScanMode();
+            TaskQueue.DBConfigTask.Scan_Split_Mode = CoreConfig.GetOne().GetScanSplitMode();
+            TaskQueue.DBConfigTask.Scan_Subscribes = CoreConfig.GetOne().GetScanSubscribe();
 
             if(TaskQueue.DBConfigTask.Scan_Mode == 1)
             {
@@ -102,6 +102,7 @@ namespace Loader
                 {
                     mToDoActiveList = todo;
                     mPrepareStatus = 2;
+                    foreach (var db in todo) activeDatabase(db);
 
                     gameObject.SetActive(false);
 

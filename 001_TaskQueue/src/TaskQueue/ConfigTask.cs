@@ -1131,19 +1131,19 @@ namespace TaskQueue
             }
             if ((config.resourse.subtype & 4) != 0)
             {
-                config.resourse.videos = new VideoData(jr["resourse"]["images"]);
+                config.resourse.images = new ImageData(jr["resourse"]["images"]);
             }
             if ((config.resourse.subtype & 8) != 0)
             {
-                config.resourse.videos = new VideoData(jr["resourse"]["websites"]);
+                config.resourse.webistes = new WebsiteData(jr["resourse"]["websites"]);
             }
             if ((config.resourse.subtype & 16) != 0)
             {
-                config.resourse.videos = new VideoData(jr["resourse"]["texts"]);
+                config.resourse.texts = new TextData(jr["resourse"]["texts"]);
             }
             if ((config.resourse.subtype & 32) != 0)
             {
-                config.resourse.videos = new VideoData(jr["resourse"]["voices"]);
+                config.resourse.voices = new VoiceData(jr["resourse"]["voices"]);
             }
             if ((config.resourse.subtype & 64) != 0)
             {
@@ -1193,13 +1193,13 @@ namespace TaskQueue
             else
             {
                 ConfigData configModeData = new ConfigData();
-                configModeData.global = setGlobal(configModeData.global, 0, id);
-                configModeData.content = setContent(configModeData.content, id);
-                configModeData.env = setEnv(configModeData.env, id);
-                configModeData.xml = setXml(configModeData.xml, id);
-                configModeData.camera = setCamera(configModeData.camera, id);
-                configModeData.platform = setPlatform(configModeData.platform, id);
-                configModeData.resourse = setResourse(configModeData.resourse, id);
+                configModeData.global = setGlobal(null, 0, id);
+                configModeData.content = setContent(null, id);
+                configModeData.env = setEnv(null, id);
+                configModeData.xml = setXml(null, id);
+                configModeData.camera = setCamera(null, id);
+                configModeData.platform = setPlatform(null, id);
+                configModeData.resourse = setResourse(null, id);
                 mTaskTable.getCacheOrNew(id).configData = configModeData;
             }
 

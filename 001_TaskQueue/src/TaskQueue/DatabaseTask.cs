@@ -76,7 +76,8 @@ namespace TaskQueue
         }
         public override void StartTask()
         {
-            mTaskDesc.downStartParallel_event(mAllToDoTasksCount);
+            mTaskDesc.downStartParallel_event(mTasks.Count);
+            if (mTasks.Count == 0) { OnAllTaskFinished(); return; }
             RunTask(mTasks);
         }
 

@@ -341,6 +341,7 @@ namespace TaskQueue
             }
             
             GameObject target = sd.gameTarget;
+            if (target == null) return;
             if (target != null && data != null)
             {
                 MixDebug.Log("xmlData!" + data.scale);
@@ -422,7 +423,7 @@ namespace TaskQueue
 
         public override bool IsTaskFinished()
         {
-            if (this.mAsyncOperator == null || this.mAsyncRequest == null || this.mWWWDownloader == null)
+            if (this.mAsyncOperator == null && this.mAsyncRequest == null && this.mWWWDownloader == null)
             {
                 return true;
             }

@@ -327,11 +327,13 @@ namespace UnityEngine.Host
         }
         public static int RunUntilIdle(float maxGameSeconds = 30f)
         {
-            int frames = 0;
+            int frames = 0, settle = 0;
             float start = Time.time, end = start + maxGameSeconds;
             var wall = System.Diagnostics.Stopwatch.StartNew();
             do
             {
+                // a worker that just ended may have handed its result to a main-thread queue of the app's own (TaskLoom): run a few more frames
+                if (PendingWork > 0) settle = 3; else if (settle > 0) settle--;
                 if (frames > 0 && PendingWork > 0 && !HasQueued() && (!FrameWorkDueNow() || Time.time - start > wall.Elapsed.TotalSeconds))
                 {
                     if (wall.Elapsed.TotalSeconds > maxGameSeconds) break;
@@ -340,7 +342,7 @@ namespace UnityEngine.Host
                 }
                 Frame();
                 frames++;
-            } while (!IsIdle() && Time.time < end && !QuitRequested);
+            } while ((settle > 0 || !IsIdle()) && Time.time < end && !QuitRequested);
             return frames;
         }
         static bool FrameWorkDueNow()

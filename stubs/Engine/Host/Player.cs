@@ -176,8 +176,11 @@ namespace UnityEngine.Host
         {
             if (i == parts.Length) return t.gameObject.activeInHierarchy ? t : null;
             if (parts[i].Length == 0) return FindActive(t, parts, i + 1);
+            // NAME#K: the K-th child called NAME (1-based), for list cells that share a name
+            int hash = parts[i].LastIndexOf('#'), k = 0;
+            string name = hash > 0 && int.TryParse(parts[i].Substring(hash + 1), out k) ? parts[i].Substring(0, hash) : parts[i];
             foreach (Transform c in t)
-                if (c.name == parts[i] && FindActive(c, parts, i + 1) is Transform r) return r;
+                if (c.name == name && --k <= 0 && FindActive(c, parts, i + 1) is Transform r) return r;
             return null;
         }
 
@@ -287,6 +290,9 @@ namespace UnityEngine.Host
                     var pos = Enumerable.Range(0, n).Select(i => Vector2.Lerp(from[i], to[i], (float)f / frames)).ToArray();
                     Input.SetTouches(Touches(pos, TouchPhase.Moved));
                     Input.SetMouse(pos[0], true);
+                    // the desktop axes Unity derives: pointer delta (sensitivity 0.1); a two-finger pinch arrives as the scroll wheel
+                    if (n == 1) { Input.SetAxis("Mouse X", (pos[0].x - prev[0].x) * 0.1f); Input.SetAxis("Mouse Y", (pos[0].y - prev[0].y) * 0.1f); }
+                    else Input.SetAxis("Mouse ScrollWheel", (Vector2.Distance(pos[0], pos[1]) - Vector2.Distance(prev[0], prev[1])) / Screen.height);
                     if (d != null) DragStep(ui, d, pos[0] - prev[0], pos[0]);
                     prev = pos;
                     Engine.Frame();
@@ -330,7 +336,7 @@ namespace UnityEngine.Host
             if (s.Length > 100) s = s.Substring(0, 100) + "...";
             return "\"" + s + "\"";
         }
-        static string F(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
+        static string F(float f) => (Math.Abs(f) < 0.005f ? 0f : f).ToString("0.##", CultureInfo.InvariantCulture);
         static string Name(Object o) => o == null ? null : !string.IsNullOrEmpty(o.name) ? o.name : o is Texture t ? t.width + "x" + t.height : o is Sprite s && s.texture != null ? s.texture.width + "x" + s.texture.height : "(unnamed)";
 
         static List<(string root, string path, string desc)> Snapshot()
@@ -378,6 +384,25 @@ namespace UnityEngine.Host
                     if (parts.Count > 0) r.Add((root, Path(t, screen.transform), string.Join(", ", parts)));
                 }
             }
+            // the 3D scene (what the camera would show): models' renderers, animations and lights, and the placement of groups that hold them
+            var scene = new List<(string, string, string)>();
+            foreach (var go in Engine.SceneObjects(false))
+            {
+                if (go.GetComponentInParent<Canvas>() != null) continue;
+                var t = go.transform; var parts = new List<string>();
+                foreach (var c in go.GetComponents<Component>())
+                    switch (c)
+                    {
+                        case Renderer rd when rd.enabled: parts.Add("material " + string.Join(" ", rd.sharedMaterials.Select(m => m == null ? "none" : m.name))); break;
+                        case Animation an when an.clip != null: parts.Add("animation " + an.clip.name + (an.isPlaying ? (an[an.clip.name].speed == 0 ? " paused" : " playing") : " stopped")); break;
+                        case Animator am: parts.Add("animator " + am.Describe()); break;
+                        case Light l when l.enabled: parts.Add("light " + F(l.intensity)); break;
+                    }
+                if (parts.Count == 0 && go.GetComponentsInChildren<Renderer>().Length > 0 && (t.localPosition != Vector3.zero || t.localRotation != Quaternion.identity || t.localScale != Vector3.one))
+                    parts.Add("at (" + F(t.localPosition.x) + ", " + F(t.localPosition.y) + ", " + F(t.localPosition.z) + ") rotation (" + F(t.localEulerAngles.x) + ", " + F(t.localEulerAngles.y) + ", " + F(t.localEulerAngles.z) + ") scale " + F(t.localScale.x));
+                if (parts.Count > 0) scene.Add(("scene", Path(t, null), string.Join(", ", parts)));
+            }
+            if (scene.Count > 0) { r.Add(("scene", "", "")); r.AddRange(scene); }
             return r;
         }
         static string Label(Selectable s, HashSet<Graphic> used)

@@ -21,7 +21,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; m_Name = shader?.name ?? ""; }
         public Material(Material source) { m_Name = source.m_Name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; foreach (var kv in source.m_Props) m_Props[kv.Key] = kv.Value; }
-        internal Material() { }
+        internal Material() { shader = Shader.Find("Standard"); } // a material from a view has the default shader
         public void SetColor(string n, Color c) { if (n == "_Color") color = c; m_Props[n] = c; }
         public Color GetColor(string n) => n == "_Color" ? color : m_Props.TryGetValue(n, out var v) && v is Color c ? c : default;
         public void SetTexture(string n, Texture t) { if (n == "_MainTex") mainTexture = t; m_Props[n] = t; }
@@ -227,6 +227,7 @@ namespace UnityEngine
         public void Stop(string name) { if (m_Playing?.name == name) Stop(); }
         public void AddClip(AnimationClip c, string newName) { c.m_Name = newName; clips = clips.Concat(new[] { c }).ToArray(); }
         public string PlayingClip => isPlaying ? m_Playing.name : null;
+        void OnEnable() { if (playAutomatically && m_Playing == null) Play(); }
     }
 
     public sealed class Animator : Behaviour

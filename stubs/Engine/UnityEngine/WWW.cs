@@ -44,7 +44,7 @@ namespace UnityEngine
                 if (cacheFile != null && File.Exists(cacheFile)) bytes = File.ReadAllBytes(cacheFile);
                 else if (m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || (!m_Url.Contains("://") && File.Exists(m_Url)))
                 {
-                    var path = m_Url.Contains("://") ? new Uri(m_Url).LocalPath : m_Url;
+                    var path = m_Url.Contains("://") ? Uri.UnescapeDataString("/" + m_Url.Substring(7).TrimStart('/')) : m_Url; // file:///p and file:////p (a "file:///" prefix on an absolute path)
                     if (File.Exists(path)) bytes = File.ReadAllBytes(path); else error = "Couldn't open file " + path;
                 }
                 else

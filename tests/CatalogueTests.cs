@@ -1,0 +1,123 @@
+// Catalogue (issue 6): categories, brands, search, country, albums, product detail, contact us, share.
+using Xunit;
+
+public class CatalogueTests
+{
+    const string Cat = "tap HomePage/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)/Left";
+    const string Item = "tap TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left";
+    const string Found = "HomePage/SearchPanel/TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left: button ";
+
+    static string Run(params string[] cmds)
+    {
+        using var server = new TestServer();
+        return AppRun.Run(server, Temp.Dir("cat"), cmds);
+    }
+
+    [Fact] // J15
+    public void CategoryOpensItsProducts()
+    {
+        string o = Run(Cat);
+        Assert.Contains("== page ProductsListPage", o);
+        Assert.Contains("ObjectCell(Clone)/Left: button \"Harbor three-seat sofa\"", o);
+        Assert.Contains("ObjectCell(Clone)/Variable/Right: button \"Velvet corner sofa\"", o);
+        Assert.DoesNotContain("Oak coffee table", o);
+    }
+
+    [Fact] // J16
+    public void BrandOpensItsDetailWithProducts()
+    {
+        string o = Run("tap HomePage/Segment/BRANDS", "tap HomePage/TableViewLayout(Clone)/TableView/Content/BrandCell(Clone)/Left");
+        Assert.Contains("== page BrandDetailPage", o);
+        Assert.Contains("Panel/Scroll/Viewport/Content/Description: \"Soft shapes for the living room\"", o);
+        Assert.Contains("Panel/Logo: texture brand-1.png", o);
+        Assert.Contains("button \"Cove armchair\"", o);
+    }
+
+    [Fact] // J17
+    public void SearchListsOnlyMatchesAndCancelClosesIt()
+    {
+        string o = Run("type HomePage/NavigationBar/SearchInput oak", "tap HomePage/NavigationBar/Cancel");
+        Assert.Contains(Found + "\"Oak coffee table\"", o);
+        Assert.DoesNotContain(Found + "\"Harbor", o);
+        Assert.Contains("HomePage/SearchPanel/TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left: (gone)", o);
+        Assert.Contains("HomePage/NavigationBar/SearchInput: input \"\"", o);
+    }
+
+    static void Dump(string name, string o) => File.WriteAllText("/tmp/vc/dbg-" + name + ".txt", o + "\n----\n" + AppRun.LastErrors);
+    [Fact] // J18: the chosen country goes on later requests and is kept for the next start
+    public void CountryIsSentOnLaterRequests()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("cat");
+        string o = AppRun.Run(server, data, "tap HomePage/NavigationBar/Filter", "tap HomePage/FilterPanel/Filter/Target/China", Cat, Item);
+        Dump("country", o);
+        Assert.Contains("WebView: loaded " + server.Url + "/app/detail?id=1", o);
+        Assert.Matches("detail\\?id=1.*&country=2&.*&site=china", o);
+        o = AppRun.Run(server, data, Cat, Item);
+        Dump("country2", o);
+        Assert.Matches("detail\\?id=1.*&country=2&.*&site=china", o);
+    }
+
+    [Fact] // J19
+    public void DiscoverListsAlbumsAndAnAlbumItsProducts()
+    {
+        string o = Run("tap TabBar/Panel/Discover", "tap DiscoverPage/TableViewLayout(Clone)/TableView/Content/DiscoverCell(Clone)/Content");
+        Assert.Contains("DiscoverCell(Clone)/Content: button \"Nordic living\"", o);
+        Assert.Contains("== page AlbumDetailPage", o);
+        Assert.Contains("NavigationBar/Title: \"Nordic living\"", o);
+        Assert.Contains("button \"Alder cabinet\"", o);
+    }
+
+    [Fact] // J20: the web view reports the page, leaving sends the dwell time
+    public void ProductDetailLoadsItsPageAndSendsDwellTime()
+    {
+        using var server = new TestServer();
+        string o = AppRun.Run(server, Temp.Dir("cat"), Cat, Item, "wait 3", "back");
+        Assert.Contains("WebView: loaded " + server.Url + "/app/detail?id=1&uid=&", o);
+        Assert.Contains("\"Harbor three-seat sofa\": Harbor three-seat sofa", o);
+        Assert.Contains("CommonBottomBar/Panel/Favorite: button \"Favourite\"", o);
+        Assert.Contains("WebView: hidden", o);
+        string store = File.ReadAllText(Path.Combine(server.DataDir, "store.json"));
+        Assert.Contains("\"3/product\": 1", store);
+        Assert.Matches("\"seconds\": \\{\\s*\"1\": [3-9]", store);
+    }
+
+    [Fact] // J24
+    public void ContactUsLoadsItsPageAndCalls()
+    {
+        string o = Run("tap TabBar/Panel/Me", "tap MePage/Panel/ContactButton", "tap Panel/Button");
+        Assert.Contains("== page ContactPage", o);
+        Assert.Contains("/app/contact?v=1", o);
+        Assert.Contains("OpenURL tel://+000-55501234", o);
+    }
+
+    [Fact] // J25
+    public void ShareReportsWhatWouldBeShared()
+    {
+        string o = Run(Cat, Item, "tap NavigationBar/Share");
+        Assert.Matches("ShareSDK: .*title \"Harbor three-seat sofa\".*url \"http://[^\"]*/app/share\\?id=1&", o);
+    }
+
+    // ---- rules and error paths
+    [Fact] // an empty search result and an empty list show their no-data panels; a search after returning from a list still opens items
+    public void NoDataPanelsAndSearchAfterAList()
+    {
+        string o = Run("type HomePage/NavigationBar/SearchInput zzzz", "tap HomePage/NavigationBar/Cancel", Cat, "back",
+            "type HomePage/NavigationBar/SearchInput Alder", "tap HomePage/SearchPanel/TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left",
+            "back", "tap HomePage/NavigationBar/Cancel", "tap TabBar/Panel/Me", "tap MePage/Panel/HistoryButton");
+        Assert.Contains("HomePage/SearchPanel/TableViewLayout(Clone)/NoDataPanel/Title: \"No data found\"", o);
+        Assert.Contains("WebView: loaded", o.Substring(o.IndexOf("> type HomePage/NavigationBar/SearchInput Alder")));
+        Assert.Contains("NavigationBar/Title: \"Alder cabinet\"", o);
+        Assert.Contains("NoDataPanel/Text: \"You have not viewed anything yet\"", o);
+    }
+
+    [Fact] // no server: the lists show their error panel with a retry
+    public void ListsShowTheErrorPanelWithoutAServer()
+    {
+        var server = new TestServer();
+        server.Dispose();
+        string o = AppRun.Run(server, Temp.Dir("cat"), "show");
+        Assert.Contains("ErrorPanel/Title: \"Connection problem\"", o);
+        Assert.Contains("ErrorPanel/Retry: button \"Retry\"", o);
+    }
+}

@@ -1,0 +1,138 @@
+// AR DIY (issue 10): the DIY tab's viewer (this machine is off the code's AR list, so the model is
+// placed in front of the camera with no floor scan), the DIY market (category, brand, search), the
+// placed object's panel, copy/delete/height/light/reset on a model brought from the 3D viewer, the
+// guide and its saved step, back to the previous tab; then the error paths these rest on.
+using Xunit;
+
+public class DiyTests
+{
+    const string Diy = "tap TabBar/Panel/DIY";
+    const string AddModel = "tap Portrait/UIPanel/GuidePanel/AddModel";
+    const string Home = "Portrait/UIPanel/FilterPanel/Container/HomePanel/";
+    const string Cat = "Portrait/UIPanel/FilterPanel/Container/CategoryPanel/ContentsView/TableViewLayout(Clone)/TableView/Content/FavoriteCell(Clone)/";
+    const string Sofas = "tap " + Home + "ContentsView/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)/Left";
+    const string Chairs = "tap " + Home + "ContentsView/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)/Variable/Right";
+    const string AddFirst = "tap " + Cat + "Left/Add";
+    const string Btn = "tap Portrait/UIPanel/SelectPanel/FunPanel/BtnPanel/";
+    const string Root = "MainObjRoot/DiyObj(Clone)/TargetParent/";
+    const string Sofa = "656c4a50929241bf91954deb12af5840";
+    const string Center = "touch 540 960";
+    static readonly string[] PlaceSofa = { Diy, AddModel, Sofas, AddFirst, AddFirst };
+    static readonly string[] FromViewer = { "tap HomePage/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)/Left",
+        "tap TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left", "tap CommonBottomBar/Play", "tap UIPanel/ToolPanel/Enter" };
+
+    static string Run(params string[][] steps)
+    {
+        using var server = new TestServer();
+        return AppRun.Run(server, Temp.Dir("diy"), steps.SelectMany(s => s).ToArray());
+    }
+
+    [Fact] // J32: the DIY tab opens the viewer; off the AR list the tools show at once, no floor scan
+    public void DiyTabOpensTheViewerWithoutAFloorScan()
+    {
+        string o = Run(new[] { Diy });
+        Assert.Contains("== page MyDiyViewerPage", o);
+        Assert.Contains("Portrait/UIPanel/MainPanel/Tools/Market: button \"Add\"", o);
+        Assert.Contains("Portrait/UIPanel/GuidePanel/AddModel: button \"Tap to add furniture\"", o);
+        Assert.DoesNotContain("DetectPanel", o);
+        Assert.Contains("GlobalSunlight: light 0.6", o);
+    }
+
+    [Fact] // J33 + J32: download shows the downloaded icon, the next tap places it 3 m in front of the camera; a tap opens its panel
+    public void MarketDownloadsThenPlacesAndTapOpensThePanel()
+    {
+        string o = Run(PlaceSofa, new[] { Center });
+        Assert.Contains("CategoryPanel/Head/Title: \"Sofas\"", o);
+        Assert.Contains(Cat + "Left: button \"Harbor three-seat sofa\"", o);
+        Assert.Contains(Cat + "Left/Add/DownloadedIcon: image downloaded", o);
+        Assert.Contains("MainObjRoot/DiyObj(Clone)/TargetParent: at (0, 0, 0.6)", o);
+        Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", o);
+        Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Name: \"Harbor three-seat sofa\"", o);
+        Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Cate: \"Sofas,Lumo\"", o);
+        Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/BtnPanel/Favorite: button \"Favourite\"", o);
+        Assert.Contains("ModelPanel/Parts/PartToggle(Clone): toggle on \"Seat\"", o);
+        Assert.Contains("ModelPanel/Materials/TextureCell(Clone): texture mat-fabric_grey", o);
+    }
+
+    [Fact] // J33: the brand view filters by brand; search finds by name and cancel clears it
+    public void BrandViewAndSearch()
+    {
+        string o = Run(new[] { Diy, AddModel, "tap " + Home + "Head/Groups/Space",
+            "tap " + Home + "ContentsView/TableViewLayout(Clone)/TableView/Content/BrandCell(Clone)/Variable/Right",
+            "tap Portrait/UIPanel/FilterPanel/Container/BrandPanel/Head/Back",
+            "type " + Home + "Head/SearchInput Cove", "tap " + Home + "Head/SearchInput/Close" });
+        Assert.Contains("BrandCell(Clone)/Left: button \"Lumo\"", o);
+        Assert.Contains("BrandPanel/Head/Title: \"Fjell\"", o);
+        Assert.Contains("BrandPanel/ContentsView/TableViewLayout(Clone)/TableView/Content/FavoriteCell(Clone)/Left: button \"Birch dining chair\"", o);
+        Assert.DoesNotContain("BrandPanel/ContentsView/TableViewLayout(Clone)/TableView/Content/FavoriteCell(Clone)/Left: button \"Harbor", o);
+        Assert.Contains(Home + "SearchView/TableViewLayout(Clone)/TableView/Content/FavoriteCell(Clone)/Variable/Right: button \"Cove armchair\"", o);
+        Assert.Contains(Home + "SearchView/TableViewLayout(Clone)/TableView/Content/FavoriteCell(Clone)/Variable/Right: (gone)", o);
+        Assert.Contains(Home + "Head/SearchInput: input \"\" (Search furniture)", o);
+    }
+
+    [Fact] // J32 from the 3D viewer: copy, delete the copy (not the original), height in CM, light, reset, back hands the model back
+    public void CopyDeleteHeightLightResetOnTheOriginal()
+    {
+        string o = Run(FromViewer, new[] { "tap Portrait/UIPanel/MaskPanel", Center, Btn + "Delete", "tap Panel/Message/Button",
+            Btn + "Copy", "drag 540 960 1000 960", Center, Btn + "Delete", "tap Panel/Confirm/YesButton", "touch 1000 960",
+            "type Portrait/UIPanel/MainPanel/HeightPanel 0.5", "type Portrait/UIPanel/MainPanel/LightPanel 0.5",
+            Btn + "Copy", "tap Portrait/UIPanel/MainPanel/Tools/Reset", "show", "back" });
+        Assert.Contains("Panel/Content: \"This model cannot be changed\"", o);
+        Assert.Contains(Root + Sofa + "_0/Sofa_Grey/Seat: material fabric_grey", o);
+        Assert.Contains("Panel/Message: \"Delete this model?\"", o);
+        Assert.Contains(Root + Sofa + "_0/Sofa_Grey/Seat: (gone)", o);
+        Assert.Contains("HeightPanel/Handle Slide Area/Handle/HValue: \"250CM\"", o);
+        Assert.Contains(Root + Sofa + ": at (0.83, 2.5, 0)", o);
+        Assert.Contains("GlobalSunlight: light 1.5", o);
+        string shown = o.Substring(o.LastIndexOf("> show"));
+        Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", shown);
+        Assert.DoesNotContain(Sofa + "_", shown.Substring(0, shown.IndexOf("> back")));
+        Assert.Contains("== page ModelViewerPage", shown);
+        Assert.Contains("MainObjRoot/ModelObj(Clone)/TargetParent/" + Sofa + "/Sofa_Grey/Seat: material fabric_grey", shown);
+    }
+
+    [Fact] // J36 + J32: the guide advances (mask, then move) and its step is kept after a restart; back returns to the previous tab
+    public void GuideStepIsKeptAndBackReturnsToThePreviousTab()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("diy");
+        string first = AppRun.Run(server, data, new[] { "tap TabBar/Panel/Discover" }.Concat(PlaceSofa).Concat(new[] { "drag 540 960 700 960", "back" }).ToArray());
+        Assert.Contains("Portrait/UIPanel/GuidePanel/MoveBackground/Text: \"Drag with one finger to move\"", first);
+        Assert.Contains("Portrait/UIPanel/GuidePanel/RotateBackground/Text: \"Rotate with two fingers\"", first);
+        Assert.Contains("TabBar/Panel/Discover: button \"Discover\"", first.Substring(first.LastIndexOf("> back")));
+        Assert.Contains("DiscoverPage/NavigationBar/Title: \"Discover\"", first.Substring(first.LastIndexOf("> back")));
+        string again = AppRun.Run(server, data, Diy, "tap Portrait/UIPanel/MainPanel/Tools/Market", Sofas, AddFirst);
+        Assert.DoesNotContain("GuidePanel/AddModel: button", again);
+        Assert.DoesNotContain("MoveBackground/Text", again);
+        Assert.Contains("Portrait/UIPanel/GuidePanel/RotateBackground/Text: \"Rotate with two fingers\"", again);
+        Assert.Contains(Cat + "Left/Add/DownloadedIcon: image downloaded", again);
+    }
+
+    // ---- rules and error paths
+
+    [Fact] // a product the model host has no model for: the download bar turns to its error icon, nothing is placed
+    public void DownloadWithoutAModelShowsTheError()
+    {
+        string o = Run(new[] { Diy, AddModel, Chairs, AddFirst });
+        Assert.Contains(Cat + "Left/Add/DownloadBar: fill 0", o);
+        Assert.Contains(Cat + "Left/Add/DownloadBar/Error: image download-error", o);
+        Assert.DoesNotContain("MainObjRoot/DiyObj(Clone)/TargetParent/", o);
+    }
+
+    [Fact] // placing and deleting from the DIY tab alone: with no original (none came from the 3D viewer) delete asks and removes it
+    public void WithoutAnOriginalDeleteRemovesThePlacedModel()
+    {
+        string o = Run(PlaceSofa, new[] { Center, Btn + "Delete", "tap Panel/Confirm/YesButton" });
+        Assert.Contains("Panel/Message: \"Delete this model?\"", o);
+        Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: (gone)", o);
+    }
+
+    [Fact] // the market's cell statics are cleared when the viewer closes (UnInit), and a second open lists again
+    public void MarketReopensAfterBack()
+    {
+        const string Market = "tap Portrait/UIPanel/MainPanel/Tools/Market";
+        string o = Run(new[] { Diy, Market, "back", Diy, Market });
+        int second = o.LastIndexOf("> " + Market);
+        Assert.Contains("SubsCell(Clone)/Left: button \"Sofas\"", o.Substring(second));
+    }
+}
