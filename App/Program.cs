@@ -35,6 +35,7 @@ public static class Program
         root.AddComponent<OpCaptureImage>();
         root.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
         root.AddComponent<cn.SMSSDK.Unity.SMSSDK>();
+        root.AddComponent<Set60Fps>();
         main.HOME_URL = options["--home-url"];
         main.MODEL_URL = options["--model-url"];
         main.ISLANGDEBUG = false;
@@ -44,7 +45,7 @@ public static class Program
         main.DisableColor = new Color(0.75f, 0.75f, 0.75f);
 
         main.MainCanvas = new GameObject("MainCanvas", typeof(RectTransform), typeof(Canvas)).GetComponent<Canvas>();
-        main.ARCamera = new GameObject("ARCamera", typeof(Camera), typeof(Vuforia.VuforiaBehaviour)).GetComponent<Camera>();
+        main.ARCamera = new GameObject("ARCamera", typeof(Camera), typeof(Vuforia.VuforiaBehaviour), typeof(TapHandler), typeof(CameraSettings)).GetComponent<Camera>();
         main.ARCamera.tag = "MainCamera";
         main.ARCamera.transform.position = new Vector3(0, 1.5f, -2);
         main.ARCamera.transform.rotation = Quaternion.Euler(30, 0, 0);
@@ -68,6 +69,8 @@ public static class Program
         new GameObject("StateMachine", typeof(RalraToStateMachine));
 
         root.SetActive(true);
+        if (options.ContainsKey("--webgl"))   // `--webgl WebGlObj`: the browser viewer's loader, bound as its page would; the page's messages come by `send`
+            main.instanceBindObj(options["--webgl"], null, typeof(Loader.DownloadWebGl));
         return main;
     }
 }

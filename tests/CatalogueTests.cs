@@ -23,6 +23,15 @@ public class CatalogueTests
         Assert.DoesNotContain("Oak coffee table", o);
     }
 
+    [Fact] // J15: scrolling to the end of a list asks the server for its next page
+    public void ScrollingToTheEndLoadsTheNextPage()
+    {
+        string o = Run("tap HomePage/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)/Variable/Right",
+            "drag 540 300 540 1500", "drag 540 300 540 1500", "drag 540 300 540 1500", "drag 540 300 540 1500", "drag 540 300 540 1500");
+        Assert.Contains("button \"Stacking chair no. 18\"", o);
+        Assert.Contains("button \"Stacking chair no. 20\"", o);
+    }
+
     [Fact] // J16
     public void BrandOpensItsDetailWithProducts()
     {
@@ -43,18 +52,15 @@ public class CatalogueTests
         Assert.Contains("HomePage/NavigationBar/SearchInput: input \"\"", o);
     }
 
-    static void Dump(string name, string o) => File.WriteAllText("/tmp/vc/dbg-" + name + ".txt", o + "\n----\n" + AppRun.LastErrors);
     [Fact] // J18: the chosen country goes on later requests and is kept for the next start
     public void CountryIsSentOnLaterRequests()
     {
         using var server = new TestServer();
         string data = Temp.Dir("cat");
         string o = AppRun.Run(server, data, "tap HomePage/NavigationBar/Filter", "tap HomePage/FilterPanel/Filter/Target/China", Cat, Item);
-        Dump("country", o);
         Assert.Contains("WebView: loaded " + server.Url + "/app/detail?id=1", o);
         Assert.Matches("detail\\?id=1.*&country=2&.*&site=china", o);
         o = AppRun.Run(server, data, Cat, Item);
-        Dump("country2", o);
         Assert.Matches("detail\\?id=1.*&country=2&.*&site=china", o);
     }
 

@@ -16,7 +16,6 @@ public class FavouritesTests
         string.Join(",", System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(s.DataDir, "store.json"))).RootElement
             .GetProperty("favs").TryGetProperty(uid, out var f) ? f.EnumerateArray().Select(e => e.GetString()) : new string[0]);
     static string After(string s, string mark) => s.Substring(s.LastIndexOf(mark));
-    static void Dump(string name, string o) => File.WriteAllText("/tmp/vc/dbg-" + name + ".txt", o + "\n----\n" + AppRun.LastErrors);
 
     [Fact] // J21: add, the server and the favourites page show it, a second tap removes it
     public void FavouriteButtonAddsAndRemoves()
@@ -25,7 +24,6 @@ public class FavouritesTests
         string data = Temp.Dir("fav");
         string o = AppRun.Run(server, data, Steps(Visitor, Cat, Left, "tap CommonBottomBar/Panel/Favorite", "back", "back",
             "tap TabBar/Panel/Me", "tap MePage/Panel/FavoritesButton", "wait 1.5"));
-        Dump("FavouriteButtonAddsAndRemoves", o);
         Assert.Contains("CommonBottomBar/Panel/Favorite/ImageChecked: image fav-on", o);
         Assert.Equal("4,1", Favs(server, "1002"));
         Assert.Contains(Cell + "Left: button \"Harbor three-seat sofa\"", After(o, "== page FavoritesPage"));
@@ -39,7 +37,6 @@ public class FavouritesTests
     {
         using var server = new TestServer();
         string o = AppRun.Run(server, Temp.Dir("fav"), Cat, Left, "tap CommonBottomBar/Panel/Favorite");
-        Dump("GuestFavouriteLeadsToSignIn", o);
         Assert.Contains("== page AgentLoginPage", After(o, "> tap CommonBottomBar"));
     }
 
@@ -50,7 +47,6 @@ public class FavouritesTests
         string o = AppRun.Run(server, Temp.Dir("fav"), Steps(Visitor, Cat, Left, "tap CommonBottomBar/Panel/Favorite", "back", Right,
             "tap CommonBottomBar/Panel/Favorite", "back", "back", "tap TabBar/Panel/Me", "tap MePage/Panel/FavoritesButton", "wait 1.5",
             "tap NavigationBar/Edit", "tap " + Cell + "Left", "tap " + Cell + "Variable/Right", "tap NavigationBar/Edit", "show"));
-        Dump("FavouritesPageRemovesCheckedItems", o);
         Assert.Equal("4", Favs(server, "1002"));
         o = After(o, "> show");
         Assert.Contains(Cell + "Left: button \"Slate dining table\"", o);
@@ -87,7 +83,6 @@ public class FavouritesTests
             "tap AddPanel/Panel/Confirm", "tap NavigationBar/Add", "type AddPanel/Panel/NameInput Bob", "tap AddPanel/Panel/Confirm",
             Customer, "tap CustomerBar/EditCustomer", "type AddPanel/Panel/NameInput Alice Tan", "tap AddPanel/Panel/Confirm", "back",
             Customer, "tap CustomerBar/DelCustomer", "tap Panel/Confirm/YesButton"));
-        Dump("DealerManagesCustomers", o);
         Assert.Contains("AddPanel/Panel/Hint: \"A name is required.\"", After(o, "> show"));
         Assert.Contains("CustomerCell(Clone)/Profile: button \"Alice\"", o);
         Assert.Contains("CustomerCell(Clone)/Profile: button \"Alice Tan\"", o);
@@ -105,7 +100,6 @@ public class FavouritesTests
             "tap NavigationBar/Add", "type AddPanel/Panel/NameInput Alice", "tap AddPanel/Panel/Confirm", "back", "tap TabBar/Panel/Home",
             Cat, Left, "tap BottomBar/Panel/Contact", "wait 1", Customer, "back", "back", "tap TabBar/Panel/Me", "tap MePage/Panel/MyListButton",
             "wait 1", Customer, "wait 0.5", "tap NavigationBar/Edit", "tap " + Cell + "Left", "tap NavigationBar/Edit"));
-        Dump("DealerAttachesAProductToACustomer", o);
         Assert.Contains("== page ProductDetailPage", o.Substring(o.IndexOf("> " + Customer)));
         string items = o.Substring(o.IndexOf("== page MyFavoritesListPage"));
         Assert.Contains(Cell + "Left: button \"Harbor three-seat sofa\"", items);
@@ -117,7 +111,6 @@ public class FavouritesTests
     {
         using var server = new TestServer();
         string o = AppRun.Run(server, Temp.Dir("fav"), Steps(Dealer, "tap TabBar/Panel/Me", "tap MePage/Panel/MyARButton", "wait 1.5"));
-        Dump("MyARListsTheAccountsItems", o);
         Assert.Contains("== page MyARPage", o);
         Assert.Contains(Cell + "Left: button \"Harbor three-seat sofa\"", o);
         Assert.DoesNotContain("CustomerManager", o);

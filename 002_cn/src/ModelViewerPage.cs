@@ -282,6 +282,10 @@ public class ModelViewerPage : BasePage
         }
 
         CoreConfig.GetOne().AddLoadedModel(param.stringParam);
+
+        // A character in the model (HeroControl) walks to tapped floor points once it is set up.
+        if (m_loader != null && m_loader.getSelectTarget() != null)
+            foreach (HeroControl hero in m_loader.getSelectTarget().GetComponentsInChildren<HeroControl>()) hero.InitHero();
     }
 
     public virtual void SetItemInfo(ItemInfo info)

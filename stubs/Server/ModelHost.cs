@@ -81,7 +81,7 @@ public sealed class ModelHost
                 for (int j = 0; j < names.Count; j++)
                     mats.Add(new JsonObject { ["name"] = j + ".mat", ["img"] = $"{imgBase}/img/mat-{names[j]}.png", ["mat"] = names[j] });
             }
-            parts.Add(new JsonObject { ["type"] = type, ["name"] = "part_" + (parts.Count + 1), ["title"] = Store.S(p, "title"), ["mats"] = mats });
+            parts.Add(new JsonObject { ["type"] = type, ["name"] = (type == 603 ? "anim_" : "part_") + (parts.Count + 1), ["title"] = Store.S(p, "title"), ["mats"] = mats });
         }
         var env = cfg["env"] as JsonObject;
         var res = V(new JsonObject { ["subtype"] = parts.Count > 0 ? 64 : 0 });

@@ -393,8 +393,14 @@ namespace UnityEngine.Host
                 foreach (var c in go.GetComponents<Component>())
                     switch (c)
                     {
-                        case Renderer rd when rd.enabled: parts.Add("material " + string.Join(" ", rd.sharedMaterials.Select(m => m == null ? "none" : m.name))); break;
-                        case Animation an when an.clip != null: parts.Add("animation " + an.clip.name + (an.isPlaying ? (an[an.clip.name].speed == 0 ? " paused" : " playing") : " stopped")); break;
+                        case LineRenderer lr when lr.enabled: parts.Add("line " + string.Join(" to ", lr.m_Positions.Select(p => "(" + F(p.x) + ", " + F(p.y) + ", " + F(p.z) + ")"))); break;
+                        case Renderer rd when rd.enabled: parts.Add("material " + string.Join(" ", rd.sharedMaterials.Select(m => m == null ? "none" : m.name + (m.mainTexture != null ? " (texture " + Name(m.mainTexture) + ")" : "")))); break;
+                        case Animation an when an.clip != null: parts.Add("animation " + (an.isPlaying ? an.PlayingClip : an.clip.name) + (an.isPlaying ? (an[an.clip.name].speed == 0 ? " paused" : " playing") : " stopped")); break;
+                        case TextMesh tm: parts.Add("text " + Q(tm.text)); break;
+                        case MeshFilter mf when mf.sharedMesh != null && mf.sharedMesh.colors.Length > 0:
+                            var cs = mf.sharedMesh.colors.Select(c => (Color32)c).Select(c => "#" + c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2")).Distinct().ToList();
+                            parts.Add("colours " + string.Join(" ", cs.Take(3)) + (cs.Count > 3 ? " ... (" + cs.Count + " distinct)" : "")); break;
+                        case Camera cam when cam.enabled && cam.targetTexture != null: parts.Add("camera to " + Name(cam.targetTexture) + " size " + F(cam.orthographicSize)); break;
                         case Animator am: parts.Add("animator " + am.Describe()); break;
                         case Light l when l.enabled: parts.Add("light " + F(l.intensity)); break;
                     }

@@ -126,6 +126,7 @@ namespace UnityEngine
         public int depth;
         public static RenderTexture active { get; set; }
         public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
+        internal RenderTexture() : this(256, 256, 16) { } // one a view names
         public bool Create() => true;
         public void Release() { }
         public bool IsCreated() => true;

@@ -54,6 +54,15 @@ namespace UnityEngine
         }
         public void RecalculateNormals() { }
         public void Clear() { vertices = new Vector3[0]; colors = new Color[0]; triangles = new int[0]; }
+        // a mesh a view names: Unity's built-in "Cube" (unit cube corners) and "Plane" (10x10 grid, 11x11 vertices) carry their vertices
+        internal static Mesh Named(string name)
+        {
+            var m = new Mesh { m_Name = name };
+            if (name == "Cube") m.vertices = Enumerable.Range(0, 8).Select(i => new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)).ToArray();
+            else if (name == "Plane") m.vertices = Enumerable.Range(0, 121).Select(i => new Vector3(i % 11 - 5, 0, i / 11 - 5)).ToArray();
+            if (m.vertices.Length > 0) m.RecalculateBounds();
+            return m;
+        }
     }
     public sealed class MeshFilter : Component
     {

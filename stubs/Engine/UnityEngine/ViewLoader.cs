@@ -268,6 +268,7 @@ namespace UnityEngine.Host
             }
             if (t.IsPrimitive || t == typeof(decimal)) return System.Convert.ChangeType(double.Parse(s, Inv), t, Inv);
             if (t == typeof(Color) && s.StartsWith("#")) return Hex(s);
+            if (t == typeof(Mesh)) return Mesh.Named(s);
             if (typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject) && !t.IsAbstract)
             {
                 var o = (Object)Activator.CreateInstance(t, true);
