@@ -108,6 +108,30 @@ public class DiyTests
         Assert.Contains(Cat + "Left/Add/DownloadedIcon: image downloaded", again);
     }
 
+    [Fact] // J36 past rotate: saved at step 3 (what a phone's two-finger rotate saves), click model, copy, enter, change model, then done for good
+    public void GuideStepsPastRotateAndStaysDone()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("diy");
+        AppRun.Run(server, data, PlaceSofa.Append("drag 540 960 700 960").ToArray());
+        string cfg = System.IO.Path.Combine(data, "gxg", "ui", "user.cfg");
+        var config = SharpConfig.Configuration.LoadFromBinaryFile(cfg);
+        Assert.Equal(2, config["Teach"]["Teacher_2"].IntValue);
+        config["Teach"]["Teacher_2"].IntValue = 3;
+        config.SaveToBinaryFile(cfg);
+        const string Guide = "Portrait/UIPanel/GuidePanel/", Mask = "tap Portrait/UIPanel/MaskPanel", Market = "tap Portrait/UIPanel/MainPanel/Tools/Market";
+        string o = AppRun.Run(server, data, new[] { Diy, Market, Sofas, AddFirst, Center, Mask, Mask, Mask });
+        Assert.Contains(Guide + "ClickBackground/Text: \"Tap a model to select it\"", o);
+        Assert.Contains(Guide + "Copy/Text: \"Copy\"", o);
+        Assert.Contains(Guide + "Enter/Text: \"Enter\"", o);
+        Assert.Contains(Guide + "ChangeModel/Text: \"Change model\"", o);
+        Assert.Contains(Guide + "ChangeModel/Text: (gone)", o);
+        Assert.Equal(7, SharpConfig.Configuration.LoadFromBinaryFile(cfg)["Teach"]["Teacher_2"].IntValue);
+        string after = AppRun.Run(server, data, Diy, Market, Sofas, AddFirst, Center);
+        Assert.DoesNotContain(Guide, after);
+        Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Name: \"Harbor three-seat sofa\"", after);
+    }
+
     // ---- rules and error paths
 
     [Fact] // a product the model host has no model for: the download bar turns to its error icon, nothing is placed

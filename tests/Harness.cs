@@ -46,13 +46,14 @@ public sealed class AppSession : IDisposable
     readonly StringBuilder errors = new StringBuilder();
     int seen;
 
-    // toHome: as a user does at start, past the advert (Skip) and, on a first launch, the intro (Skip).
-    public AppSession(TestServer server, string dataDir, bool toHome = true)
+    // toHome: as a user does at start, past the advert (Skip) and, on a first launch, the intro (Skip);
+    // args: more options for the app's start.
+    public AppSession(TestServer server, string dataDir, bool toHome = true, params string[] args)
     {
         string cfg = Path.Combine(dataDir, "gxg", "ui", "user.cfg");
         bool first = !File.Exists(cfg) || SharpConfig.Configuration.LoadFromBinaryFile(cfg)["General"]["FirstLaunch"].IntValue == 1;
         ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
-        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "App.dll"), "--home-url", server.Url, "--model-url", server.Url + "/model", "--data-dir", dataDir })
+        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "App.dll"), "--home-url", server.Url, "--model-url", server.Url + "/model", "--data-dir", dataDir }.Concat(args))
             info.ArgumentList.Add(arg);
         process = Process.Start(info);
         process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
