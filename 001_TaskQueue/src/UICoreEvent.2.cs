@@ -11,9 +11,9 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Collects the first value of every parameter in the fired list as a string, keeping list order,
-/// and passes them together as one StringArrParam; for example StringParam("a") then
-/// StringParam("b") arrive as a list holding "a" then "b".
+/// Collects the first value of every parameter in the fired list as a string (all the strings of a
+/// StringArrParam), keeping list order, and passes them together as one StringArrParam; for
+/// example StringParam("a") then StringParam("b") arrive as a list holding "a" then "b".
 /// </summary>
 public class StringArrEvent : UICoreEvent
 {
