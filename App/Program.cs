@@ -50,11 +50,7 @@ public static class Program
         main.ARCamera.transform.position = new Vector3(0, 1.5f, -2);
         main.ARCamera.transform.rotation = Quaternion.Euler(30, 0, 0);
         main.MainObjRoot = new GameObject("MainObjRoot");
-        main.TargetGround = new GameObject("TargetGround");
-        main.TargetGround.SetActive(false);
-        main.TargetGround.AddComponent<MixGoContentPositioningBehaviour>();
-        main.TargetGround.AddComponent<MixGoPlaneFinderBehaviour>();
-        main.TargetGround.AddComponent<MixGoAnchorInputListenerBehaviour>();
+        main.TargetGround = Resources.Load<GameObject>("objs/TargetGround");
         main.TargetSucker = new GameObject("TargetSucker");
         main.TargetSucker.SetActive(false);
         main.GlobalSunlight = new GameObject("GlobalSunlight", typeof(Light));

@@ -39,7 +39,7 @@ public class ComponentTests
         Assert.Contains(dims + "/DepthText: text \"50cm\"", o);
         Assert.Contains("Ottoman/Shadow: material shadow (texture ottoman_shadow)", o);
         Assert.Contains("Ottoman/ShadowCamera: camera to ottoman_shadow size 0.6", o);
-        Assert.Contains("Ottoman/ShadowCamera: camera to ottoman_shadow size 0.72", o.Substring(o.IndexOf("> pinch")));
+        Assert.Contains("Ottoman/ShadowCamera: camera to ottoman_shadow size 0.79", o.Substring(o.IndexOf("> pinch")));
     }
 
     [Fact] // HeroControl: the character walks to a tapped floor point running, then idles; PickAnim takes the Pose part (603)

@@ -1,6 +1,5 @@
-// AR DIY (issue 10): the DIY tab's viewer (this machine is off the code's AR list, so the model is
-// placed in front of the camera with no floor scan), the DIY market (category, brand, search), the
-// placed object's panel, copy/delete/height/light/reset on a model brought from the 3D viewer, the
+// AR DIY (issues 10, 15): the DIY tab's viewer (the phone finds the floor and the models are placed
+// on it), the DIY market (category, brand, search), the placed object's panel, copy/delete/height/light/reset on a model brought from the 3D viewer, the
 // guide and its saved step, back to the previous tab; then the error paths these rest on.
 using Xunit;
 
@@ -17,9 +16,10 @@ public class DiyTests
     const string Root = "MainObjRoot/DiyObj(Clone)/TargetParent/";
     const string Sofa = "656c4a50929241bf91954deb12af5840";
     const string Center = "touch 540 960";
-    static readonly string[] PlaceSofa = { Diy, AddModel, Sofas, AddFirst, AddFirst };
+    const string Found = "ground 540 960", OK = "tap Portrait/UIPanel/DetectPanel/ConfirmUI/OK";
+    static readonly string[] PlaceSofa = { Diy, Found, OK, AddModel, Sofas, AddFirst, AddFirst };
     static readonly string[] FromViewer = { "tap HomePage/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)/Left",
-        "tap TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left", "tap CommonBottomBar/Play", "tap UIPanel/ToolPanel/Enter" };
+        "tap TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Left", "tap CommonBottomBar/Play", "tap UIPanel/ToolPanel/Enter", Found, OK };
 
     static string Run(params string[][] steps)
     {
@@ -27,25 +27,33 @@ public class DiyTests
         return AppRun.Run(server, Temp.Dir("diy"), steps.SelectMany(s => s).ToArray());
     }
 
-    [Fact] // J32: the DIY tab opens the viewer; off the AR list the tools show at once, no floor scan
-    public void DiyTabOpensTheViewerWithoutAFloorScan()
+    [Fact] // J32: the DIY tab scans the floor: notices, a tap before the floor fails, Scan again scans again, OK shows the tools
+            // and the model is placed on the found floor; the Floor button scans again
+    public void DiyTabScansTheFloorAndPlacesOnIt()
     {
-        string o = Run(new[] { Diy });
-        Assert.Contains("== page MyDiyViewerPage", o);
-        Assert.Contains("Portrait/UIPanel/MainPanel/Tools/Market: button \"Add\"", o);
-        Assert.Contains("Portrait/UIPanel/GuidePanel/AddModel: button \"Tap to add furniture\"", o);
-        Assert.DoesNotContain("DetectPanel", o);
-        Assert.Contains("GlobalSunlight: light 0.6", o);
+        string o = Run(new[] { Diy, "touch 540 1200", "tap Panel/Message/Button", Found, "tap Portrait/UIPanel/DetectPanel/ConfirmUI/Delete",
+            "ground 540 1100", OK, AddModel, Sofas, AddFirst, AddFirst, "tap Portrait/UIPanel/MainPanel/Tools/Ground" });
+        Assert.Matches("DetectUI/Notice/Text: \"[A-Z]", o);
+        Assert.DoesNotContain("\"ground/", o);
+        Assert.Contains("Panel/Content: \"Could not create the model\"", o);
+        Assert.Contains("MainObjRoot/TargetGround(Clone)/GroundGrid: material grid", o);
+        string rescan = o.Substring(o.IndexOf("ConfirmUI/Delete\n"));
+        Assert.Contains("DetectUI/DetectText: \"Move the phone slowly to find the floor\"", rescan);
+        Assert.Contains("Vuforia: ground plane found at (0, 0, 1.19)", rescan);
+        Assert.Contains("Portrait/UIPanel/MainPanel/Tools/Market: button \"Add\"", rescan);
+        Assert.Contains("MainObjRoot/DiyObj(Clone): at (0, 0, 1.19)", rescan);
+        Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", rescan);
+        Assert.Contains("DetectUI/DetectText: \"Move the phone slowly to find the floor\"", o.Substring(o.IndexOf("Tools/Ground\n")));
     }
 
-    [Fact] // J33 + J32: download shows the downloaded icon, the next tap places it 3 m in front of the camera; a tap opens its panel
+    [Fact] // J33 + J32: download shows the downloaded icon, the next tap places it on the found floor; a tap opens its panel
     public void MarketDownloadsThenPlacesAndTapOpensThePanel()
     {
         string o = Run(PlaceSofa, new[] { Center });
         Assert.Contains("CategoryPanel/Head/Title: \"Sofas\"", o);
         Assert.Contains(Cat + "Left: button \"Harbor three-seat sofa\"", o);
         Assert.Contains(Cat + "Left/Add/DownloadedIcon: image downloaded", o);
-        Assert.Contains("MainObjRoot/DiyObj(Clone)/TargetParent: at (0, 0, 0.6)", o);
+        Assert.Contains("MainObjRoot/DiyObj(Clone): at (0, 0, 0.6)", o);
         Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", o);
         Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Name: \"Harbor three-seat sofa\"", o);
         Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Cate: \"Sofas,Lumo\"", o);
@@ -57,7 +65,7 @@ public class DiyTests
     [Fact] // J33: the brand view filters by brand; search finds by name and cancel clears it
     public void BrandViewAndSearch()
     {
-        string o = Run(new[] { Diy, AddModel, "tap " + Home + "Head/Groups/Space",
+        string o = Run(new[] { Diy, Found, OK, AddModel, "tap " + Home + "Head/Groups/Space",
             "tap " + Home + "ContentsView/TableViewLayout(Clone)/TableView/Content/BrandCell(Clone)/Variable/Right",
             "tap Portrait/UIPanel/FilterPanel/Container/BrandPanel/Head/Back",
             "type " + Home + "Head/SearchInput Cove", "tap " + Home + "Head/SearchInput/Close" });
@@ -82,7 +90,7 @@ public class DiyTests
         Assert.Contains("Panel/Message: \"Delete this model?\"", o);
         Assert.Contains(Root + Sofa + "_0/Sofa_Grey/Seat: (gone)", o);
         Assert.Contains("HeightPanel/Handle Slide Area/Handle/HValue: \"250CM\"", o);
-        Assert.Contains(Root + Sofa + ": at (0.83, 2.5, 0)", o);
+        Assert.Contains(Root + Sofa + ": at (0.66, 2.5, 0)", o);
         Assert.Contains("GlobalSunlight: light 1.5", o);
         string shown = o.Substring(o.LastIndexOf("> show"));
         Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", shown);
@@ -101,33 +109,29 @@ public class DiyTests
         Assert.Contains("Portrait/UIPanel/GuidePanel/RotateBackground/Text: \"Rotate with two fingers\"", first);
         Assert.Contains("TabBar/Panel/Discover: button \"Discover\"", first.Substring(first.LastIndexOf("> back")));
         Assert.Contains("DiscoverPage/NavigationBar/Title: \"Discover\"", first.Substring(first.LastIndexOf("> back")));
-        string again = AppRun.Run(server, data, Diy, "tap Portrait/UIPanel/MainPanel/Tools/Market", Sofas, AddFirst);
+        string again = AppRun.Run(server, data, Diy, Found, OK, "tap Portrait/UIPanel/MainPanel/Tools/Market", Sofas, AddFirst);
         Assert.DoesNotContain("GuidePanel/AddModel: button", again);
         Assert.DoesNotContain("MoveBackground/Text", again);
         Assert.Contains("Portrait/UIPanel/GuidePanel/RotateBackground/Text: \"Rotate with two fingers\"", again);
         Assert.Contains(Cat + "Left/Add/DownloadedIcon: image downloaded", again);
     }
 
-    [Fact] // J36 past rotate: saved at step 3 (what a phone's two-finger rotate saves), click model, copy, enter, change model, then done for good
-    public void GuideStepsPastRotateAndStaysDone()
+    [Fact] // J36: the guide goes add, move (one finger), rotate (two fingers), tap a model, copy, enter, change model, then done for good
+    public void GuideRunsToItsEndAndStaysDone()
     {
         using var server = new TestServer();
         string data = Temp.Dir("diy");
-        AppRun.Run(server, data, PlaceSofa.Append("drag 540 960 700 960").ToArray());
-        string cfg = System.IO.Path.Combine(data, "gxg", "ui", "user.cfg");
-        var config = SharpConfig.Configuration.LoadFromBinaryFile(cfg);
-        Assert.Equal(2, config["Teach"]["Teacher_2"].IntValue);
-        config["Teach"]["Teacher_2"].IntValue = 3;
-        config.SaveToBinaryFile(cfg);
         const string Guide = "Portrait/UIPanel/GuidePanel/", Mask = "tap Portrait/UIPanel/MaskPanel", Market = "tap Portrait/UIPanel/MainPanel/Tools/Market";
-        string o = AppRun.Run(server, data, new[] { Diy, Market, Sofas, AddFirst, Center, Mask, Mask, Mask });
-        Assert.Contains(Guide + "ClickBackground/Text: \"Tap a model to select it\"", o);
+        string o = AppRun.Run(server, data, PlaceSofa.Concat(new[] { "drag 540 960 700 960", "drag2 540 960 800 960", Center, Mask, Mask, Mask }).ToArray());
+        Assert.Contains(Guide + "MoveBackground/Text: \"Drag with one finger to move\"", o);
+        Assert.Matches("> drag 540[^>]*RotateBackground/Text: \"Rotate with two fingers\"[^>]*" + Sofa + ": at \\(0.23, 0, 0\\)", o);
+        Assert.Matches("> drag2[^>]*ClickBackground/Text: \"Tap a model to select it\"[^>]*" + Sofa + ": at \\(0.23, 0, 0\\) rotation \\(0, [1-9]", o);
         Assert.Contains(Guide + "Copy/Text: \"Copy\"", o);
         Assert.Contains(Guide + "Enter/Text: \"Enter\"", o);
         Assert.Contains(Guide + "ChangeModel/Text: \"Change model\"", o);
         Assert.Contains(Guide + "ChangeModel/Text: (gone)", o);
-        Assert.Equal(7, SharpConfig.Configuration.LoadFromBinaryFile(cfg)["Teach"]["Teacher_2"].IntValue);
-        string after = AppRun.Run(server, data, Diy, Market, Sofas, AddFirst, Center);
+        Assert.Equal(7, SharpConfig.Configuration.LoadFromBinaryFile(System.IO.Path.Combine(data, "gxg", "ui", "user.cfg"))["Teach"]["Teacher_2"].IntValue);
+        string after = AppRun.Run(server, data, Diy, Found, OK, Market, Sofas, AddFirst, Center);
         Assert.DoesNotContain(Guide, after);
         Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Name: \"Harbor three-seat sofa\"", after);
     }
@@ -137,7 +141,7 @@ public class DiyTests
     [Fact] // a product the model host has no model for: the download bar turns to its error icon, nothing is placed
     public void DownloadWithoutAModelShowsTheError()
     {
-        string o = Run(new[] { Diy, AddModel, Chairs, AddFirst });
+        string o = Run(new[] { Diy, Found, OK, AddModel, Chairs, AddFirst });
         Assert.Contains(Cat + "Left/Add/DownloadBar: fill 0", o);
         Assert.Contains(Cat + "Left/Add/DownloadBar/Error: image download-error", o);
         Assert.DoesNotContain("MainObjRoot/DiyObj(Clone)/TargetParent/", o);
@@ -155,7 +159,7 @@ public class DiyTests
     public void MarketReopensAfterBack()
     {
         const string Market = "tap Portrait/UIPanel/MainPanel/Tools/Market";
-        string o = Run(new[] { Diy, Market, "back", Diy, Market });
+        string o = Run(new[] { Diy, Found, OK, Market, "back", Diy, Found, OK, Market });
         int second = o.LastIndexOf("> " + Market);
         Assert.Contains("SubsCell(Clone)/Left: button \"Sofas\"", o.Substring(second));
     }

@@ -73,18 +73,24 @@ public class ViewerTests
         Assert.Contains("Cabinet/Door: material alder, animation door_open paused", o);
     }
 
-    [Fact] // J36: the mask steps on each tap, then the rotate hint; after a restart the mask does not come back
+    [Fact] // J36: the mask steps on each tap, then the hints in turn: rotate (one finger), move (two fingers), scale (pinch); each step is kept
     public void GuideStepsAndDoesNotComeBack()
     {
         using var server = new TestServer();
         string data = Temp.Dir("viewer");
-        string o = AppRun.Run(server, data, OpenSofa.Concat(Guide).ToArray());
-        foreach (string step in new[] { "Image_1/Text: \"Swipe to switch models\"", "Image_2/Text: \"Tap to enter the room\"", "Image_3/Text", "Image_4/Text", "RotateBackground/Text" })
+        string o = AppRun.Run(server, data, OpenSofa.Concat(Guide).Append("drag 300 1400 700 1400").ToArray());
+        foreach (string step in new[] { "Image_1/Text: \"Swipe to switch models\"", "Image_2/Text: \"Tap to enter the room\"", "Image_3/Text", "Image_4/Text" })
             Assert.Contains("UIPanel/TeachPanel/" + step, o);
+        Assert.Contains("UIPanel/TeachPanel/RotateBackground/Text: \"Drag with one finger to rotate\"", o);
         Assert.Contains("UIPanel/TeachPanel/Mask: (gone)", o);
-        o = AppRun.Run(server, data, OpenSofa);
-        Assert.Contains(Sofa + "Sofa_Grey/Seat", o);
+        Assert.Contains("UIPanel/TeachPanel/MoveBackground/Text: \"Drag with two fingers to move the model\"", o.Substring(o.IndexOf("> drag")));
+        o = AppRun.Run(server, data, OpenSofa.Concat(new[] { "drag2 540 1400 700 1400", "pinch 540 1400 200 600" }).ToArray());
         Assert.DoesNotContain("TeachPanel/Mask", o);
+        Assert.DoesNotContain("RotateBackground", o);
+        Assert.Contains("UIPanel/TeachPanel/MoveBackground/Text", o.Substring(0, o.IndexOf("> drag2")));
+        Assert.Contains("UIPanel/TeachPanel/ScaleBackground/Text: \"Pinch to resize\"", o.Substring(o.IndexOf("> drag2")));
+        Assert.Contains("UIPanel/TeachPanel/ScaleBackground/Text: (gone)", o.Substring(o.IndexOf("> pinch")));
+        Assert.Equal(4, SharpConfig.Configuration.LoadFromBinaryFile(Path.Combine(data, "gxg", "ui", "user.cfg"))["Teach"]["Teacher_0"].IntValue);
     }
 
     [Fact] // J37: the snapshot writes a screen-sized PNG, the dialog shows it and shares it

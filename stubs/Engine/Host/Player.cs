@@ -85,6 +85,11 @@ namespace UnityEngine.Host
                     Need(rest, 4, "drag X1 Y1 X2 Y2 [FRAMES]");
                     Gesture(new[] { new Vector2(Num(rest[0]), Num(rest[1])) }, new[] { new Vector2(Num(rest[2]), Num(rest[3])) }, rest.Length > 4 ? (int)Num(rest[4]) : 10);
                     break;
+                case "drag2":
+                    Need(rest, 4, "drag2 X1 Y1 X2 Y2 [FRAMES]");
+                    var a = new Vector2(Num(rest[0]), Num(rest[1])); var b = new Vector2(Num(rest[2]), Num(rest[3])); var apart = new Vector2(100, 0);
+                    Gesture(new[] { a - apart, a + apart }, new[] { b - apart, b + apart }, rest.Length > 4 ? (int)Num(rest[4]) : 10);
+                    break;
                 case "pinch":
                     Need(rest, 4, "pinch X Y FROM_DISTANCE TO_DISTANCE [FRAMES]");
                     float cx = Num(rest[0]), cy = Num(rest[1]), d0 = Num(rest[2]) / 2, d1 = Num(rest[3]) / 2;
@@ -97,7 +102,7 @@ namespace UnityEngine.Host
                 case "quit": case "exit": s_Quit = true; break;
                 default:
                     if (!s_Commands.TryGetValue(cmd, out var h))
-                        throw new CommandError("unknown command '" + cmd + "' (show, tap, type, back, wait, touch, drag, pinch, send, quit"
+                        throw new CommandError("unknown command '" + cmd + "' (show, tap, type, back, wait, touch, drag, drag2, pinch, send, quit"
                             + string.Concat(s_Commands.Keys.Select(k => ", " + k)) + ")");
                     h(rest);
                     break;
@@ -260,7 +265,7 @@ namespace UnityEngine.Host
         }
 
         // ---- gestures at screen points (touches, the mouse for finger 0, and the UI under finger 0)
-        static GameObject UIAt(Vector2 p)
+        internal static GameObject UIAt(Vector2 p)
         {
             foreach (var canvas in Object.FindObjectsOfType<Canvas>().OrderByDescending(c => c.sortingOrder))
                 foreach (var g in canvas.GetComponentsInChildren<Graphic>().Reverse())
@@ -290,9 +295,6 @@ namespace UnityEngine.Host
                     var pos = Enumerable.Range(0, n).Select(i => Vector2.Lerp(from[i], to[i], (float)f / frames)).ToArray();
                     Input.SetTouches(Touches(pos, TouchPhase.Moved));
                     Input.SetMouse(pos[0], true);
-                    // the desktop axes Unity derives: pointer delta (sensitivity 0.1); a two-finger pinch arrives as the scroll wheel
-                    if (n == 1) { Input.SetAxis("Mouse X", (pos[0].x - prev[0].x) * 0.1f); Input.SetAxis("Mouse Y", (pos[0].y - prev[0].y) * 0.1f); }
-                    else Input.SetAxis("Mouse ScrollWheel", (Vector2.Distance(pos[0], pos[1]) - Vector2.Distance(prev[0], prev[1])) / Screen.height);
                     if (d != null) DragStep(ui, d, pos[0] - prev[0], pos[0]);
                     prev = pos;
                     Engine.Frame();

@@ -21,10 +21,10 @@ namespace UnityEngine
         internal static void RaiseLog(string msg, string stack, LogType t) => logMessageReceived?.Invoke(msg, stack, t);
         internal static void Show(string line) => Player.Print(line);
 
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
+        public static bool isMobilePlatform => true;
         public static string persistentDataPath { get { Directory.CreateDirectory(Engine.PersistentDataPath); return Engine.PersistentDataPath; } }
         public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
@@ -111,7 +111,6 @@ namespace UnityEngine
         static Vector3 s_Mouse;
         static readonly bool[] s_Buttons = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_KeyDown = new HashSet<KeyCode>(), s_KeyUp = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
@@ -127,7 +126,7 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => s_KeyUp.Contains(key);
         public static bool anyKey => s_Held.Count > 0 || s_KeyDown.Count > 0;
         public static bool anyKeyDown => s_KeyDown.Count > 0;
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxis(string axisName) => 0f;   // no mouse or joystick on the phone
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         // ---- fed by the player (host); edges last for the next frame, then clear
@@ -145,11 +144,10 @@ namespace UnityEngine
             if (down) { if (s_Held.Add(key)) s_KeyDown.Add(key); }
             else if (s_Held.Remove(key)) s_KeyUp.Add(key);
         }
-        internal static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
         internal static void EndFrame()
         {
             Array.Clear(s_Down, 0, 3); Array.Clear(s_Up, 0, 3);
-            s_KeyDown.Clear(); s_KeyUp.Clear(); s_Axes.Clear();
+            s_KeyDown.Clear(); s_KeyUp.Clear();
         }
         internal static void ResetInput() { EndFrame(); Array.Clear(s_Buttons, 0, 3); s_Held.Clear(); s_Touches = new Touch[0]; s_Mouse = Vector3.zero; }
     }
@@ -185,9 +183,10 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceModel => "Linux host";
-        public static string deviceName => Environment.MachineName;
-        public static DeviceType deviceType => DeviceType.Desktop;
+        // The phone the player plays: an Android phone that can find a floor.
+        public static string deviceModel => "Google Pixel";
+        public static string deviceName => "Google Pixel";
+        public static DeviceType deviceType => DeviceType.Handheld;
         public static string deviceUniqueIdentifier
         {
             get
@@ -271,12 +270,13 @@ namespace UnityEngine
     {
         internal readonly string m_Class;
         public AndroidJavaObject(string className, params object[] args) { m_Class = className; }
-        public void Call(string methodName, params object[] args) => Debug.LogWarning("AndroidJavaObject." + methodName + ": no Java VM on " + Application.platform);
+        // No Java VM here: a call prints what the phone's Java side is asked to do.
+        public void Call(string methodName, params object[] args) => Application.Show("Android: " + m_Class + "." + methodName + "(" + string.Join(", ", args.Select(a => a is AndroidJavaObject o ? o.m_Class : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { Call(methodName, args); return default; }
         public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { Call(methodName, args); return default; }
         public FieldType Get<FieldType>(string fieldName) => default;
-        public FieldType GetStatic<FieldType>(string fieldName) => default;
+        public FieldType GetStatic<FieldType>(string fieldName) => typeof(FieldType) == typeof(AndroidJavaObject) ? (FieldType)(object)new AndroidJavaObject(m_Class + "." + fieldName) : default;
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }

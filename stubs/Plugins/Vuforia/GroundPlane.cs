@@ -39,10 +39,10 @@ namespace Vuforia
 
         public InputReceivedEvent OnInputReceivedEvent = new InputReceivedEvent();
 
-        // A single-finger tap on the camera view asks for a hit test at that point.
+        // A single-finger tap on the camera view (not on the UI over it) asks for a hit test at that point.
         void Update()
         {
-            if (Input.touchCount <= 1 && Input.GetMouseButtonUp(0))
+            if (Input.touchCount <= 1 && Input.GetMouseButtonUp(0) && UnityEngine.Host.Player.UIAt(Input.mousePosition) == null)
             {
                 Vector3 p = Input.mousePosition;
                 OnInputReceivedEvent.Invoke(new Vector2(p.x, p.y));
