@@ -55,6 +55,12 @@ public class ComponentTests
         Assert.Contains("Mascot/Rig: animator state=2 wave=True pose!", o);
     }
 
+    [Fact] // Animation plays automatically: the mascot's looping Idle plays as soon as the model loads
+    public void ModelAnimationPlaysAtLoad()
+    {
+        Assert.Contains("Mascot/Body: material mascot_skin, animation Idle playing", Run(Open("Mascot")));
+    }
+
     [Fact] // ColorChanger / ColorChangerVertex: the mesh colours change frame by frame; a static FakeShadow switches its camera off
     public void ColourChangersAndStaticShadow()
     {

@@ -61,13 +61,12 @@ namespace UnityEngine.Host
         }
         internal static void Send(Behaviour b, string message)
         {
-            if (!(b is MonoBehaviour mb)) return;
-            var m = FindMethod(mb.GetType(), message, 0);
+            var m = FindMethod(b.GetType(), message, 0);
             if (m == null) return;
             try
             {
-                var r = m.Invoke(mb, null);
-                if (r is IEnumerator e && mb.m_GameObject.activeInHierarchy) StartCoroutine(mb, e);
+                var r = m.Invoke(b, null);
+                if (r is IEnumerator e && b is MonoBehaviour mb && mb.m_GameObject.activeInHierarchy) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
         }
