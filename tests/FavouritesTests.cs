@@ -92,6 +92,18 @@ public class FavouritesTests
         Assert.DoesNotContain("Alice", json);
     }
 
+    [Fact] // J26: the sex dropdown offers man and woman; a woman customer is saved as one and shows the woman icon
+    public void DealerAddsAWomanCustomer()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("fav");
+        string o = AppRun.Run(server, data, Steps(Dealer, "tap TabBar/Panel/Me", "tap MePage/Panel/MyListButton", "wait 1",
+            "tap NavigationBar/Add", "type AddPanel/Panel/NameInput Carol", "type AddPanel/Panel/SexDropdown 1", "tap AddPanel/Panel/Confirm"));
+        Assert.Contains("AddPanel/Panel/SexDropdown: dropdown 1 \"Woman\"", o);
+        Assert.Contains("CustomerCell(Clone)/Profile/ThumbIcon: image woman", o);
+        Assert.Contains("\"m_Name\":\"Carol\",\"m_Sex\":1", File.ReadAllText(Path.Combine(data, "torvatix", "costomer", "customer.json")));
+    }
+
     [Fact] // J27: a product's contact button attaches it to a customer; the customer's list shows it and removes it
     public void DealerAttachesAProductToACustomer()
     {

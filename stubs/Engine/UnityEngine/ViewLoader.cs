@@ -275,6 +275,7 @@ namespace UnityEngine.Host
                 o.m_Name = s;
                 return o;
             }
+            if (t.GetConstructor(new[] { typeof(string) }) is ConstructorInfo ci) return ci.Invoke(new object[] { s });
             throw new FormatException("cannot convert '" + s + "' to " + t.Name);
         }
 
