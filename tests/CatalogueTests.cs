@@ -74,6 +74,14 @@ public class CatalogueTests
         Assert.Contains("button \"Alder cabinet\"", o);
     }
 
+    [Fact] // J19: each album card sits in its own row, so a touch on the first and on the second card opens that card's album
+    public void DiscoverCardsOpenTheirOwnAlbums()
+    {
+        string o = Run("tap TabBar/Panel/Discover", "touch 540 1372", "back", "touch 540 752");
+        Assert.Contains("NavigationBar/Title: \"Nordic living\"", o.Substring(o.IndexOf("> touch 540 1372")));
+        Assert.Contains("NavigationBar/Title: \"Dining together\"", o.Substring(o.IndexOf("> touch 540 752")));
+    }
+
     [Fact] // J20: the web view reports the page, leaving sends the dwell time
     public void ProductDetailLoadsItsPageAndSendsDwellTime()
     {

@@ -181,6 +181,13 @@ namespace Tacticsoft
             onCellVisibilityChanged.Invoke(row, true);
         }
 
+        // Unity's layout keeps placing the rows: a cell that moves itself (e.g. in its Start) goes back to its row.
+        void LateUpdate()
+        {
+            foreach (var kv in m_VisibleCells)
+                if (kv.Value != null && kv.Value.transform is RectTransform rt) { rt.sizeDelta = new Vector2(0f, m_RowHeights[kv.Key]); rt.anchoredPosition = new Vector2(0f, -m_RowTops[kv.Key]); }
+        }
+
         void HideRow(int row)
         {
             var cell = m_VisibleCells[row];
