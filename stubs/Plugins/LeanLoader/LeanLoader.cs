@@ -24,7 +24,8 @@ public class LLOptions
 public static class LeanLoader
 {
     static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
-    static readonly Dictionary<string, (Texture2D tex, DateTime time)> s_Memory = new Dictionary<string, (Texture2D, DateTime)>();
+    // The memory cache keeps the file's bytes: each load hands a new texture, which its caller may destroy.
+    static readonly Dictionary<string, (byte[] data, DateTime time)> s_Memory = new Dictionary<string, (byte[], DateTime)>();
 
     static string FileFor(string url)
     {
@@ -36,11 +37,11 @@ public static class LeanLoader
     {
         options ??= new LLOptions();
         var loading = new LeanLoading { cacheName = url };
-        if (options.useCache && s_Memory.TryGetValue(url, out var hit) && hit.tex != null && (DateTime.UtcNow - hit.time).TotalSeconds < options.cacheLife)
+        if (options.useCache && s_Memory.TryGetValue(url, out var hit) && (DateTime.UtcNow - hit.time).TotalSeconds < options.cacheLife)
         {
             loading.cacheUsed = true;
             loading.fakeProgress = 1f;
-            Engine.Post(() => options.onImageLoad?.Invoke(hit.tex));
+            Engine.Post(() => options.onImageLoad?.Invoke(NewTexture(url, hit.data)));
             return loading;
         }
         string file = options.useFile ? FileFor(url) : null;
@@ -72,14 +73,19 @@ public static class LeanLoader
             {
                 loading.fakeProgress = 1f;
                 if (error != null) { Debug.LogWarning("LeanLoader: failed to load " + url + ": " + error); return; }
-                var tex = new Texture2D(2, 2);
-                tex.name = Path.GetFileName(new Uri(url).AbsolutePath);
-                tex.LoadImage(data);
-                if (options.useCache) s_Memory[url] = (tex, DateTime.UtcNow);
-                options.onImageLoad?.Invoke(tex);
+                if (options.useCache) s_Memory[url] = (data, DateTime.UtcNow);
+                options.onImageLoad?.Invoke(NewTexture(url, data));
             });
             Engine.EndWork();
         });
         return loading;
+    }
+
+    static Texture2D NewTexture(string url, byte[] data)
+    {
+        var tex = new Texture2D(2, 2);
+        tex.name = Path.GetFileName(new Uri(url).AbsolutePath);
+        tex.LoadImage(data);
+        return tex;
     }
 }
