@@ -70,7 +70,7 @@ public static class Program
 
         root.SetActive(true);
         if (options.ContainsKey("--webgl"))   // `--webgl WebGlObj`: the browser viewer's loader, bound as its page would; the page's messages come by `send`
-            main.instanceBindObj(options["--webgl"], null, typeof(Loader.DownloadWebGl));
+            main.instanceBindObj(options["--webgl"], null, typeof(Loader.DownloadWebGl)).name = options["--webgl"];
         return main;
     }
 }

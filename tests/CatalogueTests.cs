@@ -64,6 +64,19 @@ public class CatalogueTests
         Assert.Matches("detail\\?id=1.*&country=2&.*&site=china", o);
     }
 
+    [Fact] // J18: each market lists only what is sold there
+    public void TwoMarketsListDifferentProducts()
+    {
+        const string Tables = "tap HomePage/TableViewLayout(Clone)/TableView/Content/SubsCell(Clone)#2/Left";
+        string o = Run("tap HomePage/NavigationBar/Filter", "tap HomePage/FilterPanel/Filter/Target/China", Tables, "back",
+            "tap HomePage/NavigationBar/Filter", "tap HomePage/FilterPanel/Filter/Target/Singapore", Tables);
+        int at = o.IndexOf("> tap HomePage/FilterPanel/Filter/Target/Singapore");
+        Assert.Contains("button \"Oak coffee table\"", o.Substring(0, at));
+        Assert.DoesNotContain("button \"Slate dining table\"", o.Substring(0, at));
+        Assert.Contains("button \"Slate dining table\"", o.Substring(at));
+        Assert.DoesNotContain("button \"Oak coffee table\"", o.Substring(at));
+    }
+
     [Fact] // J19
     public void DiscoverListsAlbumsAndAnAlbumItsProducts()
     {

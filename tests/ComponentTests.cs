@@ -70,11 +70,11 @@ public class ComponentTests
     public void BrowserViewerLoadsSwitchesAndReports()
     {
         using var server = new TestServer();
-        string o = RunWith(server, new[] { "--webgl", "WebGlObj" }, "send WebGlObj(Clone) LoadTarget bb570e6e7131d4ae9ca7abbbb10aeb70",
-            "send WebGlObj(Clone) SwitchAnimation", "wait 2", "send WebGlObj(Clone) SwitchAnimation", "send WebGlObj(Clone) SwitchAnimation");
-        string door = "MainObjRoot/WebGlObj(Clone)/TargetParent/bb570e6e7131d4ae9ca7abbbb10aeb70/Cabinet/Door: material alder, animation door_open ";
+        string o = RunWith(server, new[] { "--webgl", "WebGlObj" }, "send WebGlObj LoadTarget bb570e6e7131d4ae9ca7abbbb10aeb70",
+            "send WebGlObj SwitchAnimation", "wait 2", "send WebGlObj SwitchAnimation", "send WebGlObj SwitchAnimation");
+        string door = "MainObjRoot/WebGlObj/TargetParent/bb570e6e7131d4ae9ca7abbbb10aeb70/Cabinet/Door: material alder, animation door_open ";
         Assert.Contains(door + "stopped", o);
-        Assert.Matches("> send WebGlObj\\(Clone\\) SwitchAnimation\\s+== scene\\s+" + System.Text.RegularExpressions.Regex.Escape(door) + "playing", o);
+        Assert.Matches("> send WebGlObj SwitchAnimation\\s+== scene\\s+" + System.Text.RegularExpressions.Regex.Escape(door) + "playing", o);
         Assert.Matches("> wait 2\\s+ExternalCall PlayPauseCallBack\\(pause\\)", o);
         Assert.Contains(door + "paused", o);
     }

@@ -132,6 +132,15 @@ public class DiyTests
         Assert.Contains("Portrait/UIPanel/SelectPanel/FunPanel/Name: \"Harbor three-seat sofa\"", after);
     }
 
+    [Fact] // J32: deleting the original while a copy is placed removes both; adding the item again places it again
+    public void OriginalIsPlacedAgainAfterDeletingItWithACopy()
+    {
+        string o = Run(PlaceSofa, new[] { Center, Btn + "Copy", "drag 540 960 1000 960", Btn + "Delete", "tap Panel/Confirm/YesButton",
+            "tap Portrait/UIPanel/MainPanel/Tools/Market", Sofas, AddFirst });
+        Assert.Contains(Root + Sofa + "_0/Sofa_Grey/Seat: (gone)", o);
+        Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", o.Substring(o.LastIndexOf("> " + AddFirst)));
+    }
+
     // ---- rules and error paths
 
     [Fact] // a product the model host has no model for: the download bar turns to its error icon, nothing is placed

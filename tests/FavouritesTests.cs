@@ -8,7 +8,7 @@ public class FavouritesTests
     const string Right = "tap TableViewLayout(Clone)/TableView/Content/ObjectCell(Clone)/Variable/Right";
     const string Cell = "TableViewContainer/TableView/Content/ObjectCell(Clone)/";
     const string Customer = "tap TableViewContainer/TableView/Content/CustomerCell(Clone)/Profile";
-    static readonly string[] Dealer = SignIn("13800138000"), Visitor = SignIn("demo@furniture.example");
+    static readonly string[] Dealer = SignIn("13800138000"), Visitor = SignIn("demo@example.com");
     static string[] SignIn(string user) => new[] { "tap TabBar/Panel/Me", "tap MePage/Logout", "type AgentContent/InputField_Id " + user,
         "type AgentContent/InputField_paw abc123", "tap AgentContent/btn_login", "tap TabBar/Panel/Home" };
     static string[] Steps(params object[] parts) => parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();

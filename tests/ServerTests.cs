@@ -115,9 +115,9 @@ public class ServerTests : IDisposable
         Assert.Equal(("13900139000", "AGT1001", "Example Furniture Co."), (me.name, me.invite, me.company));
         Get<ResetData>(Api + "reset?" + Auth + "&pass_new=" + H("pass34") + "&pass_old=" + H("pass12") + C);
 
-        string code = Mail(() => Get<VerifyData>(Api + "verify?email=demo@furniture.example" + C));
-        Get<ForgetData>(Api + "forget?verify=" + code + "&email=demo@furniture.example&password=" + H("newpass") + C);
-        Assert.Equal("1002", Login("demo@furniture.example", "newpass", "1").id);
+        string code = Mail(() => Get<VerifyData>(Api + "verify?email=demo@example.com" + C));
+        Get<ForgetData>(Api + "forget?verify=" + code + "&email=demo@example.com&password=" + H("newpass") + C);
+        Assert.Equal("1002", Login("demo@example.com", "newpass", "1").id);
 
         string token = cfg.V.Token;
         Assert.Equal(0, Call<LoginoutData>(done => cfg.UpdateLoginInfo(new LoginData(), done)).status);
@@ -132,7 +132,7 @@ public class ServerTests : IDisposable
         Login("nobody@furniture.example", "abc123", "1", 5);
         Post<RegisterData>(Api + "register?p=3" + C, Register("13800138000", "AGT1001", "abc123"), 11);
         Get<VerifyData>(Api + "verify?email=nobody@furniture.example" + C, 4);
-        Get<ForgetData>(Api + "forget?verify=000000&email=demo@furniture.example&password=" + H("newpass") + C, 1);
+        Get<ForgetData>(Api + "forget?verify=000000&email=demo@example.com&password=" + H("newpass") + C, 1);
         Login("13800138000", "abc123");
         Assert.Equal(7, Get<ResetData>(Api + "reset?" + Auth + "&pass_new=" + H("pass34") + "&pass_old=" + H("wrong1") + C, 7).errcode);
         cfg.V.Token = "0123456789abcdef0123456789abcdef";   // a token the server never gave

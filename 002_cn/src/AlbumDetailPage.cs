@@ -73,9 +73,9 @@ public class AlbumDetailPage : BasePage
     }
     public override void Refresh()
     {
-        string apiUrl = CoreConfig.HomeUrl + "/app/api/album?id=" + m_AlbumInfo.id + CoreConfig.GetOne().ApiCommonParams();
         if (m_TableView !=null)
                 {
+                string apiUrl = CoreConfig.HomeUrl + "/app/api/album?id=" + m_AlbumInfo.id + CoreConfig.GetOne().ApiCommonParams();
                 m_TableView.m_ReqUrl = apiUrl;
                 m_TableView.Refresh();
                 }

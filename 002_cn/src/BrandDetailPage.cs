@@ -92,9 +92,9 @@ public class BrandDetailPage : BasePage
     /// </summary>
     public override void Refresh()
     {
-        string apiUrl = CoreConfig.HomeUrl + "/app/api/brand?id=" + m_BrandInfo.id + CoreConfig.GetOne().ApiCommonParams();
         if (m_TableView != null)
         {
+            string apiUrl = CoreConfig.HomeUrl + "/app/api/brand?id=" + m_BrandInfo.id + CoreConfig.GetOne().ApiCommonParams();
             m_TableView.m_ReqUrl = apiUrl;
             m_TableView.Refresh();
         }

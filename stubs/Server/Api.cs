@@ -40,13 +40,13 @@ public sealed class Api
             "mylist" => u == null ? Err(2, "token is invalid or ended") : Lists(st.List("products").Where(p => S(p, "owner") == u.id).Select(Item)),
             "category" => Lists(st.List("categories").Where(c => (!Eq(q("category"), "products") || st.List("products").Any(p => Eq(S(p, "category"), S(c, "cate"))))
                 && Has(q("key"), S(c, "name"), S(c, "cate"))).Select(c => Pick(c, "id", "pid", "cate", "name", "path", "pic", "pic1"))),
-            "brandlist" => Lists(st.List("brands").Where(x => (q("from") != "diy" || All(q("vendor")) || S(x, "vendor") == q("vendor"))
+            "brandlist" => Lists(st.List("brands").Where(x => Sold(x) && (q("from") != "diy" || All(q("vendor")) || S(x, "vendor") == q("vendor"))
                 && Has(q("key"), S(x, "name"), S(x, "title"), S(x, "desc"))).Select(Brand)),
             "lists" => Lists(Products().Select(Item)),
-            "brand" => st.Get("brands", q("id")) is { } br ? Lists(st.List("products").Where(p => S(p, "brand") == S(br, "id")).Select(Item)) : Err(1, "no such brand"),
-            "albumlist" => Lists(st.List("albums").Where(a => Has(q("key"), S(a, "title"), S(a, "subtitle"), S(a, "desc")))
+            "brand" => st.Get("brands", q("id")) is { } br ? Lists(st.List("products").Where(p => S(p, "brand") == S(br, "id") && Sold(p)).Select(Item)) : Err(1, "no such brand"),
+            "albumlist" => Lists(st.List("albums").Where(a => Sold(a) && Has(q("key"), S(a, "title"), S(a, "subtitle"), S(a, "desc")))
                 .Select(a => Pick(a, "id", "brand", "category", "album", "title", "subtitle", "image", "desc", "star"))),
-            "album" => st.Get("albums", q("id")) is { } al ? Lists((al["items"] as JsonArray).Select(n => st.Get("products", n.ToString())).Where(p => p != null).Select(Item)) : Err(1, "no such album"),
+            "album" => st.Get("albums", q("id")) is { } al ? Lists((al["items"] as JsonArray).Select(n => st.Get("products", n.ToString())).Where(p => p != null && Sold(p) && Sold(st.Get("brands", S(p, "brand")))).Select(Item)) : Err(1, "no such album"),
             "spacelist" or "stylelist" => Lists(st.List(name == "spacelist" ? "spaces" : "styles").Where(x => Has(q("key"), S(x, "name"), S(x, "cn_name"), S(x, "en_name")))
                 .Select(x => Pick(x, "id", "pic", "name", "cn_name", "en_name"))),
             "vendorlist" => Lists(st.List("vendors").Where(v => (!Eq(q("category"), "products") || st.List("products").Any(p => S(st.Get("brands", S(p, "brand")), "vendor") == S(v, "id")))
@@ -95,6 +95,8 @@ public sealed class Api
     static bool All(string v) => v == "" || Eq(v, "all") || Eq(v, "products");
     static bool Has(string key, params string[] f) => key.Trim() == "" || f.Any(x => x.Contains(key.Trim(), StringComparison.OrdinalIgnoreCase));
     static string Or(string s, string d) => s == "" ? d : s;
+    // Sold in the market the app sends as site (its Region choice): "default" is every market, as is an item with no markets.
+    bool Sold(JsonObject x) => q("site") is "" or "default" || x?["markets"] is not JsonArray m || m.Any(n => Eq(n.ToString(), q("site")));
 
     JsonObject Cat(string code) => st.List("categories").FirstOrDefault(c => Eq(S(c, "cate"), code));
 
@@ -106,7 +108,7 @@ public sealed class Api
         {
             var br = st.Get("brands", S(p, "brand"));
             var c = Cat(S(p, "category"));
-            return (All(cat) || Eq(S(p, "category"), cat) || Eq(S(c, "name"), cat))
+            return Sold(p) && Sold(br) && (All(cat) || Eq(S(p, "category"), cat) || Eq(S(c, "name"), cat))
                 && (All(brand) || Eq(S(br, "name"), brand) || S(br, "id") == brand)
                 && (All(vendor) || S(br, "vendor") == vendor)
                 && (All(space) || Eq(S(p, "space"), space)) && (All(style) || Eq(S(p, "style"), style))

@@ -31,7 +31,8 @@ namespace Loader
         /// <summary>
         /// Per-target counter keyed by target id: -1 while DownloadTarget runs, 0 when downloaded
         /// but not in the scene, 1 after LoadTarget places it, raised by each clone and lowered by
-        /// each delete, which never takes it below 0.
+        /// each delete, which never takes it below 0; deleting the original (and so its clones)
+        /// zeroes it.
         /// </summary>
         protected Dictionary<string, int> mLoadedItems = new Dictionary<string, int>();
         public DownloadUser()
@@ -280,8 +281,9 @@ namespace Loader
             if (mLoadedItems.ContainsKey(imageId))
             {
                 // Decrement first, then clamp, so a count of 0 stays 0 instead of becoming -1, the
-                // value DownloadTarget uses for a download in progress.
-                if (--mLoadedItems[imageId] <= 0)
+                // value DownloadTarget uses for a download in progress. The original's clear below
+                // takes its clones with it, so deleting it zeroes the count.
+                if (--mLoadedItems[imageId] <= 0 || !ret)
                 {
                     mLoadedItems[imageId] = 0;
                 }

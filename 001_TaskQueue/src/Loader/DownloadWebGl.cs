@@ -146,7 +146,8 @@ namespace Loader
         /// Runs the task chain for targetId and places the result. The camera fields m3d_position,
         /// m3d_rotation and m3d_scale are comma-separated x,y,z strings, e.g. "0,1.5,-4" gives
         /// position (0, 1.5, -4). Rotation is applied as Euler angles in degrees, and m3d_field
-        /// sets the vertical field of view. Progress is ignored and errors are only logged.
+        /// sets the vertical field of view. Progress is ignored; an error is logged and ends the
+        /// task, so a later id loads.
         /// </summary>
         public void LoadTarget(string targetId)
         {
@@ -199,6 +200,7 @@ namespace Loader
                 (id, errCode, msg) =>
                 {
                     MixDebug.LogError("LoadTarget Error:" + msg + ";ErrID:" + id);
+                    mCurTask = null;
                 }
                 );
         }
