@@ -139,7 +139,7 @@ public class DiyTests
     [Fact] // J32: deleting the original while a copy is placed removes both; adding the item again places it again
     public void OriginalIsPlacedAgainAfterDeletingItWithACopy()
     {
-        string o = Run(PlaceSofa, new[] { Center, Btn + "Copy", "drag 540 960 1000 960", Btn + "Delete", "tap Panel/Confirm/YesButton",
+        string o = Run(PlaceSofa, new[] { Center, Btn + "Copy", "drag 540 960 1000 960", "touch 1000 960", Btn + "Delete", "tap Panel/Confirm/YesButton",
             "tap Portrait/UIPanel/MainPanel/Tools/Market", Sofas, AddFirst });
         Assert.Contains(Root + Sofa + "_0/Sofa_Grey/Seat: (gone)", o);
         Assert.Contains(Root + Sofa + "/Sofa_Grey/Seat: material fabric_grey", o.Substring(o.LastIndexOf("> " + AddFirst)));

@@ -36,6 +36,7 @@ public class DiscoverPage : BasePage
         var title = transform.Find("NavigationBar/Title").GetComponent<Text>();
         title.text = MultiLang.text("tab/discover");
 
+        mSiteTag = CoreConfig.GetOne().V.Site;   // loaded for this site: the first OnEnable does not load it again
         Refresh();
     }
 
