@@ -55,6 +55,7 @@ public sealed class AppSession : IDisposable
         ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
         foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "App.dll"), "--home-url", server.Url, "--model-url", server.Url + "/model", "--data-dir", dataDir }.Concat(args))
             info.ArgumentList.Add(arg);
+        if (AppRun.Locale != null) info.Environment["LC_ALL"] = AppRun.Locale;
         process = Process.Start(info);
         process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
         process.ErrorDataReceived += (_, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
@@ -114,4 +115,8 @@ public static class AppRun
     // Per test: classes run in parallel.
     static readonly AsyncLocal<string> s_Errors = new AsyncLocal<string>();
     public static string LastErrors { get => s_Errors.Value ?? ""; set => s_Errors.Value = value; }
+
+    // The phone's locale for the apps this test starts (e.g. "de_DE.UTF-8", a comma decimal separator).
+    static readonly AsyncLocal<string> s_Locale = new AsyncLocal<string>();
+    public static string Locale { get => s_Locale.Value; set => s_Locale.Value = value; }
 }
