@@ -173,3 +173,21 @@ public class DiyTests
         Assert.Contains("SubsCell(Clone)/Left: button \"Sofas\"", o.Substring(second));
     }
 }
+
+// The DIY loader in this process.
+[Collection("in-process")]
+public class DiyLoaderTests
+{
+    [Fact] // J32 reset: the cache is cleared by the flag given, here all but the selected model
+    public void ClearCacheFollowsTheFlagGiven()
+    {
+        string kept = Guid.NewGuid().ToString("N"), other = Guid.NewGuid().ToString("N");
+        Loader.DownloadUser loader = new UnityEngine.GameObject("diy").AddComponent<Loader.DownloadUser>();
+        foreach (string id in new[] { kept, other })
+            Loader.DownloadBase.mTaskTable.getCacheOrNew(id).rootContainer = new UnityEngine.GameObject(id);
+        loader.setTarget(loader.getTarget(kept));
+        loader.ClearCache(0xf0);
+        Assert.NotNull(loader.getTarget(kept));
+        Assert.Null(loader.getTarget(other));
+    }
+}

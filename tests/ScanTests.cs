@@ -1,5 +1,6 @@
 // AR scan jobs (J30, J31, J34, J35) through the player on the Vuforia stand-in: the datasets from /glcmd,
 // scanning an image target, the scanner's tools, the scan settings; then the rules and error paths they rest on.
+using UnityEngine;
 using Xunit;
 
 public class ScanTests
@@ -111,5 +112,51 @@ public class ScanTests
         using var server2 = new TestServer();
         o = AppRun.Run(server2, Temp.Dir("scan"), Scan("target " + Sofa, "tap UIPanel/ToolPanel/More", "tap UIPanel/ToolPanel/More/Favorite"));
         Assert.Contains("== page AgentLoginPage(Clone)", After(o, "tap UIPanel/ToolPanel/More/Favorite"));
+    }
+
+    [Fact] // Rules: a model the host lacks fails to load; losing the target then asks to aim again
+    public void FailedModelThenLostTargetAimsAgain()
+    {
+        using var server = new TestServer();
+        Directory.Delete(Path.Combine(server.DataDir, "models", "mixgo", "private", Cabinet), true);
+        string o = AppRun.Run(server, Temp.Dir("scan"), Scan("target " + Cabinet, "lose " + Cabinet));
+        Assert.Contains("UIPanel/AimPanel/Text: \"Aim the camera at a picture in the catalogue\"", After(o, "lose " + Cabinet));
+    }
+
+    [Fact] // Rules: under a comma-decimal locale a lost model still goes where the camera settings put it
+    public void LostModelUnderACommaLocale()
+    {
+        using var server = new TestServer();
+        AppRun.Locale = "de_DE.UTF-8";
+        string o = AppRun.Run(server, Temp.Dir("scan"), Scan("target " + Sofa, "lose " + Sofa));
+        Assert.Contains("ScanObj(Clone)/TargetParent: at (0, 0.75, -0.7)", After(o, "lose " + Sofa));
+    }
+}
+
+// The scanner's loader in this process, its model download stood in for.
+[Collection("in-process")]
+public class ScanLoaderTests
+{
+    class Device : Loader.DownloadDevice
+    {
+        public Action<string, int> Loaded;
+        public void Found(GameObject target, Camera camera) { ARCamera = camera; mIsLost = false; LoadTarget(target, target.name); }
+        public override void RunTasks(string id, Action<string, int> onSuccess, Action<string, long, long> onUpdate, Action<string, int, string> onFail) => Loaded = onSuccess;
+    }
+
+    [Fact] // J31: a target lost while its model loads: once loaded, the model goes in front of the camera as after any loss
+    public void TargetLostWhileLoading()
+    {
+        string id = Guid.NewGuid().ToString("N");
+        new GameObject("gestures").AddComponent<ZentaTo.Mutual.RalraToStateMachine>();
+        Device device = new GameObject("device").AddComponent<Device>();
+        device.mTargetContainer = new GameObject("TargetParent");
+        GameObject target = new GameObject(id), model = new GameObject(id);
+        Loader.DownloadBase.mTaskTable.getCacheOrNew(id).rootContainer = model;
+        UnityEngine.Host.Engine.Frame();
+        device.Found(target, new GameObject("camera").AddComponent<Camera>());
+        device.OnTargetLost(target, id);
+        device.Loaded(id, 1);
+        Assert.Same(device.mTargetContainer.transform, model.transform.parent);
     }
 }

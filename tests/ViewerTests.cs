@@ -50,6 +50,14 @@ public class ViewerTests
         Assert.DoesNotContain("More/Rec", o);
     }
 
+    [Fact] // J28 under a comma-decimal locale: the camera takes the model's settings as written, so a two-finger drag moves the model as far
+    public void CameraSettingsUnderACommaLocale()
+    {
+        AppRun.Locale = "de_DE.UTF-8";
+        string o = Run(OpenSofa, Guide, new[] { "drag2 540 1400 700 1400" });
+        Assert.Contains(Sofa.TrimEnd('/') + ": at (0.28, 0, 0)", o);
+    }
+
     [Fact] // J29: the part toggles and material cells change a part's material and switch the variant
     public void MaterialsAndVariants()
     {

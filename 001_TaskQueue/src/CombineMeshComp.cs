@@ -52,9 +52,9 @@ public class CombineMeshComp : MonoBehaviour
 
             if (render == null ||
                 meshFilters[i].GetComponent<CombineMeshComp>() != null || 
-                render.material.shader.name.Equals("Custom/SimpleAlpha") 
-                || render.material.name.ToLower().StartsWith("shadow")
-                || render.material.name.StartsWith("MW_shadowmap")
+                render.sharedMaterial.shader.name.Equals("Custom/SimpleAlpha") 
+                || render.sharedMaterial.name.ToLower().StartsWith("shadow")
+                || render.sharedMaterial.name.StartsWith("MW_shadowmap")
                 || render.name.Equals("VLand")  || filter.sharedMesh==null || meshFilters[i].gameObject.GetComponent<MeshCollider>())
             {
                 continue;

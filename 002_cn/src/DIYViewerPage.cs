@@ -531,7 +531,7 @@ public class DIYViewerPage : BasePage
             GameObject target = m_loader.getTarget(m_RestoreItemId);
             m_loader.setTarget(target);
             SetClearExcept();
-            m_loader.ClearCache(255);
+            m_loader.ClearCache(m_loader.getClearFlag());
             if (mLoadedItems.ContainsKey(m_RestoreItemId))
             {
                 ItemInfo info = mLoadedItems[m_RestoreItemId];

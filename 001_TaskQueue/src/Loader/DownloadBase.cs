@@ -327,48 +327,48 @@ namespace Loader
         {
             string targetId = getSelectTargetId().Key;
 
-            if ( string.IsNullOrEmpty ( targetId ) || ( mClearFlag == (int)ClearFlag.CLEAR_ALL ) )
+            if ( string.IsNullOrEmpty ( targetId ) || ( flag == (int)ClearFlag.CLEAR_ALL ) )
             {
                 mTaskTable.clearGlobalConfig ();
                 mTaskTable.clearAllCacheSafe ();
             }
-            else if ( mClearFlag >= 0 )
+            else if ( flag >= 0 )
             {
                 MixDebug.Log ( "target:" + targetId );
-                if ( 0 == mClearFlag )
+                if ( 0 == flag )
                 {
                     mTaskTable.clearGlobalConfig ();
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_TARGET_PRS ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_TARGET_PRS ) != 0 )
                 {
                     mTaskTable.clearTargetPRS ( targetId, true );
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_TARGET_CONFIG ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_TARGET_CONFIG ) != 0 )
                 {
                     mTaskTable.clearTargetConfig ( targetId, true );
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_TARGET_OBJECT ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_TARGET_OBJECT ) != 0 )
                 {
                     mTaskTable.clearTargetObject ( targetId, true );
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_TARGET_INDEX ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_TARGET_INDEX ) != 0 )
                 {
                     mTaskTable.clearTargetIndex ( targetId, true );
                 }
 
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_EXCEPT_PRS ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_EXCEPT_PRS ) != 0 )
                 {
                     mTaskTable.clearExceptPRS ( targetId );
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_EXCEPT_CONFIG ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_EXCEPT_CONFIG ) != 0 )
                 {
                     mTaskTable.clearExceptConfig ( targetId );
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_EXCEPT_OBJECT ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_EXCEPT_OBJECT ) != 0 )
                 {
                     mTaskTable.clearExceptObject ( targetId );
                 }
-                if ( ( mClearFlag & (int)ClearFlag.CLEAR_EXCEPT_INDEX ) != 0 )
+                if ( ( flag & (int)ClearFlag.CLEAR_EXCEPT_INDEX ) != 0 )
                 {
                     mTaskTable.clearExceptIndex ( targetId );
                 }
@@ -661,9 +661,9 @@ namespace Loader
             foreach ( Renderer render in obj.GetComponentsInChildren<Renderer>() )
             {
                 //Particle effects & vLand not used;
-                if ( !render.material.shader.name.Equals ( "Custom/SimpleAlpha" ) &&
-                   !render.material.name.ToLower ().StartsWith ( "shadow" ) &&
-                   !render.material.name.StartsWith ( "MW_shadowmap" ) &&
+                if ( !render.sharedMaterial.shader.name.Equals ( "Custom/SimpleAlpha" ) &&
+                   !render.sharedMaterial.name.ToLower ().StartsWith ( "shadow" ) &&
+                   !render.sharedMaterial.name.StartsWith ( "MW_shadowmap" ) &&
                    !render.name.Equals ( "VLand" ) )
                 {
                     bounds.Encapsulate ( render.bounds );

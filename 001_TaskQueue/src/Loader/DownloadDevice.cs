@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Policy;
 using UnityEngine;
 
@@ -34,11 +35,13 @@ namespace Loader
         {
             base.Init(page, camera);
             if (page != null)
-                page.TriggerEvent(EventTag.EVENT_ACTIVEDB);
-            page.On((LoaderBase loader) =>
             {
-                mGlobal = loader as DownloadGlobal;
-            });;
+                page.TriggerEvent(EventTag.EVENT_ACTIVEDB);
+                page.On((LoaderBase loader) =>
+                {
+                    mGlobal = loader as DownloadGlobal;
+                });
+            }
             if (Application.platform == RuntimePlatform.WebGLPlayer)
             {
                 mConfigTask = new TaskQueue.PureConfigTask();
@@ -225,7 +228,7 @@ namespace Loader
                 var target = mTargetContainer.transform;
                 var tempOriTransform = target.transform.parent;
                 target.transform.parent = ARCamera.transform;
-                target.transform.localPosition = new Vector3(0f, 0f, float.Parse(configData.camera.ar_posz));
+                target.transform.localPosition = new Vector3(0f, 0f, float.Parse(configData.camera.ar_posz, CultureInfo.InvariantCulture));
                 target.transform.localScale = new Vector3(1f, 1f, 1f);
                 target.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
 
@@ -260,9 +263,9 @@ namespace Loader
                     && positions.Length >= 3 && rotations.Length >= 3 && scales.Length >= 3)
                 {
                     MixDebug.Log("Init Device Mode!");
-                    curSwitchModel.transform.localPosition = new Vector3(float.Parse(positions[0]), float.Parse(positions[1]), float.Parse(positions[2]));
-                    curSwitchModel.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(rotations[0]), float.Parse(rotations[1]), float.Parse(rotations[2])));
-                    curSwitchModel.transform.localScale = new Vector3(float.Parse(scales[0]), float.Parse(scales[1]), float.Parse(scales[2]));
+                    curSwitchModel.transform.localPosition = new Vector3(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture));
+                    curSwitchModel.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(rotations[0], CultureInfo.InvariantCulture), float.Parse(rotations[1], CultureInfo.InvariantCulture), float.Parse(rotations[2], CultureInfo.InvariantCulture)));
+                    curSwitchModel.transform.localScale = new Vector3(float.Parse(scales[0], CultureInfo.InvariantCulture), float.Parse(scales[1], CultureInfo.InvariantCulture), float.Parse(scales[2], CultureInfo.InvariantCulture));
                 }
                 else
                 {
@@ -503,7 +506,10 @@ namespace Loader
                         ResetGesture();
 
                         if (mIsLost)
+                        {
+                            mIsLost = mIsLoading = false;
                             OnTargetLost(parentObj, targetName);
+                        }
 
                         mIsLoading = false;
 
@@ -581,6 +587,12 @@ namespace Loader
                 }
             }, (id, errCode, msg) =>
             {
+                mIsLoading = false;
+                if (mIsLost)
+                {
+                    mIsLost = false;
+                    OnTargetLost(parentObj, targetName);
+                }
             });
         }
 

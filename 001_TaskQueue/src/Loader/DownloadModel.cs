@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using LitJson;
 using DG.Tweening;
@@ -134,10 +135,10 @@ namespace Loader
                 string[] pos = configData.camera.m3d_position.Split(',');
                 string[] rot = configData.camera.m3d_rotation.Split(',');
                 string[] scl = configData.camera.m3d_scale.Split(',');
-                camera.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), float.Parse(pos[2]));
-                camera.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(rot[0]), float.Parse(rot[1]), float.Parse(rot[2])));
-                camera.transform.localScale = new Vector3(float.Parse(scl[0]), float.Parse(scl[1]), float.Parse(scl[2]));
-                camera.fieldOfView = float.Parse(configData.camera.m3d_field);
+                camera.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), float.Parse(pos[2], CultureInfo.InvariantCulture));
+                camera.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(rot[0], CultureInfo.InvariantCulture), float.Parse(rot[1], CultureInfo.InvariantCulture), float.Parse(rot[2], CultureInfo.InvariantCulture)));
+                camera.transform.localScale = new Vector3(float.Parse(scl[0], CultureInfo.InvariantCulture), float.Parse(scl[1], CultureInfo.InvariantCulture), float.Parse(scl[2], CultureInfo.InvariantCulture));
+                camera.fieldOfView = float.Parse(configData.camera.m3d_field, CultureInfo.InvariantCulture);
             }
 
             mPickObject.transform.localPosition = new Vector3(0, 0, 0);

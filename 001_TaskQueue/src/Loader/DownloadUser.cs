@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using System;
+using System.Globalization;
 using File = System.IO.File;
 using ZentaTo.Mutual;
 
@@ -108,7 +109,7 @@ namespace Loader
         }
 
         /// <summary>
-        /// After the base clears its cache, counts are cleared according to mClearFlag and the
+        /// After the base clears its cache, counts are cleared according to flag and the
         /// selected target id.
         /// </summary>
         public override void ClearCache(int flag = 0xff)
@@ -117,18 +118,18 @@ namespace Loader
             string key = getSelectTargetId().Key;
             // With no selected target, or a flag of 0xff, every count is zeroed; a negative flag
             // leaves all counts alone.
-            if (string.IsNullOrEmpty(key) || mClearFlag == 0xff)
+            if (string.IsNullOrEmpty(key) || flag == 0xff)
             {
                 resetLoadedItemList();
                 return;
             }
-            if (mClearFlag < 0)
+            if (flag < 0)
             {
                 return;
             }
             MixDebug.Log("target:" + key);
             // Bit 1 zeroes only the selected target's count.
-            if ((mClearFlag & 1) != 0)
+            if ((flag & 1) != 0)
             {
                 if (mLoadedItems.ContainsKey(key))
                 {
@@ -138,7 +139,7 @@ namespace Loader
             // Bit 16 zeroes every other target but keeps the selected one's count; e.g. {a:2, b:3}
             // with a selected becomes {a:2, b:0}, and with bits 1 and 16 both set it becomes {a:0,
             // b:0}, because bit 1 already zeroed a.
-            if ((mClearFlag & 16) != 0)
+            if ((flag & 16) != 0)
             {
                 int cachedCount = 0;
                 if (mLoadedItems.ContainsKey(key))
@@ -326,7 +327,7 @@ namespace Loader
             var item = getConfigData(id);
             if (item != null && item.camera != null)
             {
-                return float.Parse(item.camera.ar_posz);
+                return float.Parse(item.camera.ar_posz, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -399,7 +400,7 @@ namespace Loader
             var item = getConfigData(getSelectTargetId().Key);
             if (item.camera != null)
             {
-                var dist = float.Parse(item.camera.ar_posz);
+                var dist = float.Parse(item.camera.ar_posz, CultureInfo.InvariantCulture);
                 mPickObject.transform.localPosition = new Vector3(0, 0, dist);
                 mPickObject.transform.localScale = new Vector3(1, 1, 1);
                 // World rotation is reset here, not local, so the result matches the container's
