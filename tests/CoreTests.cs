@@ -55,4 +55,15 @@ public class CoreTests
         Assert.Equal(new[] { "TabMainPage" }, url.parts);
         Assert.Equal(new[] { new KeyValuePair<string, string>("category", "sofa"), new KeyValuePair<string, string>("title", "Sofas") }, url.param);
     }
+
+    [Fact] // page tags: an int cast finds the member of that value, also one made with its own value, which hashes; null compares
+    public void PageTagsAreFoundByValueAndCompareWithNull()
+    {
+        HeritableEnum.HEnum made = (HeritableEnum.HEnum)1005, named = (HeritableEnum.HEnum)"NoSuchPage";
+        Assert.Same(made, (HeritableEnum.HEnum)1005);
+        Assert.Same(named, (HeritableEnum.HEnum)(int)named);
+        Assert.Same(MixPageTag.SettingsPage, (HeritableEnum.HEnum)(int)MixPageTag.SettingsPage);
+        Assert.Equal(2, new Dictionary<HeritableEnum.HEnum, int> { [made] = 1, [named] = 2 }[named]);
+        Assert.True(made != null && !(made == null) && !made.Equals((HeritableEnum.HEnum)null));
+    }
 }

@@ -99,6 +99,15 @@ public class DiyTests
         Assert.Contains("MainObjRoot/ModelObj(Clone)/TargetParent/" + Sofa + "/Sofa_Grey/Seat: material fabric_grey", shown);
     }
 
+    [Fact] // J32 copy: a copy keeps its scenes' resources; an underscored id with no such copy is one entry, found again
+    public void CopyKeepsResourcesAndAnUnknownCopyIdIsFoundAgain()
+    {
+        var table = new MemCache.TaskTable();
+        table.getSceneOrNew(Sofa, "Sofa_Grey").frontLists.Add(new ResouseDesc { Url = "sofa" });
+        Assert.Equal("sofa", table.cloneCache(Sofa).getScenes()[0].frontLists[0].Url);
+        Assert.Same(table.getCacheOrNew(Sofa + "_5"), table.getCacheOrNew(Sofa + "_5"));
+    }
+
     [Fact] // J36 + J32: the guide advances (mask, then move) and its step is kept after a restart; back returns to the previous tab
     public void GuideStepIsKeptAndBackReturnsToThePreviousTab()
     {

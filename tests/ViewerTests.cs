@@ -154,7 +154,10 @@ public class ViewerTests
     const string Config = "{\"global\":{\"meta\":[],\"version\":1},\"content\":{\"type\":9,\"version\":1},\"env\":{\"reslist\":\"\",\"skybox\":\"\",\"version\":1}," +
         "\"xml\":{\"scenename\":\"\",\"objectname\":\"\",\"position\":\"0,0,0\",\"rotation\":\"0,0,0\",\"scale\":\"1,1,1\",\"version\":1}," +
         "\"camera\":{\"ar_posz\":\"1\",\"m3d_field\":\"60\",\"m3d_position\":\"0,1,-4\",\"m3d_rotation\":\"0,0,0\",\"m3d_scale\":\"1,1,1\",\"version\":1}," +
-        "\"platform\":{\"type\":0,\"count\":0,\"scenes\":[],\"version\":1},\"resourse\":{\"subtype\":12,\"version\":1," +
+        "\"platform\":{\"type\":0,\"count\":1,\"version\":1,\"scenes\":[{\"parentSceneName\":\"sofa\",\"sceneName\":\"Sofa_Grey\",\"backLists\":[],\"frontLists\":[{\"version\":1," +
+        "\"isShow\":1,\"isDownload\":0,\"Type\":0,\"Size\":9,\"MODELID\":1,\"Group\":3,\"Reserve1\":\"\",\"Reserve2\":\"\",\"Reserve3\":\"\",\"Reserve4\":\"\",\"Url\":\"sofa\"}]}]}," +
+        "\"resourse\":{\"subtype\":76,\"version\":1,\"materials\":{\"mattype\":601,\"version\":1,\"parts\":[{\"type\":601,\"name\":\"\",\"title\":\"Seat\",\"mats\":[{\"name\":\"\",\"img\":\"\",\"mat\":\"\"}," +
+        "{\"name\":\"b\",\"img\":\"b.png\",\"mat\":\"b\"}]},{\"type\":601,\"name\":\"part_2\",\"title\":\"Cushions\",\"mats\":[{\"name\":\"c\",\"img\":\"c.png\",\"mat\":\"c\"}]}]}," +
         "\"images\":{\"imagetype\":1,\"names\":[\"a\"],\"urls\":[\"http://h/a.png\"],\"version\":1},\"websites\":{\"webtype\":1,\"title\":\"Details\",\"url\":\"http://h/d\",\"version\":1}}}";
 
     [Fact] // the /cmd config: each resource section goes to its own field; a website no longer throws
@@ -165,6 +168,14 @@ public class ViewerTests
         Assert.Equal("Details", c.resourse.webistes.title);
         Assert.Equal(new List<string> { "http://h/a.png" }, c.resourse.images.urls);
         Assert.Empty(c.resourse.videos.urls ?? new List<string>());
+    }
+
+    [Fact] // the platform and material lines the config writes keep each resource's group and every empty slot, so they split back by position
+    public void ConfigLinesKeepGroupsAndEmptySlots()
+    {
+        ConfigData c = new ConfigProbe().Parse(Config);
+        Assert.Contains("\n1,1,0,0,9,1,3,,,,,sofa\n", c.platform.toString());
+        Assert.Equal("1;601,601;,b,c;,b.png,c.png;,b,c;,part_2;2,1", c.resourse.materials.toString());
     }
 
     [Fact] // the loader packs url and title into one StringArrParam; the handler gets both, and single strings still collect

@@ -91,12 +91,12 @@ using LitJson;
         public string toString()
         {
 
-            string temp_name = "";
-            string temp_url = "";
+            string temp_name = null;
+            string temp_url = null;
             foreach (string item in names)
             {
-                // An empty accumulator counts as the start, so a leading empty name adds no comma.
-                if (string.IsNullOrEmpty(temp_name))
+                // Only an unset accumulator counts as the start, so a leading empty name keeps its slot.
+                if (temp_name == null)
                 {
                     temp_name = item;
                 }
@@ -107,7 +107,7 @@ using LitJson;
             }
             foreach (string item in urls)
             {
-                if (string.IsNullOrEmpty(temp_url))
+                if (temp_url == null)
                 {
                     temp_url = item;
                 }

@@ -160,17 +160,17 @@ using LitJson;
         public string toString()
         {
             string parttypes = "";
-            string imags = "";
-            string imgs = "";
-            string mats = "";
-            string names = "";
+            string imags = null;
+            string imgs = null;
+            string mats = null;
+            string names = null;
             string counts = "";
             if (parts != null && parts.Count > 0)
             {
                 foreach (PartData item in parts)
                 {
-                    // Joining checks whether the accumulator is still empty, so empty values at
-                    // the start add no comma: values "" and then "a" give "a".
+                    // Joining checks whether the accumulator is still unset, so an empty value keeps
+                    // its slot: values "" and then "a" give ",a".
                     if (string.IsNullOrEmpty(parttypes))
                     {
                         parttypes = item.type + "";
@@ -180,7 +180,7 @@ using LitJson;
                         parttypes = parttypes + "," + item.type;
                     }
 
-                    if (string.IsNullOrEmpty(names))
+                    if (names == null)
                     {
                         names = item.name;
                     }
@@ -200,7 +200,7 @@ using LitJson;
                     // counts depend on.
                     foreach (MaterialItem part in item.mats)
                     {
-                        if (string.IsNullOrEmpty(imags))
+                        if (imags == null)
                         {
                             imags = part.name;
                         }
@@ -208,7 +208,7 @@ using LitJson;
                         {
                             imags = imags + "," + part.name;
                         }
-                        if (string.IsNullOrEmpty(imgs))
+                        if (imgs == null)
                         {
                             imgs = part.img;
                         }
@@ -216,7 +216,7 @@ using LitJson;
                         {
                             imgs = imgs + "," + part.img;
                         }
-                        if (string.IsNullOrEmpty(mats))
+                        if (mats == null)
                         {
                             mats = part.mat;
                         }

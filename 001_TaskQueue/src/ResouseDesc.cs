@@ -58,6 +58,7 @@ using LitJson;
             Type = (int)data["Type"];
             Size = (int)data["Size"];
             MODELID = (int)data["MODELID"];
+            Group = (int)data["Group"];
             Reserve1 = (string)data["Reserve1"];
             Reserve2 = (string)data["Reserve2"];
             Reserve3 = (string)data["Reserve3"];

@@ -45,8 +45,8 @@ using UnityEngine;
             parentSceneName = other.parentSceneName;
             // The GameObject is never carried over, so a copy starts unbound.
             gameTarget = null;
-            frontLists = new List<ResouseDesc>();
-            backLists = new List<ResouseDesc>();
+            frontLists = other.frontLists.ConvertAll(res => new ResouseDesc(res));
+            backLists = other.backLists.ConvertAll(res => new ResouseDesc(res));
         }
 
         public SceneData(JsonData data)

@@ -63,7 +63,7 @@ public sealed class ModelHost
                 var f = bundle == null ? null : File($"{company}/{user}/{id}/unity_models/{platform}/{bundle}");
                 if (f == null) return "";
                 front.Add(new JsonObject { ["version"] = v, ["isShow"] = 1, ["isDownload"] = 0, ["Type"] = 0, ["Size"] = (int)new FileInfo(f).Length,
-                    ["MODELID"] = groups.IndexOf(group) + 1, ["Reserve1"] = id, ["Reserve2"] = group, ["Reserve3"] = name, ["Reserve4"] = "", ["Url"] = bundle });
+                    ["MODELID"] = groups.IndexOf(group) + 1, ["Group"] = 0, ["Reserve1"] = id, ["Reserve2"] = group, ["Reserve3"] = name, ["Reserve4"] = "", ["Url"] = bundle });
             }
             sceneJson.Add(new JsonObject { ["parentSceneName"] = group, ["sceneName"] = name, ["frontLists"] = front, ["backLists"] = new JsonArray() });
         }

@@ -39,8 +39,14 @@ namespace HeritableEnum
         protected HEnum(string name, int value, string type)
             : this(name, type)
         {
+            if (hashTable[this.Value] == (object)this)
+                hashTable.Remove(this.Value);
             this.Value = value;
             counter = value;
+            if (!hashTable.ContainsKey(Value))
+            {
+                hashTable.Add(Value, this);
+            }
         }
 
         public override string ToString()
@@ -58,7 +64,7 @@ namespace HeritableEnum
         public static explicit operator HEnum(int i)
         {
             if (hashTable.ContainsKey(i))
-                return members[i];
+                return (HEnum)hashTable[i];
             return new HEnum(i.ToString(), i, "");
         }
 
@@ -74,7 +80,7 @@ namespace HeritableEnum
                 if (member.Name.ToLower().Equals(i.ToLower()))
                     return member;
             }
-            return new HEnum(i, ++counter, "");
+            return new HEnum(i, counter + 1, "");
         }
 
         public static explicit operator string(HEnum e)
@@ -97,7 +103,7 @@ namespace HeritableEnum
 
         public bool Equals(HEnum other)
         {
-            return this.Value.Equals(other.Value);
+            return !ReferenceEquals(other, null) && this.Value.Equals(other.Value);
         }
 
         public override bool Equals(object obj)
@@ -116,6 +122,8 @@ namespace HeritableEnum
 
         public static bool operator !=(HEnum e1, HEnum e2)
         {
+            if (ReferenceEquals(e1, null) || ReferenceEquals(e2, null))
+                return !ReferenceEquals(e1, e2);
             return !e1.Value.Equals(e2.Value);
         }
 
@@ -131,6 +139,8 @@ namespace HeritableEnum
 
         public static bool operator ==(HEnum e1, HEnum e2)
         {
+            if (ReferenceEquals(e1, null) || ReferenceEquals(e2, null))
+                return ReferenceEquals(e1, e2);
             return e1.Value.Equals(e2.Value);
         }
 

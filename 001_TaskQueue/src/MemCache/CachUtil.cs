@@ -406,8 +406,8 @@ namespace MemCache
         {
             // An id containing "_" is read as sourceId_index, so "a_2" looks up copy 2 of "a".
             // Only the first two parts are used, and int.Parse throws if the part after the first
-            // underscore is not a number. When no such copy exists, the code falls through and
-            // creates a main entry under the full id, such as "a_5".
+            // underscore is not a number. When no such copy exists, the code falls through to the
+            // main entry under the full id, such as "a_5", and creates it when missing.
             if(!string.IsNullOrEmpty(id) && id.Contains("_"))
             {
                 //是clone对象的复合ID
@@ -422,7 +422,7 @@ namespace MemCache
                     }
                 }
             }
-            else if (targetCaches.ContainsKey(id))
+            if (targetCaches.ContainsKey(id))
             {
                 return targetCaches[id];
             }
