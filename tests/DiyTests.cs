@@ -172,4 +172,50 @@ public class DiyTests
         int second = o.LastIndexOf("> " + Market);
         Assert.Contains("SubsCell(Clone)/Left: button \"Sofas\"", o.Substring(second));
     }
+
+    [Fact] // a download marker left empty (written with no version) counts as out of date: the model downloads again
+    public void EmptyDownloadMarkerDownloadsAgain()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("diy"), model = Path.Combine(data, "gxg", "singar", Sofa);
+        Directory.CreateDirectory(model);
+        File.WriteAllText(Path.Combine(model, "sofa.bundle.cache"), "");
+        string o = AppRun.Run(server, data, Diy, Found, OK, AddModel, Sofas, AddFirst);
+        Assert.Contains(Cat + "Left/Add/DownloadedIcon: image downloaded", o);
+    }
+
+    [Fact] // a bundle whose model asset is empty: placing it reports the failure to the page
+    public void EmptyModelAssetReportsTheFailure()
+    {
+        using var server = new TestServer();
+        string bundle = Path.Combine(server.DataDir, "models", "mixgo", "private", Sofa, "unity_models", "all", "sofa.bundle");
+        string text = File.ReadAllText(bundle);
+        File.WriteAllText(bundle, "=== sofa_grey\n" + text.Substring(text.IndexOf("=== sofa_blue")));
+        string o = AppRun.Run(server, Temp.Dir("diy"), PlaceSofa);
+        Assert.DoesNotContain(Root + Sofa, o);
+        Assert.Contains("Fail for:" + Sofa, AppRun.LastErrors);
+    }
+
+    [Fact] // a model whose scenes have nothing to download: the background task still ends and hands over
+    public void BackgroundTaskWithNothingToDownloadEnds()
+    {
+        var table = new MemCache.TaskTable();
+        table.getSceneOrNew("m", "Scene");
+        bool ended = false;
+        var task = new TaskQueue.PureBackgroundTask();
+        task.InitTask(new TaskQueue.TaskDesc("m") { taskSwitch_event = next => ended = true }, table);
+        task.StartTask();
+        Assert.True(ended);
+    }
+
+    [Fact] // past four downloads at once the others wait on a worker, not in the caller
+    public void FifthDownloadDoesNotHoldUpTheCaller()
+    {
+        var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0); // takes connections, never answers
+        silent.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/m.bundle", dir = Temp.Dir("diy");
+        bool started = Task.Run(() => { for (int i = 0; i < 5; i++) HttpHelper.HttpGetFileAsync(url, Path.Combine(dir, i + ".bundle"), 1); }).Wait(5000);
+        silent.Stop();
+        Assert.True(started);
+    }
 }

@@ -9,8 +9,8 @@ using System.Threading;
 public partial class HttpHelper
 {
     static HttpHelper mInstance;
-    static int numThreads;
     static int maxThreads = 4;
+    static SemaphoreSlim freeThreads = new SemaphoreSlim(maxThreads);
 
     public static void HttpGetFile(string url, string path, Action<int> error = null)
     {
@@ -57,10 +57,6 @@ public partial class HttpHelper
     {
         try
         {
-            while (numThreads >= maxThreads)
-                Thread.Sleep(1);
-
-            Interlocked.Increment(ref numThreads);
             TaskLoom.MyAction<string, string, int> myAc = new TaskLoom.MyAction<string, string, int>((string u, string p, int v) =>
             {
                 HttpGetFileSync(u, p, v, (int code, long len, long down)=>
@@ -87,6 +83,8 @@ public partial class HttpHelper
 
             TaskLoom.RunAsync(a =>
             {
+                // At most maxThreads downloads run at once; the others wait here, not in the caller.
+                freeThreads.Wait();
                 try
                 {
                     TaskLoom.MyAction<string, string, int> ac = (TaskLoom.MyAction<string, string, int>)a;
@@ -94,11 +92,14 @@ public partial class HttpHelper
                 }
                 catch
                 {
-                    if (onError != null) onError(version, -1);
+                    TaskLoom.QueueOnMainThread(() =>
+                    {
+                        if (onError != null) onError(version, -1);
+                    });
                 }
                 finally
                 {
-                    Interlocked.Decrement(ref numThreads);
+                    freeThreads.Release();
                 }
             }, myAc);
         }

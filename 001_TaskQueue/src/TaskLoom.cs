@@ -62,10 +62,14 @@ public class TaskLoom : MonoBehaviour
     {
         if (time != 0)
         {
-            lock (Current._delayed)
+            // Time.time may be read on the main thread only, so the due time is set from there.
+            QueueOnMainThread(() =>
             {
-                Current._delayed.Add(new DelayedQueueItem { time = Time.time + time, action = action });
-            }
+                lock (Current._delayed)
+                {
+                    Current._delayed.Add(new DelayedQueueItem { time = Time.time + time, action = action });
+                }
+            });
         }
         else
         {
@@ -235,8 +239,9 @@ public class TaskLoom : MonoBehaviour
         {
             ((MyAction)action).action();
         }
-        catch
+        catch (Exception e)
         {
+            MixDebug.LogError("RunAsync: " + e);
         }
         finally
         {
@@ -251,8 +256,9 @@ public class TaskLoom : MonoBehaviour
             MyAction<T> ac = (MyAction<T>)action;
             ac.action(ac.p);
         }
-        catch
+        catch (Exception e)
         {
+            MixDebug.LogError("RunAsync: " + e);
         }
         finally
         {
@@ -267,8 +273,9 @@ public class TaskLoom : MonoBehaviour
             MyAction<T1, T2> ac = (MyAction<T1, T2>)action;
             ac.action(ac.p1, ac.p2);
         }
-        catch
+        catch (Exception e)
         {
+            MixDebug.LogError("RunAsync: " + e);
         }
         finally
         {
@@ -283,8 +290,9 @@ public class TaskLoom : MonoBehaviour
             MyAction<T1, T2, T3> ac = (MyAction<T1, T2, T3>)action;
             ac.action(ac.p1, ac.p2, ac.p3);
         }
-        catch
+        catch (Exception e)
         {
+            MixDebug.LogError("RunAsync: " + e);
         }
         finally
         {
@@ -299,8 +307,9 @@ public class TaskLoom : MonoBehaviour
             MyAction<T1, T2, T3, T4> ac = (MyAction<T1, T2, T3, T4>)action;
             ac.action(ac.p1, ac.p2, ac.p3, ac.p4);
         }
-        catch
+        catch (Exception e)
         {
+            MixDebug.LogError("RunAsync: " + e);
         }
         finally
         {

@@ -37,7 +37,7 @@ namespace BestHTTP
             {
                 // A missing file throws here and lands in the catch, where the request becomes an
                 // error unless an abort or timeout was recorded first.
-                using (FileStream baseStream = new FileStream(CurrentRequest.CurrentUri.LocalPath, System.IO.FileMode.Open))
+                using (FileStream baseStream = new FileStream(CurrentRequest.CurrentUri.LocalPath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 using (StreamList stream = new StreamList(new MemoryStream(), baseStream))
                 {
                     stream.Write("HTTP/1.1 200 Ok\r\n");

@@ -227,11 +227,16 @@ namespace TaskQueue
             int currentIndex = 0;
             foreach (SceneData sd in cache.getScenes())
             {
-                totalCount += sd.frontLists.Count;
+                if (sd.frontLists != null) { totalCount += sd.frontLists.Count; }
             }
+            if (totalCount == 0) { this.OnTaskFinished(-1, 0, "Finished!"); }
             foreach (SceneData sd in cache.getScenes())
             {
                 List<ResouseDesc> frontList = sd.frontLists;
+                if (frontList == null)
+                {
+                    continue;
+                }
                 foreach (ResouseDesc rd in frontList)
                 {
                         rd.Reserve1 = mTaskDesc.img_id;
@@ -249,7 +254,9 @@ namespace TaskQueue
                         }
                         if (File.Exists(cachepath))
                         {
-                            if ((int.Parse(File.ReadAllText(cachepath))) >= rd.version)
+                            // A marker written without a version (empty) counts as out of date.
+                            int cachedVersion;
+                            if (int.TryParse(File.ReadAllText(cachepath), out cachedVersion) && cachedVersion >= rd.version)
                             {
                                 currentIndex++;
                                 if (mTaskDesc.downSuccess_event != null) { mTaskDesc.downSuccess_event(mTaskDesc.img_id, -1); }

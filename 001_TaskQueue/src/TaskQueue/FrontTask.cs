@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 
@@ -243,6 +244,9 @@ namespace TaskQueue
                                     }
                                     this.DestoryDirty(true);
                                     this.mAsyncRequest = null;
+                                    //加载失败
+                                    if (this.isPureTask) { this.OnTaskFinished(-1, -1, "Empty Model!"); }
+                                    else { this.OnTaskDelayFinished(-1, "Empty Model!"); }
                                     yield break;
                                 }
 
@@ -291,10 +295,11 @@ namespace TaskQueue
             {
                 MixDebug.Log("scene:" + sd.parentSceneName);
                 List<ResouseDesc> frontList = sd.frontLists;
-                if (frontList != null)
+                if (frontList == null)
                 {
-                    MixDebug.Log("task scene count:" + frontList.Count);
+                    continue;
                 }
+                MixDebug.Log("task scene count:" + frontList.Count);
                 foreach (ResouseDesc rd in frontList)
                 {
                     TaskContent<ResouseDesc> task = new TaskContent<ResouseDesc>();
@@ -352,9 +357,9 @@ namespace TaskQueue
                 if (pos != null && rot != null && scale != null && PagesManager.GetOne().isDeviceMode() && pos.Length >= 3 && rot.Length >= 3 && scale.Length >= 3)
                 {
                     MixDebug.Log("Init Device Mode!");
-                    target.transform.localPosition = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), float.Parse(pos[2]));
-                    target.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(rot[0]), float.Parse(rot[1]), float.Parse(rot[2])));
-                    target.transform.localScale = new Vector3(float.Parse(scale[0]), float.Parse(scale[1]), float.Parse(scale[2]));
+                    target.transform.localPosition = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), float.Parse(pos[2], CultureInfo.InvariantCulture));
+                    target.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(rot[0], CultureInfo.InvariantCulture), float.Parse(rot[1], CultureInfo.InvariantCulture), float.Parse(rot[2], CultureInfo.InvariantCulture)));
+                    target.transform.localScale = new Vector3(float.Parse(scale[0], CultureInfo.InvariantCulture), float.Parse(scale[1], CultureInfo.InvariantCulture), float.Parse(scale[2], CultureInfo.InvariantCulture));
                 }
                 else
                 {
@@ -465,6 +470,10 @@ namespace TaskQueue
             foreach (SceneData sd in cache.getScenes())
             {
                 List<ResouseDesc> frontList = sd.frontLists;
+                if (frontList == null)
+                {
+                    continue;
+                }
                 foreach (ResouseDesc rd in frontList)
                 {
                     rd.Reserve1 = mTaskDesc.img_id;
