@@ -1,4 +1,4 @@
-// The app's own core through the stand-ins, in this process: settings in user.cfg, app:// links.
+// The app's own core through the stand-ins, in this process: settings in user.cfg, app:// links, a tween's start.
 using UnityEngine.Host;
 using Xunit;
 
@@ -36,13 +36,33 @@ public class CoreTests
     public void A_UserCfgWithAnotherMagicIsReset()
     {
         string dir = Temp.Dir("core");
-        Load(dir).SetScanMode(2);
+        CoreConfig saved = Load(dir);
+        saved.SetScanMode(2);
+        saved.SetLang(MultiLang.LangType.CHINESE);
         Engine.PersistentDataPath = dir;
         CoreConfig other = new CoreConfig();
         other.InitConfig(new ConfigInfo { ConfigMagic = "another" });
         Assert.Equal(1, other.GetScanMode());
+        Assert.Equal("us-en/", CoreConfig.GetOne().V.Language);
         Assert.True(other.CheckFirstLaunch());
         Assert.False(other.CheckFirstLaunch());
+    }
+
+    [Fact] // BetweenPosition on the local position starts each play at its own end, where the anchors set the two positions apart
+    public void A_LocalPositionTweenStartsAtItsEnd()
+    {
+        UnityEngine.GameObject panel = new UnityEngine.GameObject("Panel", typeof(UnityEngine.RectTransform));
+        UnityEngine.RectTransform rect = (UnityEngine.RectTransform)panel.transform;
+        rect.anchorMin = rect.anchorMax = UnityEngine.Vector2.zero;
+        BetweenPosition tween = panel.AddComponent<BetweenPosition>();
+        tween.isMoveUI = false;
+        tween.From = new UnityEngine.Vector3(10, 20, 0);
+        tween.To = new UnityEngine.Vector3(30, 40, 0);
+        tween.PlayForward();
+        Assert.Equal(tween.From, rect.localPosition);
+        tween.PlayReverse();
+        Assert.Equal(tween.To, rect.localPosition);
+        UnityEngine.Object.Destroy(panel);
     }
 
     [Fact]

@@ -50,6 +50,14 @@ public class ViewerTests
         Assert.DoesNotContain("More/Rec", o);
     }
 
+    [Fact] // J28: a pinch whose second finger lands after the first scales the model and does not move it
+    public void PinchWithALateSecondFingerOnlyScales()
+    {
+        string o = Run(OpenSofa, Guide, new[] { "drag2 540 1400 700 1400", "pinch 540 1400 200 600 late" });
+        string at = System.Text.RegularExpressions.Regex.Match(o, "drag2[^>]*656c4a50929241bf91954deb12af5840: at (\\([^)]*\\))").Groups[1].Value;
+        Assert.Matches("late[^>]*656c4a50929241bf91954deb12af5840: at " + System.Text.RegularExpressions.Regex.Escape(at) + " rotation .* scale 1\\.[1-9]", o);
+    }
+
     [Fact] // J29: the part toggles and material cells change a part's material and switch the variant
     public void MaterialsAndVariants()
     {

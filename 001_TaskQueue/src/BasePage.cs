@@ -218,7 +218,7 @@ public abstract class BasePage : MonoBehaviour
             if (page == null || msg == null) return;
             page.AddMsg(msg);
             page.isDialog = true;
-            PagesManager.GetOne().PushPage(page);
+            PagesManager.GetOne().PushDialogPage(page);
         }
         else if (type == UICoreMsg.MsgType.NEWSCRIPT)
         {

@@ -44,16 +44,17 @@ public class BetweenPosition : BetweenBase {
     public override void PlayForward()
     {
         RectTransform _rectTransform = GetComponent<RectTransform>();
-        // Setting the start point first makes each play begin from the same place, whatever the
-        // object's current position.
-        _rectTransform.anchoredPosition3D = From;
+        // Setting the start point first, in the space the tween runs in, makes each play begin
+        // from the same place, whatever the object's current position.
         if (isMoveUI)
         {
+            _rectTransform.anchoredPosition3D = From;
             // The true argument snaps the tween to whole-number values.
             _rectTransform.DOAnchorPos3D(To, Duration, true).OnComplete(PlayCallback);
         }
         else
         {
+            _rectTransform.localPosition = From;
             _rectTransform.DOLocalMove(To, Duration, true).OnComplete(PlayCallback);
         }
     }
@@ -61,13 +62,14 @@ public class BetweenPosition : BetweenBase {
     public override void PlayReverse()
 	{
         RectTransform _rectTransform = GetComponent<RectTransform>();
-        _rectTransform.anchoredPosition3D = To;
         if (isMoveUI)
         {
+            _rectTransform.anchoredPosition3D = To;
             _rectTransform.DOAnchorPos3D(From, Duration).OnComplete(PlayCallback);
         }
         else
         {
+            _rectTransform.localPosition = To;
             _rectTransform.DOLocalMove(From, Duration).OnComplete(PlayCallback);
         }
     }

@@ -167,7 +167,7 @@ public class CoreConfig
             ResetConfig();
         }
 
-        MultiLang.setLanguage((MultiLang.LangType)section["Lang"].IntValue);
+        MultiLang.setLanguage((MultiLang.LangType)config["General"]["Lang"].IntValue);
         if (!MixDebug.isLangDebug)
         {
             UnityEngine.Debug.Log("Request Web Language Package!");
@@ -717,7 +717,7 @@ public class CoreConfig
         {
             return;
         }
-        string url = HomeUrl + "/app/api/funcdot?" + "type=" + type + "&lid=" + lid + "&path=" + path + "&time=" + time;
+        string url = HomeUrl + "/app/api/funcdot?" + "type=" + type + "&lid=" + lid + "&path=" + WWW.EscapeURL(path) + "&time=" + time;
         if (V.UserId != "")
         {
             url += "&uid=" + V.UserId;

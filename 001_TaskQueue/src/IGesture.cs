@@ -108,7 +108,7 @@ public abstract class IGesture : MonoBehaviour
     protected Vector3 getCastPostion(Vector3 normal, Vector2 pos)
     {
         Plane plane = new Plane(normal, mOperateObject.position);
-        Ray ray = Camera.current.ScreenPointToRay(pos);
+        Ray ray = MainCamera.ScreenPointToRay(pos);
         float distance = 0f;
         plane.Raycast(ray, out distance);
         return (ray.GetPoint(distance));

@@ -248,7 +248,11 @@ public class MouseGesture : IGesture{
 	}
 
 	private void Update3DPositionBegin() {
-
+		if (this.mOperateObject == null) {
+			return;
+		}
+		this.screenPoint = MainCamera.WorldToScreenPoint(mOperateObject.position);
+		offset = mOperateObject.position - MainCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
 	}
 
 	private void Update3DPosition() {
@@ -258,8 +262,6 @@ public class MouseGesture : IGesture{
 		}
 		onDrag = false;
 
-		this.screenPoint = MainCamera.WorldToScreenPoint(mOperateObject.position);
-		offset = mOperateObject.position - MainCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
 		Vector3 currentScreenPoint = new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenPoint.z);
 		Vector3 currentPosition = MainCamera.ScreenToWorldPoint(currentScreenPoint) + offset;
 		this.mOperateObject.position = currentPosition;
@@ -352,7 +354,7 @@ public class MouseGesture : IGesture{
 			if (this.mPickedObject != null) {
 				//选择对象，有可能是取消后的对象
 				foreach (Action<Transform,ClickType> func in this.OnSelectObject) {
-					func(mOperateObject,ClickType.OBJECT);
+					func(mPickedObject,ClickType.OBJECT);
 				}
 				//重新改变操作对象
 				this.mOperateObject = this.mPickedObject;

@@ -94,7 +94,7 @@ public class TouchGesture: IGesture
         mLastTouches.Clear();
         for (int i = 0; i < Input.touchCount; i++)
         {
-            mLastTouches.Add(i, Input.GetTouch(i));
+            mLastTouches.Add(Input.GetTouch(i).fingerId, Input.GetTouch(i));
         }
     }
 
@@ -195,7 +195,7 @@ public class TouchGesture: IGesture
             return;
         }
 
-        if (touch1.phase == TouchPhase.Began)
+        if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
         {
             pinchCnt = 0;
             moveCnt = 0;
@@ -246,7 +246,7 @@ public class TouchGesture: IGesture
             return;
         }
 
-        if (touch1.phase == TouchPhase.Began)
+        if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
         {
             pinchCnt = 0;
             moveCnt = 0;
@@ -299,7 +299,7 @@ public class TouchGesture: IGesture
             return;
         }
 
-        if (touch1.phase == TouchPhase.Began)
+        if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
         {
             pinchCnt = 0;
             moveCnt = 0;
@@ -346,7 +346,7 @@ public class TouchGesture: IGesture
             return;
         }
 
-        if (touch1.phase == TouchPhase.Began)
+        if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
         {
             pinchCnt = 0;
             moveCnt = 0;

@@ -86,14 +86,16 @@ namespace UnityEngine.Host
                     Gesture(new[] { new Vector2(Num(rest[0]), Num(rest[1])) }, new[] { new Vector2(Num(rest[2]), Num(rest[3])) }, rest.Length > 4 ? (int)Num(rest[4]) : 10);
                     break;
                 case "drag2":
-                    Need(rest, 4, "drag2 X1 Y1 X2 Y2 [FRAMES]");
+                    bool late = Late(ref rest);
+                    Need(rest, 4, "drag2 X1 Y1 X2 Y2 [FRAMES] [late]");
                     var a = new Vector2(Num(rest[0]), Num(rest[1])); var b = new Vector2(Num(rest[2]), Num(rest[3])); var apart = new Vector2(100, 0);
-                    Gesture(new[] { a - apart, a + apart }, new[] { b - apart, b + apart }, rest.Length > 4 ? (int)Num(rest[4]) : 10);
+                    Gesture(new[] { a - apart, a + apart }, new[] { b - apart, b + apart }, rest.Length > 4 ? (int)Num(rest[4]) : 10, late);
                     break;
                 case "pinch":
-                    Need(rest, 4, "pinch X Y FROM_DISTANCE TO_DISTANCE [FRAMES]");
+                    late = Late(ref rest);
+                    Need(rest, 4, "pinch X Y FROM_DISTANCE TO_DISTANCE [FRAMES] [late]");
                     float cx = Num(rest[0]), cy = Num(rest[1]), d0 = Num(rest[2]) / 2, d1 = Num(rest[3]) / 2;
-                    Gesture(new[] { new Vector2(cx - d0, cy), new Vector2(cx + d0, cy) }, new[] { new Vector2(cx - d1, cy), new Vector2(cx + d1, cy) }, rest.Length > 4 ? (int)Num(rest[4]) : 10);
+                    Gesture(new[] { new Vector2(cx - d0, cy), new Vector2(cx + d0, cy) }, new[] { new Vector2(cx - d1, cy), new Vector2(cx + d1, cy) }, rest.Length > 4 ? (int)Num(rest[4]) : 10, late);
                     break;
                 case "send":
                     Need(rest, 2, "send OBJECT METHOD [ARG]");
@@ -109,6 +111,8 @@ namespace UnityEngine.Host
             }
         }
 
+        // A trailing "late": the second finger lands a frame after the first.
+        static bool Late(ref string[] a) { bool late = a.Length > 0 && a[^1] == "late"; if (late) a = a[..^1]; return late; }
         static void Need(string[] a, int n, string usage) { if (a.Length < n) throw new CommandError("usage: " + usage); }
         static float Num(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : throw new CommandError("not a number: " + s);
 
@@ -274,7 +278,7 @@ namespace UnityEngine.Host
             return null;
         }
 
-        static void Gesture(Vector2[] from, Vector2[] to, int frames)
+        static void Gesture(Vector2[] from, Vector2[] to, int frames, bool late = false)
         {
             frames = Math.Max(1, frames);
             int n = from.Length;
@@ -284,7 +288,9 @@ namespace UnityEngine.Host
             Touch[] Touches(Vector2[] pos, TouchPhase ph) => Enumerable.Range(0, n).Select(i => new Touch
             { fingerId = i, position = pos[i], rawPosition = pos[i], deltaPosition = pos[i] - prev[i], deltaTime = Engine.FrameTime, tapCount = 1, phase = ph }).ToArray();
 
-            Input.SetTouches(Touches(from, TouchPhase.Began));
+            var began = Touches(from, TouchPhase.Began);
+            if (late) { Input.SetTouches(began[0]); Input.SetMouse(from[0], true); Engine.Frame(); began[0].phase = TouchPhase.Stationary; }
+            Input.SetTouches(began);
             Input.SetMouse(from[0], true);
             if (ui != null) { d = Pointer(ui, from[0]); PressDown(ui, d); }
             Engine.Frame();
