@@ -16,6 +16,10 @@ public class FavouritesTests
         string.Join(",", System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(s.DataDir, "store.json"))).RootElement
             .GetProperty("favs").TryGetProperty(uid, out var f) ? f.EnumerateArray().Select(e => e.GetString()) : new string[0]);
     static string After(string s, string mark) => s.Substring(s.LastIndexOf(mark));
+    // Edit, check the first item, Done: on a list longer than the screen (four rows fit; the rest have no cell).
+    static readonly string[] DeleteFirst = { "tap NavigationBar/Edit", "tap " + Cell + "Left", "tap NavigationBar/Edit", "show" };
+    static List<ItemInfo> Items(int n) =>
+        Enumerable.Range(1, n).Select(i => new ItemInfo { id = "" + i, title = "Item " + i, view_count = "0", image_urls = new List<string>() }).ToList();
 
     [Fact] // J21: add, the server and the favourites page show it, a second tap removes it
     public void FavouriteButtonAddsAndRemoves()
@@ -54,6 +58,18 @@ public class FavouritesTests
         Assert.DoesNotContain("Harbor three-seat sofa\"", o);
     }
 
+    [Fact] // J22: ten favourites, more than the screen shows: Edit and Done remove the checked one
+    public void FavouritesPageRemovesFromALongList()
+    {
+        string dir = Temp.Dir("server");
+        File.WriteAllText(Path.Combine(dir, "store.json"), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "store.json"))
+            .Replace("\"1002\": [\"4\"]", "\"1002\": [\"1\", \"2\", \"3\", \"4\", \"5\", \"6\", \"7\", \"8\", \"9\", \"10\"]"));
+        using var server = new TestServer(dir);
+        string o = AppRun.Run(server, Temp.Dir("fav"), Steps(Visitor, "tap TabBar/Panel/Me", "tap MePage/Panel/FavoritesButton", "wait 1.5", DeleteFirst));
+        Assert.Equal("1,2,3,4,5,6,7,8,9", Favs(server, "1002"));
+        Assert.DoesNotContain("Dune bookshelf", After(o, "> show"));
+    }
+
     [Fact] // J23: two models opened, newest first, delete one, kept after a restart
     public void HistoryListsOpenedModelsNewestFirst()
     {
@@ -71,6 +87,22 @@ public class FavouritesTests
         o = AppRun.Run(server, data, "tap TabBar/Panel/Me", "tap MePage/Panel/HistoryButton", "wait 1");
         Assert.Contains(Cell + "Left: button \"Harbor three-seat sofa\"", o);
         Assert.DoesNotContain("Alder cabinet", o);
+    }
+
+    [Fact] // J23: ten models in the history, more than the screen shows: Edit and Done remove the checked one
+    public void HistoryRemovesFromALongList()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("fav");
+        AppRun.Run(server, data);
+        string cfg = Path.Combine(data, "gxg", "ui", "user.cfg");
+        SharpConfig.Configuration.ArrayElementSeparator = '^';   // as the app's CoreConfig sets it
+        SharpConfig.Configuration config = SharpConfig.Configuration.LoadFromBinaryFile(cfg);
+        config["History"]["All"].StringValueArray = Items(10).Select(i => LitJson.JsonMapper.ToJson(i)).ToArray();
+        config.SaveToBinaryFile(cfg);
+        string o = After(AppRun.Run(server, data, new[] { "tap TabBar/Panel/Me", "tap MePage/Panel/HistoryButton", "wait 1" }.Concat(DeleteFirst).ToArray()), "> show");
+        Assert.Contains(Cell + "Left: button \"Item 2\"", o);
+        Assert.DoesNotContain("\"Item 1\"", o);
     }
 
     [Fact] // J26: add (an empty name is refused), edit and delete a customer
@@ -116,6 +148,19 @@ public class FavouritesTests
         string items = o.Substring(o.IndexOf("== page MyFavoritesListPage"));
         Assert.Contains(Cell + "Left: button \"Harbor three-seat sofa\"", items);
         Assert.Contains(Cell + "Left: (gone)", After(o, "> tap NavigationBar/Edit"));
+    }
+
+    [Fact] // J27: a customer with ten items, more than the screen shows: Edit and Done remove the checked one
+    public void CustomerItemsRemoveFromALongList()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("fav"), file = Path.Combine(data, "torvatix", "costomer", "customer.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, LitJson.JsonMapper.ToJson(new List<CustomerItems> {
+            new CustomerItems { customer = new CustomerInfo("2024-01-01 10:00:00.000", "Alice", 0, "", ""), items = Items(10) } }));
+        string o = AppRun.Run(server, data, Steps(Dealer, "tap TabBar/Panel/Me", "tap MePage/Panel/MyListButton", "wait 1", Customer, "wait 0.5", DeleteFirst));
+        Assert.Contains(Cell + "Left: button \"Item 2\"", After(o, "> show"));
+        Assert.DoesNotContain("\"id\":\"1\"", File.ReadAllText(file));
     }
 
     [Fact] // J44: the Me tab's My AR button lists the dealer's own AR items (/app/api/mylist)

@@ -42,8 +42,9 @@ public class CategoryCell : TableViewCell
         // Unlike brand rows, the name goes into the key as given, without lower-casing.
         transform.Find("Panel/name").GetComponent<Text>().text = MultiLang.text(MultiLang_Prefix + m_Data.name);
 
+        CategoryItem item = m_Data;
         LLOptions op = new LLOptions();
-        op.onImageLoad = OnThumbnail;
+        op.onImageLoad = (tex) => { if (m_Data == item) OnThumbnail(tex); };
         op.setUseFile(true).setUseCache(true).setCacheLife(432000);
         // The thumbnail is not hidden first, so any earlier texture stays visible until
         // OnThumbnail replaces it.

@@ -32,6 +32,7 @@ public class CustomerCell : TableViewCell
 		}
 
 		transform.Find("Profile/Arrow").gameObject.SetActive(m_Editable);
+		transform.Find("Profile").GetComponent<Button>().onClick.RemoveAllListeners();
 		transform.Find("Profile").GetComponent<Button>().onClick.AddListener(OnClick);
 	}
 

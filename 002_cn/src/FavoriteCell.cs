@@ -71,8 +71,9 @@ public class FavoriteCell : TableViewCell
             if (m_LeftData.image_urls.Count > 0)
             {
                 m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
+                ItemInfo item = m_LeftData;
                 LLOptions options = new LLOptions();
-                options.onImageLoad = this.OnLeftThumbnail;
+                options.onImageLoad = (tex) => { if (m_LeftData == item) this.OnLeftThumbnail(tex); };
                 options.setUseFile(true).setUseCache(true).setCacheLife(5 * 24 * 3600);
                 LeanLoader.load(m_LeftData.image_urls[0], options);
             }
@@ -118,8 +119,9 @@ public class FavoriteCell : TableViewCell
             if (m_RightData.image_urls.Count > 0)
             {
                 m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
+                ItemInfo item = m_RightData;
                 LLOptions options = new LLOptions();
-                options.onImageLoad = this.OnRightThumbnail;
+                options.onImageLoad = (tex) => { if (m_RightData == item) this.OnRightThumbnail(tex); };
                 options.setUseFile(true).setUseCache(true).setCacheLife(5 * 24 * 3600);
                 LeanLoader.load(m_RightData.image_urls[0], options);
             }

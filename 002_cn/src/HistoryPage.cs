@@ -84,6 +84,8 @@ public class HistoryPage : BasePage, ITableViewDataSource {
             var rows = getRows();
             for (int i = 0; i < rows; i++) {
                 var obj = m_TableView.GetCellAtRow(i) as ObjectCell;
+                if (obj == null)
+                    continue;
                 if (obj.IsLeftChecked()) {
                     ischange = true;
                     m_List.Remove(obj.m_LeftData);
@@ -107,6 +109,8 @@ public class HistoryPage : BasePage, ITableViewDataSource {
             var rows = getRows();
             for (int i = 0; i < rows; i++) {
                 var obj = m_TableView.GetCellAtRow(i) as ObjectCell;
+                if (obj == null)
+                    continue;
                 obj.SetEditMode(true);
             }
             transform.Find("NavigationBar/Edit/Text").GetComponent<Text>().text = MultiLang.text("favorites/done");

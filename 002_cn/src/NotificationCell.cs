@@ -70,7 +70,7 @@ public class NotificationCell : Tacticsoft.TableViewCell
 
             // 打开详情
             var m_Page = MixUIManager.GetOne().NewPage(PageTag.WebPage) as WebViewPage;
-            m_Page.m_Site = CoreConfig.HomeUrl + "/app/notification?id=1" + CoreConfig.GetOne().ApiCommonParams();
+            m_Page.m_Site = CoreConfig.HomeUrl + "/app/notification?id=" + m_Data.id + CoreConfig.GetOne().ApiCommonParams();
             m_Page.m_Title = m_Data.title;
             MixUIManager.GetOne().PushPage(m_Page);
         }

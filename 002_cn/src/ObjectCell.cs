@@ -42,13 +42,13 @@ public class ObjectCell : Tacticsoft.TableViewCell
             Transform _3d_obj = transform.Find("Left/3D");
             Transform top_obj = transform.Find("Left/Top");
 
-            if (top_obj != null && m_LeftData.is_Top)
-                top_obj.gameObject.SetActive(true);
-            else if (new_obj != null && m_LeftData.is_New)
-                new_obj.gameObject.SetActive(true);
+            if (top_obj != null)
+                top_obj.gameObject.SetActive(m_LeftData.is_Top);
+            if (new_obj != null)
+                new_obj.gameObject.SetActive(m_LeftData.is_New && (top_obj == null || !m_LeftData.is_Top));
 
-            if (_3d_obj != null && m_LeftData.is_3D)
-                _3d_obj.gameObject.SetActive(true);
+            if (_3d_obj != null)
+                _3d_obj.gameObject.SetActive(m_LeftData.is_3D);
 
             var titleText = m_LeftObject.transform.Find("Title").GetComponent<Text>();
             titleText.text = m_LeftData.title;
@@ -58,8 +58,9 @@ public class ObjectCell : Tacticsoft.TableViewCell
 
             if (m_LeftData.image_urls.Count > 0)
             {
+                ItemInfo item = m_LeftData;
                 LLOptions options = new LLOptions();
-                options.onImageLoad = OnLeftThumbnail;
+                options.onImageLoad = (tex) => { if (m_LeftData == item) OnLeftThumbnail(tex); };
                 options.setUseFile(true).setUseCache(true).setCacheLife(5 * 24 * 3600);
                 LeanLoader.load(m_LeftData.image_urls[0], options);
             }
@@ -78,13 +79,13 @@ public class ObjectCell : Tacticsoft.TableViewCell
             Transform _3d_obj = transform.Find("Variable/Right/3D");
             Transform top_obj = transform.Find("Variable/Right/Top");
 
-            if (top_obj != null && m_RightData.is_Top)
-                top_obj.gameObject.SetActive(true);
-            else if (new_obj != null && m_RightData.is_New)
-                new_obj.gameObject.SetActive(true);
+            if (top_obj != null)
+                top_obj.gameObject.SetActive(m_RightData.is_Top);
+            if (new_obj != null)
+                new_obj.gameObject.SetActive(m_RightData.is_New && (top_obj == null || !m_RightData.is_Top));
 
-            if (_3d_obj != null && m_RightData.is_3D)
-                _3d_obj.gameObject.SetActive(true);
+            if (_3d_obj != null)
+                _3d_obj.gameObject.SetActive(m_RightData.is_3D);
 
             var titleText = m_RightObject.transform.Find("Title").GetComponent<Text>();
             titleText.text = m_RightData.title;
@@ -94,8 +95,9 @@ public class ObjectCell : Tacticsoft.TableViewCell
 
             if (m_RightData.image_urls.Count > 0)
             {
+                ItemInfo item = m_RightData;
                 LLOptions options = new LLOptions();
-                options.onImageLoad = OnRightThumbnail;
+                options.onImageLoad = (tex) => { if (m_RightData == item) OnRightThumbnail(tex); };
                 options.setUseFile(true).setUseCache(true).setCacheLife(5 * 24 * 3600);
                 LeanLoader.load(m_RightData.image_urls[0], options);
             }
@@ -114,10 +116,8 @@ public class ObjectCell : Tacticsoft.TableViewCell
             return;
 
         {
-            if (leftData != null)
-                m_LeftData = new ItemInfo(leftData);
-            if (rightData != null)
-                m_RightData = new ItemInfo(rightData);
+            m_LeftData = leftData != null ? new ItemInfo(leftData) : null;
+            m_RightData = rightData != null ? new ItemInfo(rightData) : null;
             // 初始化UI
             InitViews(m_LeftData, m_RightData);
         }

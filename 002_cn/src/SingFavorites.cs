@@ -127,6 +127,8 @@ public class SingFavorites : BasePage, ITableViewDataSource
 				for (int i = 0; i < rows; ++i) 
 				{
 					ObjectCell cell = m_TableView.GetCellAtRow(i) as ObjectCell;
+					if (cell == null)
+						continue;
 					if (cell.IsLeftChecked())
 					{
 						changed = true;
@@ -155,6 +157,8 @@ public class SingFavorites : BasePage, ITableViewDataSource
 				for (int i = 0; i < rows; ++i)
 				{
 					ObjectCell cell = m_TableView.GetCellAtRow(i) as ObjectCell;
+					if (cell == null)
+						continue;
 					cell.SetEditMode(true);
 				}
 

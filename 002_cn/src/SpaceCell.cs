@@ -35,8 +35,9 @@ public class SpaceCell : TableViewCell
 			transform.Find("Panel/Check").gameObject.SetActive(false);
 		}
 
+        SpaceItem item = m_Data;
         LLOptions options = new LLOptions();
-        options.onImageLoad = this.OnThumbnail;
+        options.onImageLoad = (tex) => { if (m_Data == item) this.OnThumbnail(tex); };
         options.setUseFile(true).setUseCache(true).setCacheLife(5 * 24 * 3600);
         LeanLoader.load(m_Data.pic, options);
     }
