@@ -42,10 +42,11 @@ public class ComponentTests
         Assert.Contains("Ottoman/ShadowCamera: camera to ottoman_shadow size 0.79", o.Substring(o.IndexOf("> pinch")));
     }
 
-    [Fact] // HeroControl: the character walks to a tapped floor point running, then idles; PickAnim takes the Pose part (603)
+    [Fact] // HeroControl: the character walks to a tapped floor point running, then idles; PickAnim takes the Pose part (603) and its options
     public void CharacterWalksToATappedPoint()
     {
-        string o = Run(Open("Mascot").Concat(new[] { "touch 900 1000", "wait 3", "tap UIPanel/ToolPanel/Switch", "tap UIPanel/SelectPanel/Materials/TextureCell(Clone)" }).ToArray());
+        string o = Run(Open("Mascot").Concat(new[] { "touch 900 1000", "wait 3", "tap UIPanel/ToolPanel/Switch", "tap UIPanel/SelectPanel/Materials/TextureCell(Clone)",
+            "tap UIPanel/SelectPanel/Materials/TextureCell(Clone)#2" }).ToArray());
         string walk = o.Substring(o.IndexOf("> touch"));
         Assert.Contains("Mascot/Body: material mascot_skin, animation Run playing", walk);
         Assert.Contains("Mascot/Rig: animator state=1", walk);
@@ -53,6 +54,7 @@ public class ComponentTests
         Assert.Matches("> wait 3[^>]*animation Idle playing", walk);
         Assert.Contains("UIPanel/SelectPanel/Parts/PartToggle(Clone): toggle on \"Pose\"", o);
         Assert.Contains("Mascot/Rig: animator state=2 wave=True pose!", o);
+        Assert.Contains("Mascot/Rig: animator state=2 wave=True bow=True pose!", o.Substring(o.IndexOf("TextureCell(Clone)#2")));
     }
 
     [Fact] // Animation plays automatically: the mascot's looping Idle plays as soon as the model loads

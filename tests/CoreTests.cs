@@ -45,6 +45,17 @@ public class CoreTests
         Assert.False(other.CheckFirstLaunch());
     }
 
+    [Fact] // LeanJSON: an escaped quote stays inside its string; numbers read with a point under a comma-decimal locale
+    public void LeanJsonKeepsEscapedQuotesAndPointDecimals()
+    {
+        LeanJSON json = new LeanJSON("{\"title\":\"a \\\"b\\\", c\",\"price\":2.5}");
+        Assert.Equal("2.5", json["price"]);
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(2.5, json.Double("price")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
     [Fact]
     public void AnAppLinkNamesItsPagesMethodAndParameters()
     {

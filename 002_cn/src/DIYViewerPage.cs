@@ -1685,6 +1685,10 @@ public class DIYViewerPage : BasePage
             }
 
             RefreshPartsPanel();
+            if (m_LoadData == null)
+            {
+                return;
+            }
             for (int i = 0; i < m_LoadData.parts.Count; i++)
             {
                 int idx = i;
@@ -2898,7 +2902,7 @@ public class DIYViewerPage : BasePage
 
         for (int i = 0; i < targetData.Length; i++)
         {
-            byte2String += targetData[i].ToString("x");
+            byte2String += targetData[i].ToString("x2");
         }
 
         return byte2String;

@@ -70,7 +70,7 @@ public class HeroControl : MonoBehaviour
                 if (touch.position.y < Screen.height - 100)
                 {
                     Plane testPlane = new Plane(Vector3.up, hero.transform.position);
-                    Ray ray = Camera.current.ScreenPointToRay(touch.position);
+                    Ray ray = Camera.main.ScreenPointToRay(touch.position);
                     float distanceToPlane;
                     // A miss or a hit behind the camera gives a distance of zero or less, so the
                     // 0.1 threshold keeps the old target.

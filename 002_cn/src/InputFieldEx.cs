@@ -24,6 +24,8 @@ public class InputFieldEx : MonoBehaviour {
 
 	public void OnFocus(BaseEventData eventData){
         MixDebug.print("focus");
+        foreach (InputFieldEx field in FindObjectsOfType<InputFieldEx>())
+            field.CancelInvoke("AsyncRevert");
         ApplicationChrome.statusBarState = ApplicationChrome.States.Hidden;
 
     }

@@ -7,6 +7,7 @@
  * throws.
  */
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 
 
@@ -51,7 +52,10 @@ public class LeanJSON : Dictionary<string, string>
 				{
 					if (inQuoteVal)
 					{
-						if (inQuote)
+						if (str[i]==escape)
+						{
+							inEscaped=2;
+						} else if (inQuote)
 						{
 							if (str[i]==quoteDouble)
 							{
@@ -220,7 +224,10 @@ public class LeanJSON : Dictionary<string, string>
 				{
 					if (inQuoteVal)
 					{
-						if (inQuote)
+						if (carVal[i]==escape)
+						{
+							inEscaped=2;
+						} else if (inQuote)
 						{
 							if (carVal[i]==quoteDouble)
 							{
@@ -304,13 +311,12 @@ public class LeanJSON : Dictionary<string, string>
 	}
 	public double Double (string key)
 	{
-		// double.Parse and float.Parse follow the current culture, so the decimal separator they
-		// accept depends on device settings.
-		return double.Parse(this [key]);
+		// JSON numbers always use a point, whatever the device's culture.
+		return double.Parse(this [key], CultureInfo.InvariantCulture);
 	}
 	public float Float (string key)
 	{
-		return float.Parse (this [key]);
+		return float.Parse (this [key], CultureInfo.InvariantCulture);
 	}
 	public int Int (string key)
 	{

@@ -549,7 +549,7 @@ public class ModelViewerPage : BasePage
                     {
                         target.SetTrigger(triggername);
                     }
-                    target.SetBool(targetname[0], true);
+                    target.SetBool(targetname[iter], true);
                 }
             }
         };
@@ -637,7 +637,7 @@ public class ModelViewerPage : BasePage
 
         for (int i = 0; i < targetData.Length; i++)
         {
-            byte2String += targetData[i].ToString("x");
+            byte2String += targetData[i].ToString("x2");
         }
 
         return byte2String;

@@ -173,6 +173,12 @@ public class OpCaptureImage : CaptureImage
             // scale is the size factor: a value of 2 gives an image twice the screen width and
             // height.
             ScreenCapture.CaptureScreenshot(capturePath, scale);
+            // The file is written at the end of the frame (or later on a device), so the load
+            // waits until it is there.
+            while (!File.Exists(capturePath))
+            {
+                yield return null;
+            }
 
             string filePath = "file://" + capturePath;
 

@@ -1065,7 +1065,7 @@ public class ScanViewerPage : BasePage
 
         for (int i = 0; i < targetData.Length; i++)
         {
-            byte2String += targetData[i].ToString("x");
+            byte2String += targetData[i].ToString("x2");
         }
 
         return byte2String;
