@@ -93,6 +93,21 @@ public class AccountTests
         Assert.Contains("MePage/Logout: button \"Sign out\"", After(output, "> tap TabBar/Panel/Me"));
     }
 
+    [Fact] // J11 with the server gone: the update button comes back with the error shown
+    public void ChangePasswordWithoutAServer()
+    {
+        var server = new TestServer();
+        using var app = new AppSession(server, Temp.Dir("app"));
+        app.Send(Login("13800138000", "abc123").Concat(new[] { "tap TabBar/Panel/Me", "tap MePage/Panel/SettingsButton", "tap Panel/PasswordButton",
+            "type Scroll/Content/OldPwdInputfield abc123", "type Scroll/Content/NewPwdInputfield newpw12", "type Scroll/Content/ConfirmPwdInputfield newpw12" }).ToArray());
+        app.WaitFor("(ConfirmPwdInputfield: input)");
+        server.Dispose();
+        app.Send("tap Panel/Button");
+        string output = After(app.End(), "> tap Panel/Button");
+        Assert.Contains("Status: \"Request Finished with Error!", output);
+        Assert.DoesNotContain("disabled", output);
+    }
+
     [Fact] // J13 + J14: profile label, profile web page, invite code
     public void ProfileAndInviteCode()
     {

@@ -1,4 +1,6 @@
 // Catalogue (issue 6): categories, brands, search, country, albums, product detail, contact us, share.
+using UnityEngine;
+using UnityEngine.Host;
 using Xunit;
 
 public class CatalogueTests
@@ -146,5 +148,48 @@ public class CatalogueTests
         string o = AppRun.Run(server, Temp.Dir("cat"), "show");
         Assert.Contains("ErrorPanel/Title: \"Connection problem\"", o);
         Assert.Contains("ErrorPanel/Retry: button \"Retry\"", o);
+    }
+}
+
+// J15's paged list (UITableView) in this process, where a page can still be on its way when the list refreshes.
+[Collection("in-process")]
+public class CatalogueListTests
+{
+    class Singleton : CoreConfig { public static void Clear() => mInstance = null; }
+
+    [Fact] // a next page still on its way when the list refreshes is not added to the refreshed list
+    public void RefreshDropsAPageStillOnItsWay()
+    {
+        using var server = new TestServer();
+        string oldData = Engine.PersistentDataPath, oldHome = CoreConfig.HomeUrl;
+        Engine.PersistentDataPath = Temp.Dir("cat");
+        Singleton.Clear();
+        CoreConfig.GetOne().InitConfig(new ConfigInfo { HomeUrl = server.Url });
+        GameObject layout = UnityEngine.Object.Instantiate(Resources.Load("layouts/TableViewLayout")) as GameObject;
+        try
+        {
+            UITableView view = layout.GetComponent<UITableView>();
+            view.m_CellPrefab = (Resources.Load("cells/ObjectCell") as GameObject).GetComponent<ObjectCell>();
+            view.m_ReqUrl = server.Url + "/app/api/lists?category=chair&from=list" + CoreConfig.GetOne().ApiCommonParams();
+            view.Refresh();
+            Pump(() => view.m_ItemList.Count > 0, 10);
+            view.TableViewScrollToEnd();   // page 2, then page 1 again before page 2 comes
+            view.Refresh();
+            Pump(() => false, 2);
+            Assert.Equal(10, view.m_ItemList.Count);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(layout);
+            Singleton.Clear();
+            Engine.PersistentDataPath = oldData;
+            CoreConfig.HomeUrl = oldHome;
+        }
+    }
+
+    static void Pump(Func<bool> done, double seconds)
+    {
+        for (var watch = System.Diagnostics.Stopwatch.StartNew(); !done() && watch.Elapsed.TotalSeconds < seconds; Thread.Sleep(1))
+            Engine.Frame();
     }
 }

@@ -27,9 +27,10 @@ public class FavouritesTests
         Assert.Contains("CommonBottomBar/Panel/Favorite/ImageChecked: image fav-on", o);
         Assert.Equal("4,1", Favs(server, "1002"));
         Assert.Contains(Cell + "Left: button \"Harbor three-seat sofa\"", After(o, "== page FavoritesPage"));
-        o = AppRun.Run(server, data, Cat, Left, "tap CommonBottomBar/Panel/Favorite");
+        o = AppRun.Run(server, data, Cat, Left, "tap CommonBottomBar/Panel/Favorite", "back", Left);
         Assert.Contains("CommonBottomBar/Panel/Favorite/Image: image fav-off", After(o, "> tap CommonBottomBar"));
         Assert.Equal("4", Favs(server, "1002"));
+        Assert.DoesNotContain("fav-on", After(o, "> " + Left));   // reopened after the removal
     }
 
     [Fact] // J21 as a guest: the favourite button leads to the sign-in page

@@ -30,5 +30,11 @@ public class LaunchTests
         Assert.Contains("/app/api/check?id=1001", AppRun.LastErrors);
         Assert.Contains("== page TabMainPage", o);
         Assert.Contains("Sofas\"", o);
+
+        // And with the server gone: home with the lists' error panel; the failed favourites request is passed over.
+        server.Dispose();
+        o = AppRun.Run(server, data, "show");
+        Assert.Contains("ErrorPanel/Title: \"Connection problem\"", o);
+        Assert.DoesNotContain("NullReferenceException", AppRun.LastErrors);
     }
 }

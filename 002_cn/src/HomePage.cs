@@ -313,18 +313,19 @@ public class HomePage : BasePage
 	
 	private void OnFavoritesListResp(HTTPRequest req, HTTPResponse resp)
 	{
-		MixDebug.print(string.Format("Status Code: {0}-{1} Message: {2}", resp.StatusCode, resp.Message, resp.DataAsText));
+		MixDebug.print(resp != null ? string.Format("Status Code: {0}-{1} Message: {2}", resp.StatusCode, resp.Message, resp.DataAsText) : "No response");
 		// Only a finished request with a success status is parsed; timeouts, aborts and error
 		// codes leave the favourites untouched.
 		if (req.State == HTTPRequestStates.Finished) {
 			if (resp.IsSuccess) {
 				JsonData jdStatus = JsonMapper.ToObject(new JsonReader(resp.DataAsText));			
-				// Status 0 appends each entry of lists to the shared favourites list; otherwise
+				// Status 0 replaces the shared favourites list with the entries of lists; otherwise
 				// errcode 2 logs the user out.
 				if ((int)jdStatus["status"] == 0)
 				{
 					JsonData jdArray = jdStatus["lists"];
 					if(jdArray.Count > 0) {
+						CoreConfig.GetOne().V.m_Favorites.Clear();
 						for (int i = 0; i < jdArray.Count; ++i) { 
 							CoreConfig.GetOne().V.m_Favorites.Add(new ItemInfo(jdArray[i]));
 						}

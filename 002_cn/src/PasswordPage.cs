@@ -52,7 +52,7 @@ public class PasswordPage : BasePage
             CoreConfig.GetOne().ApiCommonParams(),
         delegate (HTTPRequest req, HTTPResponse resp)
         {
-            MixDebug.print(string.Format("Status Code: {0}-{1} Message: {2}", resp.StatusCode, resp.Message, resp.DataAsText));
+            MixDebug.print(resp != null ? string.Format("Status Code: {0}-{1} Message: {2}", resp.StatusCode, resp.Message, resp.DataAsText) : "No response");
             this.m_UpButton.interactable = true;
 
             string status = string.Empty;

@@ -36,6 +36,10 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
     private LoadingPanel m_LoadingCenter;
     private TableView m_TableView;
     private bool m_NoMore;
+    /// <summary>
+    /// Counts Refresh calls; a response to a request sent before the latest Refresh is dropped.
+    /// </summary>
+    private int m_Generation;
     private static System.Action ev;
 
     void Awake()
@@ -110,6 +114,7 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
 
     public void Refresh()
     {
+        m_Generation++;
         m_Page = 1;
         m_NoMore = false;
         m_ItemList.Clear();
@@ -152,10 +157,16 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
         // Page and count are appended with '&', so m_ReqUrl is expected to already carry a query
         // string.
         string url = m_ReqUrl +"&page="+m_Page +"&count="+m_ReqNum;
+        int generation = m_Generation;
         HttpProxy.SendRequest<ModelBase>(url,(int status, string msg, ModelBase data)=>
         {
-            // Both spinners are hidden for every outcome, which also lets the next paging request
-            // start.
+            // A page of the list as it was before a later Refresh; the newer request answers instead.
+            if(generation != m_Generation)
+            {
+                return;
+            }
+            // Both spinners are hidden for every outcome of a current request, which also lets the
+            // next paging request start.
             m_LoadingCenter.gameObject.SetActive(false);
             m_LoadingFooter.gameObject.SetActive(false);
             MixGoUtils.DebugLog("SingHome LoadMore() Done");

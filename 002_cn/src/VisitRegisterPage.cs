@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class VisitRegisterPage : RegisterPage
 {
     // Where registration is sent; the start points it at this machine.
-    public static string RegisterUrl = "http://203.0.113.7/brivebex";
+    public static string RegisterUrl = "https://203.0.113.7/brivebex";
 
     private InputField m_PhoneInput;
     private InputField m_VisitCodeInput;
