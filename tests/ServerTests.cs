@@ -224,6 +224,36 @@ public class ServerTests : IDisposable
             return lines.Skip(1).Take(3 * int.Parse(lines[0])).Select(getOneLineResouseDesc).ToList();
         }
         public string Xml(ResouseDesc d) => File.ReadAllText(DownloadDatabaseXML(d.Url, d.version));
+        public bool DynamicEnds(string db)   // Scan_Mode 2's config step as RunTask runs it: delay, task, after
+        {
+            Scan_Mode = 2;
+            Scan_Subscribes = new[] { db };
+            try
+            {
+                bool done = false;
+                InitTask(null, Table);
+                configTask.delay((status, msg) => done = true);
+                configTask.task(configTask.data);
+                configTask.after(configTask.data);
+                return done;
+            }
+            finally { Scan_Mode = 1; Scan_Subscribes = null; }
+        }
+        public string Files(string name, int version)   // the xml path, then the dat's recorded version, as DatabaseTask downloads them
+        {
+            InitTask(null, Table);
+            InitTaskTable("dbconfig");
+            mAllToDoTasksCount = 3;
+            DownloadDatabaseDat(name + ".dat", version);
+            return DownloadDatabaseXML(name + ".xml", version) + ";" + File.ReadAllText(MOBILE_LOCAL_ROOT_PATH + LOCAL_FILE_PATH + name + ".dat.version");
+        }
+        public string ModelPath(string dir)   // a /cmd config whose meta names the models' folder
+        {
+            InitTask(null, Table);
+            InitTaskTable("m1");
+            setGlobal(new GlobalData { meta = { new ConfigMeta { key = "CMD_MODEL_DIR", value = dir } } }, 1, "m1");
+            return Table.globalConfig["CMD_MODEL_PATH"];
+        }
     }
 
     [Fact] // /glcmd through DBConfigTask: xml, dat and template of the dataset, whose targets are products' image ids
@@ -235,5 +265,25 @@ public class ServerTests : IDisposable
         Assert.Equal(server.Url + "/model/models/mixgo/private", probe.Table.globalConfig["CMD_ROOT_PATH"]);
         foreach (Match target in Regex.Matches(probe.Xml(res[0]), "ImageTarget name=\"(\\w+)\""))
             Assert.Equal(target.Groups[1].Value, Get<ItemData>(Api + "item?targetid=" + target.Groups[1].Value + C).lists.image_id);
+    }
+
+    [Fact] // dynamic scan mode: a /glcmd answer with no dataset still ends the config task
+    public void DynamicScanWithoutDatasetEndsTheTask() => Assert.True(new GlProbe().DynamicEnds("nosuchdb"));
+
+    [Fact] // a dataset whose files the host does not give: no xml path is handed on, and the old dat keeps its version
+    public void FailedDatasetDownloadsAreNotCurrent()
+    {
+        string dir = Path.Combine(Engine.PersistentDataPath, "gxg", "singar");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "Gone.dat"), "old");
+        File.WriteAllText(Path.Combine(dir, "Gone.dat.version"), "1");
+        Assert.Equal(";1", new GlProbe().Files("Gone", 2));
+    }
+
+    [Fact] // the /cmd config's meta overrides the models' folder
+    public void ConfigMetaSetsTheModelFolder()
+    {
+        Assert.EndsWith("/m1/models2", new GlProbe().ModelPath("models2"));
+        Assert.EndsWith("/m1/unity_models", new GlProbe().ModelPath("unity_models"));
     }
 }

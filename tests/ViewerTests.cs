@@ -144,6 +144,18 @@ public class ViewerTests
         Assert.Contains(Sofa + "Sofa_Grey/Seat: material fabric_grey", o.Substring(failed.Length));
     }
 
+    [Fact] // J29 when the host gives no config for a model seen before: the saved config still brings its material parts
+    public void SavedConfigKeepsTheMaterials()
+    {
+        using var server = new TestServer();
+        string data = Temp.Dir("viewer"), bundle = Path.Combine(server.DataDir, "models", "mixgo", "private", "656c4a50929241bf91954deb12af5840", "unity_models", "all", "sofa.bundle");
+        AppRun.Run(server, data, OpenSofa);
+        File.Move(bundle, bundle + ".away");   // /cmd answers "" without it; the bundle itself is in the app's cache
+        string o = AppRun.Run(server, data, OpenSofa.Append("tap UIPanel/ToolPanel/Switch").ToArray());
+        Assert.Contains(Cell + ": texture mat-leather_tan, button", o);
+        Assert.Contains(Sofa + "Sofa_Grey/Seat: material fabric_grey", o);
+    }
+
     // ---- rules
 
     class ConfigProbe : TaskQueue.ConfigTask

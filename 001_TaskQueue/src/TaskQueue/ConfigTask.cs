@@ -102,6 +102,12 @@ namespace TaskQueue
             mTaskTable.globalConfig.Add("CMD_PLATFORM", PLATFORM);
             mTaskTable.globalConfig.Add("CMD_WEB_ROOT", WEB_ROOT);
             mTaskTable.globalConfig.Add("CMD_ROOT_PATH", ROOT_PATH);
+            mTaskTable.globalConfig.Add("CMD_MODEL_DIR", MODELDIR);
+            mTaskTable.globalConfig.Add("CMD_VIDEO_DIR", VIDEODIR);
+            mTaskTable.globalConfig.Add("CMD_IMAGE_DIR", IMAGEDIR);
+            mTaskTable.globalConfig.Add("CMD_TEXT_DIR", TEXTDIR);
+            mTaskTable.globalConfig.Add("CMD_WEBSITE_DIR", WEBDIR);
+            mTaskTable.globalConfig.Add("CMD_LOCAL_FILE_PATH", LOCAL_FILE_PATH);
             mTaskTable.globalConfig.Add("CMD_MODEL_PATH", ROOT_PATH + "/" + id + "/" + MODELDIR);
             mTaskTable.globalConfig.Add("CMD_VIDEO_PATH", ROOT_PATH + "/" + id + "/" + VIDEODIR);
             mTaskTable.globalConfig.Add("CMD_IMAGE_PATH", ROOT_PATH + "/" + id + "/" + IMAGEDIR);
@@ -128,7 +134,7 @@ namespace TaskQueue
             RenderSettings.skybox = new Material(skyboxAssetBundle.LoadAsset(skyboxAssetBundle.GetAllAssetNames()[0], typeof(Material)) as Material);
             RenderSettings.ambientIntensity = (RenderSettings.ambientIntensity + 0.001f);
             RenderSettings.ambientIntensity = (RenderSettings.ambientIntensity - 0.001f);
-            skyboxAssetBundle.Unload(true);
+            skyboxAssetBundle.Unload(false);
 
         }
 
@@ -1024,12 +1030,12 @@ namespace TaskQueue
                 string[] resconfigst = lastconfig_xml_str.Split(';');
                 data.subtype = int.Parse(resconfigst[index++]);
 
-                setVideoData(data.videos, id);
-                setImageData(data.images, id);
-                setTextData(data.texts, id);
-                setWebsiteData(data.webistes, id);
-                setVoiceData(data.voices, id);
-                setMaterialData(data.materials, id);
+                data.videos = setVideoData(data.videos, id);
+                data.images = setImageData(data.images, id);
+                data.texts = setTextData(data.texts, id);
+                data.webistes = setWebsiteData(data.webistes, id);
+                data.voices = setVoiceData(data.voices, id);
+                data.materials = setMaterialData(data.materials, id);
             }
 
             return data;

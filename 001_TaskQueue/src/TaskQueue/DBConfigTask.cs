@@ -123,6 +123,10 @@ namespace TaskQueue
                         {
                             mTaskDesc.coroutine_strint_event(DownloadTemplate, mTemplateUrl, mTemplateVersion);
                         }
+                        else
+                        {
+                            OnTaskDelayFinished(0, "No Template!");
+                        }
                     }
                 };
                 if (Scan_Mode == 2)
@@ -272,7 +276,7 @@ namespace TaskQueue
                 }
             }
             MixDebug.Log("finsh DownloadDatabaseXML()");
-            return xmlpath;
+            return File.Exists(xmlpath) ? xmlpath : "";
         }
 
         protected string DownloadDatabaseDat(string name, int version)
@@ -296,25 +300,28 @@ namespace TaskQueue
                 if (mAllToDoTasksCount > 1)
                 {
                     //阻塞
-                    HttpHelper.HttpGetFile(url, datpath, null);
-                    if (File.Exists(datpath))
+                    int status = -1;
+                    HttpHelper.HttpGetFile(url, datpath, (int e) => { status = e; });
+                    if (status == 0)
                         File.WriteAllText(datpath + ".version", version + "");
                 }
                 else
                 {
                     //阻塞
                     mProgressValue = 0f;
+                    bool finished = false;
                     HttpHelper.HttpGetFileSync(url, datpath, version,
                         (int v, long cur, long total) => {
                             mProgressValue = cur * 1f / ((total <= 0) ? 1 : total);
                         },
                         (int v, int f) => {
                             mProgressValue = 1;
+                            finished = true;
                         },
                         (int v, int e) => {
                             mProgressValue = 1;
                         });
-                    if (File.Exists(datpath))
+                    if (finished)
                         File.WriteAllText(datpath + ".version", version + "");
                 }
             }

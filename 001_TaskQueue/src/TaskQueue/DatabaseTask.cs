@@ -26,6 +26,7 @@ namespace TaskQueue
             mTaskDesc = desc;
             mTaskTable = table;
             mDatabasePaths.Clear();
+            mTasks.Clear();
             if (!string.IsNullOrEmpty(Config_Data_Cache))
             {
                 int index = 0;
