@@ -170,6 +170,7 @@ public class ViewerTests
         string o = AppRun.Run(server, data, OpenSofa.Append("tap UIPanel/ToolPanel/Switch").ToArray());
         Assert.Contains(Cell + ": texture mat-leather_tan, button", o);
         Assert.Contains(Sofa + "Sofa_Grey/Seat: material fabric_grey", o);
+        Assert.Contains("UIPanel/SelectPanel/Parts/PartToggle(Clone): toggle on \"Seat\"", o);
     }
 
     // ---- rules
@@ -177,6 +178,7 @@ public class ViewerTests
     class ConfigProbe : TaskQueue.ConfigTask
     {
         public ConfigData Parse(string json) => paraseJsonData(JsonMapper.ToObject(json));
+        public void Env(string reslist) { mTaskDesc = new TaskQueue.TaskDesc(); updateEnvironment(reslist); }
     }
 
     const string Config = "{\"global\":{\"meta\":[],\"version\":1},\"content\":{\"type\":9,\"version\":1},\"env\":{\"reslist\":\"\",\"skybox\":\"\",\"version\":1}," +
@@ -184,7 +186,7 @@ public class ViewerTests
         "\"camera\":{\"ar_posz\":\"1\",\"m3d_field\":\"60\",\"m3d_position\":\"0,1,-4\",\"m3d_rotation\":\"0,0,0\",\"m3d_scale\":\"1,1,1\",\"version\":1}," +
         "\"platform\":{\"type\":0,\"count\":1,\"version\":1,\"scenes\":[{\"parentSceneName\":\"sofa\",\"sceneName\":\"Sofa_Grey\",\"backLists\":[],\"frontLists\":[{\"version\":1," +
         "\"isShow\":1,\"isDownload\":0,\"Type\":0,\"Size\":9,\"MODELID\":1,\"Group\":3,\"Reserve1\":\"\",\"Reserve2\":\"\",\"Reserve3\":\"\",\"Reserve4\":\"\",\"Url\":\"sofa\"}]}]}," +
-        "\"resourse\":{\"subtype\":76,\"version\":1,\"materials\":{\"mattype\":601,\"version\":1,\"parts\":[{\"type\":601,\"name\":\"\",\"title\":\"Seat\",\"mats\":[{\"name\":\"\",\"img\":\"\",\"mat\":\"\"}," +
+        "\"resourse\":{\"subtype\":76,\"version\":1,\"materials\":{\"mattype\":601,\"version\":1,\"parts\":[{\"type\":601,\"name\":\"part_1\",\"title\":\"\",\"mats\":[{\"name\":\"\",\"img\":\"\",\"mat\":\"\"}," +
         "{\"name\":\"b\",\"img\":\"b.png\",\"mat\":\"b\"}]},{\"type\":601,\"name\":\"part_2\",\"title\":\"Cushions\",\"mats\":[{\"name\":\"c\",\"img\":\"c.png\",\"mat\":\"c\"}]}]}," +
         "\"images\":{\"imagetype\":1,\"names\":[\"a\"],\"urls\":[\"http://h/a.png\"],\"version\":1},\"websites\":{\"webtype\":1,\"title\":\"Details\",\"url\":\"http://h/d\",\"version\":1}}}";
 
@@ -203,7 +205,17 @@ public class ViewerTests
     {
         ConfigData c = new ConfigProbe().Parse(Config);
         Assert.Contains("\n1,1,0,0,9,1,3,,,,,sofa\n", c.platform.toString());
-        Assert.Equal("1;601,601;,b,c;,b.png,c.png;,b,c;,part_2;2,1", c.resourse.materials.toString());
+        Assert.Equal("1;601,601;,b,c;,b.png,c.png;,b,c;,Cushions;2,1", c.resourse.materials.toString());
+    }
+
+    [Fact] // a model's lighting list is written with points; a comma-decimal phone reads it as written
+    public void LightingListReadsPointsUnderACommaLocale()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { new ConfigProbe().Env("1,1,1,1;1,1,1,1;0.5;1,1,1,1;0;1,1,1,1;0;128;3;1;0;1,1,1,1;0.01;300;3;0;1;1;1;1;0;0.1;2;2;512;512;0;0;0.5;0;0"); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(0.5f, UnityEngine.RenderSettings.ambientIntensity);
     }
 
     [Fact] // the loader packs url and title into one StringArrParam; the handler gets both, and single strings still collect

@@ -152,7 +152,7 @@ using LitJson;
         }
 
         /// <summary>
-        /// The output is version, part types, item names, item images, item materials, part names,
+        /// The output is version, part types, item names, item images, item materials, part titles,
         /// and item counts per part. The item values of all parts go into one flat list, and the
         /// counts show how to split it. For example, two parts with 2 and 1 items give counts
         /// "2,1", so the first two item names belong to the first part.
@@ -182,11 +182,11 @@ using LitJson;
 
                     if (names == null)
                     {
-                        names = item.name;
+                        names = item.title;
                     }
                     else
                     {
-                        names = names + "," + item.name;
+                        names = names + "," + item.title;
                     }
                     if (string.IsNullOrEmpty(counts))
                     {

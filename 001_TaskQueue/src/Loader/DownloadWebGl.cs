@@ -6,6 +6,7 @@
  * ones so the page is told through Application.ExternalCall once they have all stopped.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using System;
@@ -176,10 +177,10 @@ namespace Loader
                         var parsedscale = item.camera.m3d_scale.Split(',');
                         // Position is set in world space, while rotation and scale are set in
                         // local space.
-                        mCamera.transform.position = new Vector3(float.Parse(parsedpos[0]), float.Parse(parsedpos[1]), float.Parse(parsedpos[2]));
-                        mCamera.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(parsedrot[0]), float.Parse(parsedrot[1]), float.Parse(parsedrot[2])));
-                        mCamera.transform.localScale = new Vector3(float.Parse(parsedscale[0]), float.Parse(parsedscale[1]), float.Parse(parsedscale[2]));
-                        mCamera.fieldOfView = float.Parse(item.camera.m3d_field);
+                        mCamera.transform.position = new Vector3(float.Parse(parsedpos[0], CultureInfo.InvariantCulture), float.Parse(parsedpos[1], CultureInfo.InvariantCulture), float.Parse(parsedpos[2], CultureInfo.InvariantCulture));
+                        mCamera.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(parsedrot[0], CultureInfo.InvariantCulture), float.Parse(parsedrot[1], CultureInfo.InvariantCulture), float.Parse(parsedrot[2], CultureInfo.InvariantCulture)));
+                        mCamera.transform.localScale = new Vector3(float.Parse(parsedscale[0], CultureInfo.InvariantCulture), float.Parse(parsedscale[1], CultureInfo.InvariantCulture), float.Parse(parsedscale[2], CultureInfo.InvariantCulture));
+                        mCamera.fieldOfView = float.Parse(item.camera.m3d_field, CultureInfo.InvariantCulture);
                     }
                     // The model sits at the container origin with unit scale and identity world
                     // rotation, unlike DownloadUser, which offsets it along z.

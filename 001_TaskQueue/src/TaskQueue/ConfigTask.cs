@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Sockets;
 
@@ -1054,44 +1055,44 @@ namespace TaskQueue
                 string[] resconfigst = resList.Split(';');
                 string[] skyBoxColor = resconfigst[index++].Split(',');
                 string[] equatorColor = resconfigst[index++].Split(',');
-                float intensity = float.Parse(resconfigst[index++]);
+                float intensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
                 string[] ambientLight = resconfigst[index++].Split(',');
                 AmbientMode ambientMode = (AmbientMode)int.Parse(resconfigst[index++]);
                 string[] skyColor = resconfigst[index++].Split(',');
                 DefaultReflectionMode reflectMode = (DefaultReflectionMode)int.Parse(resconfigst[index++]);
                 int reflectionResolution = int.Parse(resconfigst[index++]);
-                float flareFadeSpeed = float.Parse(resconfigst[index++]);
-                float flareStrength = float.Parse(resconfigst[index++]);
+                float flareFadeSpeed = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float flareStrength = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
                 bool fog = int.Parse(resconfigst[index++]) == 0 ? false : true;
                 string[] fogColor = resconfigst[index++].Split(',');
-                float fogDensity = float.Parse(resconfigst[index++]);
-                float fogEndDistance = float.Parse(resconfigst[index++]);
+                float fogDensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float fogEndDistance = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
                 FogMode fogMode = (FogMode)int.Parse(resconfigst[index++]);
-                float fogStartDistance = float.Parse(resconfigst[index++]);
-                float haloStrength = float.Parse(resconfigst[index++]);
+                float fogStartDistance = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float haloStrength = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
                 int reflectionBounces = int.Parse(resconfigst[index++]);
-                float reflectionIntensity = float.Parse(resconfigst[index++]);
-                float indirectScale = float.Parse(resconfigst[index++]);
+                float reflectionIntensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float indirectScale = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
                 bool giSyncMode = int.Parse(resconfigst[index++]) == 0 ? false : true;
-                float updateTreshold = float.Parse(resconfigst[index++]);
+                float updateTreshold = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
 
 
-                float lightMapResolution = float.Parse(resconfigst[index++]);
-                float indirectResolution = float.Parse(resconfigst[index++]);
+                float lightMapResolution = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float indirectResolution = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
                 int maxAtlasWidth = int.Parse(resconfigst[index++]);
                 int maxAtlasHeight = int.Parse(resconfigst[index++]);
                 int directionalityMode = int.Parse(resconfigst[index++]);
                 int lightmapBakeMode = int.Parse(resconfigst[index++]);
-                float lightProbeDensity = float.Parse(resconfigst[index++]);
+                float lightProbeDensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
 
                 int lightmapCompression = int.Parse(resconfigst[index++]);
                 LightmapsMode lightmapsMode = (LightmapsMode)(int.Parse(resconfigst[index++]));
 
-                Color skyBoxCol = new Color(float.Parse(skyBoxColor[0]), float.Parse(skyBoxColor[1]), float.Parse(skyBoxColor[2]), float.Parse(skyBoxColor[3]));
-                Color equaCol = new Color(float.Parse(equatorColor[0]), float.Parse(equatorColor[1]), float.Parse(equatorColor[2]), float.Parse(equatorColor[3]));
-                Color ambLight = new Color(float.Parse(ambientLight[0]), float.Parse(ambientLight[1]), float.Parse(ambientLight[2]), float.Parse(ambientLight[3]));
-                Color skyCol = new Color(float.Parse(skyColor[0]), float.Parse(skyColor[1]), float.Parse(skyColor[2]), float.Parse(skyColor[3]));
-                Color fogCol = new Color(float.Parse(fogColor[0]), float.Parse(fogColor[1]), float.Parse(fogColor[2]), float.Parse(fogColor[3]));
+                Color skyBoxCol = new Color(float.Parse(skyBoxColor[0], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[1], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[2], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[3], CultureInfo.InvariantCulture));
+                Color equaCol = new Color(float.Parse(equatorColor[0], CultureInfo.InvariantCulture), float.Parse(equatorColor[1], CultureInfo.InvariantCulture), float.Parse(equatorColor[2], CultureInfo.InvariantCulture), float.Parse(equatorColor[3], CultureInfo.InvariantCulture));
+                Color ambLight = new Color(float.Parse(ambientLight[0], CultureInfo.InvariantCulture), float.Parse(ambientLight[1], CultureInfo.InvariantCulture), float.Parse(ambientLight[2], CultureInfo.InvariantCulture), float.Parse(ambientLight[3], CultureInfo.InvariantCulture));
+                Color skyCol = new Color(float.Parse(skyColor[0], CultureInfo.InvariantCulture), float.Parse(skyColor[1], CultureInfo.InvariantCulture), float.Parse(skyColor[2], CultureInfo.InvariantCulture), float.Parse(skyColor[3], CultureInfo.InvariantCulture));
+                Color fogCol = new Color(float.Parse(fogColor[0], CultureInfo.InvariantCulture), float.Parse(fogColor[1], CultureInfo.InvariantCulture), float.Parse(fogColor[2], CultureInfo.InvariantCulture), float.Parse(fogColor[3], CultureInfo.InvariantCulture));
 
                 RenderSettings.ambientEquatorColor = skyBoxCol;
                 RenderSettings.ambientGroundColor = equaCol;
