@@ -90,7 +90,7 @@ public abstract class BasePage : MonoBehaviour
     public virtual void On(Action<GameObject> onAction)
     {
     }
-    public virtual void On(Action<Action> onActon)
+    public virtual void On(Action<Action> onAction)
     {
     }
     public virtual void On(Action<Action<UICoreEventParam>> onAction)
@@ -223,12 +223,12 @@ public abstract class BasePage : MonoBehaviour
         else if (type == UICoreMsg.MsgType.NEWSCRIPT)
         {
             // 脚本界面不会切换 不会执行设置信息 初始化等操作
-            Type t = Type.GetType((string)name);//字符串转为类
-            Debug.Log("script Type:" + t + ";name=" + (string)name);
-            UICoreScript script = (UICoreScript)gameObject.GetComponent(t);//通过类获得组建
+            Type scriptType = Type.GetType((string)name);//字符串转为类
+            Debug.Log("script Type:" + scriptType + ";name=" + (string)name);
+            UICoreScript script = (UICoreScript)gameObject.GetComponent(scriptType);//通过类获得组建
             if (script == null)
             {
-                script = (UICoreScript)gameObject.AddComponent(t);//如果没有组建就添加
+                script = (UICoreScript)gameObject.AddComponent(scriptType);//如果没有组建就添加
             }
             if (script != null)
             {
