@@ -75,8 +75,7 @@ public class CameraData : UICoreEventParam
     /// </summary>
     public string toString()
     {
-        string ret = ar_posz + ";" + m3d_field + ";" + m3d_position + ";" + m3d_rotation + ";" + m3d_scale;
-        return ret;
+        return ar_posz + ";" + m3d_field + ";" + m3d_position + ";" + m3d_rotation + ";" + m3d_scale;
     }
 
 }
