@@ -43,8 +43,7 @@ public class CoreConfig
     }
     public virtual string getIP()
     {
-        string hostName = "";
-        hostName = Dns.GetHostName();
+        string hostName = Dns.GetHostName();
         Debug.Log("host:" + hostName);
         try
         {
@@ -227,8 +226,7 @@ public class CoreConfig
         config["Scan"]["Split"].IntValue = 1;
         config["Scan"]["Subscribe"].StringValueArray = new string[] { "all" };
 
-        List<string> list = new List<string>();
-        config["Notification"]["All"].StringValueArray = list.ToArray();
+        config["Notification"]["All"].StringValueArray = new List<string>().ToArray();
         config["History"]["All"].StringValueArray = new List<string>().ToArray();
         config.SaveToBinaryFile(GetConfigPath());
     }
@@ -298,8 +296,7 @@ public class CoreConfig
     public string GetLangName()
     {
         string langname = "us-en";
-        MultiLang.LangType ltype = GetLang();
-        switch (ltype)
+        switch (GetLang())
         {
             case MultiLang.LangType.ENGLISH:
                 langname = "us-en";
@@ -340,8 +337,7 @@ public class CoreConfig
             return "default";
         if (!config["General"].Contains("CountryName"))
             return "default";
-        string site = config["General"]["CountryName"].StringValue;
-        return site;
+        return config["General"]["CountryName"].StringValue;
     }
 
     public void SetCountry(int country, string name)
@@ -502,8 +498,7 @@ public class CoreConfig
                     {
                         for (int i = 0; i < items.Count; i++)
                         {
-                            var obj = new ItemInfo(items[i]);
-                            V.m_Favorites.Add(obj);
+                            V.m_Favorites.Add(new ItemInfo(items[i]));
                         }
                     }
                 }
@@ -598,8 +593,7 @@ public class CoreConfig
         {
             foreach (NotifyData info in V.m_Notifications)
             {
-                string str = JsonMapper.ToJson(info);
-                list.Add(str);
+                list.Add(JsonMapper.ToJson(info));
             }
         }
         config["Notification"]["All"].StringValueArray = list.ToArray();
@@ -646,8 +640,7 @@ public class CoreConfig
             {
                 foreach (ItemInfo obj in V.m_History)
                 {
-                    string str = JsonMapper.ToJson(obj);
-                    list.Add(str);
+                    list.Add(JsonMapper.ToJson(obj));
                 }
             }
             config["History"]["All"].StringValueArray = list.ToArray();
@@ -661,8 +654,7 @@ public class CoreConfig
         {
             foreach (ItemInfo obj in V.m_History)
             {
-                string str = JsonMapper.ToJson(obj);
-                list.Add(str);
+                list.Add(JsonMapper.ToJson(obj));
             }
         }
         config["History"]["All"].StringValueArray = list.ToArray();
