@@ -32,14 +32,14 @@ public class CoreConfig
         string site = V.Site;
         if (site.Equals("default"))
             site = GetCountryName();
-        string tmp = "";
+        string query = "";
         V.Site = site;
         if (!string.IsNullOrEmpty(V.UserId))
         {
-            tmp += "&userid=" + V.UserId + "&utype=" + V.LoginInfo.type + "&invite=" + V.LoginInfo.invite + "&belong=" + V.LoginInfo.belong + "&token=" + V.Token;
+            query += "&userid=" + V.UserId + "&utype=" + V.LoginInfo.type + "&invite=" + V.LoginInfo.invite + "&belong=" + V.LoginInfo.belong + "&token=" + V.Token;
         }
-        tmp += "&serial=" + SystemInfo.deviceUniqueIdentifier + "&platform=" + GetPlatform() + "&project=" + V.Project + "&version=" + V.APIVersion + "&lang=" + GetLangName() + "&modelver=" + V.ModelVersion + "&country=" + GetCountry() + "&appver=" + V.Version + "&ip=" + V.IP + "&site=" + site + "&size=" + GetScreenSize();
-        return tmp;
+        query += "&serial=" + SystemInfo.deviceUniqueIdentifier + "&platform=" + GetPlatform() + "&project=" + V.Project + "&version=" + V.APIVersion + "&lang=" + GetLangName() + "&modelver=" + V.ModelVersion + "&country=" + GetCountry() + "&appver=" + V.Version + "&ip=" + V.IP + "&site=" + site + "&size=" + GetScreenSize();
+        return query;
     }
     public virtual string getIP()
     {
@@ -243,13 +243,13 @@ public class CoreConfig
 
     public bool CheckFirstLaunch()
     {
-        bool b = config["General"]["FirstLaunch"].IntValue == 1;
-        if (b)
+        bool isFirstLaunch = config["General"]["FirstLaunch"].IntValue == 1;
+        if (isFirstLaunch)
         {
             config["General"]["FirstLaunch"].IntValue = 0;
             config.SaveToBinaryFile(GetConfigPath());
         }
-        return b;
+        return isFirstLaunch;
     }
 
     //新手指导
@@ -505,7 +505,7 @@ public class CoreConfig
             });
     }
 
-    public void RequsetFavoriteOp(ItemInfo obj, bool add, System.Action<ModelBase> onFavoriteResp = null)
+    public void RequsetFavoriteOp(ItemInfo item, bool add, System.Action<ModelBase> onFavoriteResp = null)
     {
         string url = HomeUrl;
         if (add)
@@ -516,7 +516,7 @@ public class CoreConfig
         {
             url += "/app/api/removefav?";
         }
-        url += "id=" + V.UserId + "&fid=" + obj.id + ApiCommonParams();
+        url += "id=" + V.UserId + "&fid=" + item.id + ApiCommonParams();
         HttpProxy.SendRequest<ModelBase>(url,
             (status, msg, data) =>
             {
@@ -525,19 +525,19 @@ public class CoreConfig
                     int count = 0;
                     if (add)
                     {
-                        count = int.Parse(obj.fav_count) + 1;
-                        if (!IsFavoritedItem(obj.id))
-                            V.m_Favorites.Add(obj);
+                        count = int.Parse(item.fav_count) + 1;
+                        if (!IsFavoritedItem(item.id))
+                            V.m_Favorites.Add(item);
 
                     }
                     else
                     {
-                        if (obj.id != "-1")
+                        if (item.id != "-1")
                         {
-                            count = int.Parse(obj.fav_count) - 1;
+                            count = int.Parse(item.fav_count) - 1;
                             for (int i = 0; i < V.m_Favorites.Count; i++)
                             {
-                                if (V.m_Favorites[i].id == obj.id)
+                                if (V.m_Favorites[i].id == item.id)
                                 {
                                     V.m_Favorites.Remove(V.m_Favorites[i]);
                                     break;
@@ -549,7 +549,7 @@ public class CoreConfig
                             V.m_Favorites.Clear();
                         }
                     }
-                    obj.fav_count = "" + count;
+                    item.fav_count = "" + count;
                     if (onFavoriteResp != null)
                     {
                         onFavoriteResp(data);
@@ -579,9 +579,9 @@ public class CoreConfig
 
     public virtual void InitNotification()
     {
-        foreach (string obj in config["Notification"]["All"].StringValueArray)
+        foreach (string json in config["Notification"]["All"].StringValueArray)
         {
-            NotifyData info = JsonMapper.ToObject<NotifyData>(new JsonReader(obj));
+            NotifyData info = JsonMapper.ToObject<NotifyData>(new JsonReader(json));
             V.m_Notifications.Add(info);
         }
     }
@@ -601,9 +601,9 @@ public class CoreConfig
     }
     public virtual void InitHistory()
     {
-        foreach (string obj in config["History"]["All"].StringValueArray)
+        foreach (string json in config["History"]["All"].StringValueArray)
         {
-            ItemInfo info = JsonMapper.ToObject<ItemInfo>(new JsonReader(obj));
+            ItemInfo info = JsonMapper.ToObject<ItemInfo>(new JsonReader(json));
             V.m_History.Add(info);
         }
     }
@@ -740,9 +740,9 @@ public class CoreConfig
             });
     }
 
-    public void RequsetHit(ItemInfo obj, System.Action<AddHitData> onHitResp = null)
+    public void RequsetHit(ItemInfo item, System.Action<AddHitData> onHitResp = null)
     {
-        string url = HomeUrl + "/app/api/addhit?" + "&hid=" + obj.id + ApiCommonParams();
+        string url = HomeUrl + "/app/api/addhit?" + "&hid=" + item.id + ApiCommonParams();
         HttpProxy.SendRequest<AddHitData>(url,
             (status, msg, data) =>
             {
