@@ -7,12 +7,12 @@ public class ConfigInfo : UICoreEventParam
 {
     public override object getParam(int idx)
     {
-        System.Reflection.FieldInfo[] fs = GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-        if (idx < 0 || idx >= fs.Length)
+        System.Reflection.FieldInfo[] fields = GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+        if (idx < 0 || idx >= fields.Length)
         {
             return "";
         }
-        return fs[idx].GetValue(this);
+        return fields[idx].GetValue(this);
     }
 
     public System.Action<System.Func<string, int, System.Collections.IEnumerator>, string, int> Coroutine_Event;
