@@ -73,14 +73,14 @@ namespace HeritableEnum
             return e.Value;
         }
 
-        public static explicit operator HEnum(string i)
+        public static explicit operator HEnum(string name)
         {
             foreach (HEnum member in members)
             {
-                if (member.Name.ToLower().Equals(i.ToLower()))
+                if (member.Name.ToLower().Equals(name.ToLower()))
                     return member;
             }
-            return new HEnum(i, counter + 1, "");
+            return new HEnum(name, counter + 1, "");
         }
 
         public static explicit operator string(HEnum e)
