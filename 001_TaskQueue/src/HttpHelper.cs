@@ -8,11 +8,10 @@ using System.Threading;
 
 public partial class HttpHelper
 {
-    static HttpHelper mInstance;
     static int maxThreads = 4;
     static SemaphoreSlim freeThreads = new SemaphoreSlim(maxThreads);
 
-    public static void HttpGetFile(string url, string path, Action<int> error = null)
+    public static void HttpGetFile(string url, string path, Action<int> onDone = null)
     {
         WebRequest request;
 
@@ -22,7 +21,7 @@ public partial class HttpHelper
         }
         catch (Exception)
         {
-            if (error != null) error(-1);
+            if (onDone != null) onDone(-1);
             return;
         }
 
@@ -45,11 +44,11 @@ public partial class HttpHelper
             {
                 fstream.Write(fileBytes, 0, fileBytes.Length);
             }
-            if (error != null) error(0);
+            if (onDone != null) onDone(0);
         }
         catch (Exception)
         {
-            if (error != null) error(-1);
+            if (onDone != null) onDone(-1);
         }
     }
 
@@ -57,7 +56,7 @@ public partial class HttpHelper
     {
         try
         {
-            TaskLoom.MyAction<string, string, int> myAc = new TaskLoom.MyAction<string, string, int>((string u, string p, int v) =>
+            TaskLoom.MyAction<string, string, int> download = new TaskLoom.MyAction<string, string, int>((string u, string p, int v) =>
             {
                 HttpGetFileSync(u, p, v, (int code, long len, long down)=>
                 {
@@ -81,14 +80,14 @@ public partial class HttpHelper
 
             }, url, path, version);
 
-            TaskLoom.RunAsync(a =>
+            TaskLoom.RunAsync(state =>
             {
                 // At most maxThreads downloads run at once; the others wait here, not in the caller.
                 freeThreads.Wait();
                 try
                 {
-                    TaskLoom.MyAction<string, string, int> ac = (TaskLoom.MyAction<string, string, int>)a;
-                    ac.action(ac.p1, ac.p2, ac.p3);
+                    TaskLoom.MyAction<string, string, int> job = (TaskLoom.MyAction<string, string, int>)state;
+                    job.action(job.p1, job.p2, job.p3);
                 }
                 catch
                 {
@@ -101,7 +100,7 @@ public partial class HttpHelper
                 {
                     freeThreads.Release();
                 }
-            }, myAc);
+            }, download);
         }
         catch (Exception)
         {
