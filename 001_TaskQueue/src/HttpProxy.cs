@@ -35,9 +35,9 @@ public class HttpProxy
                     if (resp.IsSuccess)
                     {
                         JsonData data = JsonMapper.ToObject(new JsonReader(resp.DataAsText));
-                        T m = new T();
-                        m.paraseData(data);
-                        if (m.status == 0)
+                        T model = new T();
+                        model.paraseData(data);
+                        if (model.status == 0)
                         {
                             status = MultiLang.text("login/update-success");
                         }
@@ -45,7 +45,7 @@ public class HttpProxy
                         {
                             status = ModelBase.ErrCodeToString((int)data["errcode"]);
                         }
-                        if (onCallback != null) onCallback(m.errcode, status, m);
+                        if (onCallback != null) onCallback(model.errcode, status, model);
                     }
                     else
                     {
@@ -115,9 +115,9 @@ public class HttpProxy
                     if (resp.IsSuccess)
                     {
                         JsonData data = JsonMapper.ToObject(new JsonReader(resp.DataAsText));
-                        T m = new T();
-                        m.paraseData(data);
-                        if (m.status == 0)
+                        T model = new T();
+                        model.paraseData(data);
+                        if (model.status == 0)
                         {
                             status = MultiLang.text("login/update-success");
                         }
@@ -125,7 +125,7 @@ public class HttpProxy
                         {
                             status = ModelBase.ErrCodeToString((int)data["errcode"]);
                         }
-                        if (onCallback != null) onCallback(m.errcode, status, m);
+                        if (onCallback != null) onCallback(model.errcode, status, model);
                     }
                     else
                     {
