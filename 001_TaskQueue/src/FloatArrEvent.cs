@@ -21,8 +21,7 @@ public class FloatArrEvent : UICoreEvent
             {
                 arr.Add((float)pm.getParam(0));
             }
-            FloatArrParam pmarr = new FloatArrParam(arr);
-            func(pmarr);
+            func(new FloatArrParam(arr));
         };
     }
 
@@ -43,8 +42,7 @@ public class FloatArrEvent : UICoreEvent
             {
                 arr.Add((float)pm.getParam(0));
             }
-            FloatArrParam pmarr = new FloatArrParam(arr);
-            func(pmarr);
+            func(new FloatArrParam(arr));
         };
     }
 
@@ -65,8 +63,7 @@ public class FloatArrEvent : UICoreEvent
             {
                 arr.Add((float)pm.getParam(0));
             }
-            FloatArrParam pmarr = new FloatArrParam(arr);
-            func(pmarr);
+            func(new FloatArrParam(arr));
         };
     }
 
@@ -87,8 +84,7 @@ public class FloatArrEvent : UICoreEvent
             {
                 arr.Add((float)pm.getParam(0));
             }
-            FloatArrParam pmarr = new FloatArrParam(arr);
-            func(pmarr);
+            func(new FloatArrParam(arr));
         };
     }
 }

@@ -21,8 +21,7 @@ public class IntArrEvent : UICoreEvent
             {
                 arr.Add((Int32)pm.getParam(0));
             }
-            IntArrParam pmarr = new IntArrParam(arr);
-            func(pmarr);
+            func(new IntArrParam(arr));
         };
     }
 
@@ -43,8 +42,7 @@ public class IntArrEvent : UICoreEvent
             {
                 arr.Add((Int32)pm.getParam(0));
             }
-            IntArrParam pmarr = new IntArrParam(arr);
-            func(pmarr);
+            func(new IntArrParam(arr));
         };
     }
 
@@ -65,8 +63,7 @@ public class IntArrEvent : UICoreEvent
             {
                 arr.Add((Int32)pm.getParam(0));
             }
-            IntArrParam pmarr = new IntArrParam(arr);
-            func(pmarr);
+            func(new IntArrParam(arr));
         };
     }
 
@@ -87,8 +84,7 @@ public class IntArrEvent : UICoreEvent
             {
                 arr.Add((Int32)pm.getParam(0));
             }
-            IntArrParam pmarr = new IntArrParam(arr);
-            func(pmarr);
+            func(new IntArrParam(arr));
         };
     }
 }
