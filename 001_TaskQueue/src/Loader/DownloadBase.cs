@@ -335,7 +335,7 @@ namespace Loader
             else if ( flag >= 0 )
             {
                 MixDebug.Log ( "target:" + targetId );
-                if ( 0 == flag )
+                if ( (int)ClearFlag.CLEAR_GLOBAL_CONFIG == flag )
                 {
                     mTaskTable.clearGlobalConfig ();
                 }
