@@ -380,24 +380,24 @@ namespace Loader
         public virtual bool SwitchScene ( string id, int cloned, bool isRight )
         {
             MixDebug.Log ( "SwitchScene:" + id + ";direct:" + isRight );
-            DataCache mCurDc = mTaskTable.getCacheOrNew ( id );
+            DataCache curDc = mTaskTable.getCacheOrNew ( id );
             if ( cloned >= 0 )
             {
-                mCurDc = mTaskTable.getClonedCache ( id, cloned );
+                curDc = mTaskTable.getClonedCache ( id, cloned );
             }
-            if ( mCurDc == null )
+            if ( curDc == null )
             {
                 return false;
             }
 
-            if ( mCurDc.getScenes ().Count <= 0 )
+            if ( curDc.getScenes ().Count <= 0 )
             {
                 return false;
             }
 
-            Int32 cid = mCurDc.getCurSceneIdx ();
-            SceneData lastScene = mCurDc.getCurScene ();
-            SceneData nextScene = mCurDc.switchScene ( isRight );
+            Int32 cid = curDc.getCurSceneIdx ();
+            SceneData lastScene = curDc.getCurScene ();
+            SceneData nextScene = curDc.switchScene ( isRight );
             if ( nextScene == null || lastScene == null )
             {
                 return false;
@@ -405,10 +405,10 @@ namespace Loader
 
             MixDebug.Log ( "SwitchScene to:" + lastScene.sceneName );
 
-            if ( mCurDc.rootContainer != null )
+            if ( curDc.rootContainer != null )
             {
-                Transform LastTransform = mCurDc.rootContainer.transform.Find ( lastScene.sceneName );
-                Transform NextTransform = mCurDc.rootContainer.transform.Find ( nextScene.sceneName );
+                Transform LastTransform = curDc.rootContainer.transform.Find ( lastScene.sceneName );
+                Transform NextTransform = curDc.rootContainer.transform.Find ( nextScene.sceneName );
 
                 if ( LastTransform != null )
                 {
@@ -427,13 +427,13 @@ namespace Loader
         //名称切换最后一个的设置为可激活的
         public virtual bool SwitchScene ( string id, string name )
         {
-            DataCache mCurDc = mTaskTable.getCacheOrNew ( id );
-            if ( mCurDc.getScenes ().Count <= 0 )
+            DataCache curDc = mTaskTable.getCacheOrNew ( id );
+            if ( curDc.getScenes ().Count <= 0 )
             {
                 return false;
             }
 
-            SceneData nextScene = mCurDc.switchScene ( name );
+            SceneData nextScene = curDc.switchScene ( name );
             if ( nextScene == null )
             {
                 return false;
@@ -441,13 +441,13 @@ namespace Loader
 
             MixDebug.Log ( "SwitchScene to:" + nextScene.sceneName );
 
-            if ( mCurDc.rootContainer != null )
+            if ( curDc.rootContainer != null )
             {
-                Int32 cnt = mCurDc.rootContainer.transform.childCount;
+                Int32 cnt = curDc.rootContainer.transform.childCount;
                 Transform NextTransform = null;
                 for ( Int32 i = 0; i < cnt; i++ )
                 {
-                    Transform child = mCurDc.rootContainer.transform.GetChild ( i );
+                    Transform child = curDc.rootContainer.transform.GetChild ( i );
                     if ( child.name.ToLower().Equals ( name.ToLower() ) )
                     {
                         NextTransform = child;
@@ -469,13 +469,13 @@ namespace Loader
 
         public virtual bool SwitchScene ( string id, int idx )
         {
-            DataCache mCurDc = mTaskTable.getCacheOrNew ( id );
-            if ( mCurDc.getScenes ().Count <= 0 )
+            DataCache curDc = mTaskTable.getCacheOrNew ( id );
+            if ( curDc.getScenes ().Count <= 0 )
             {
                 return false;
             }
 
-            SceneData nextScene = mCurDc.getScene ( idx );
+            SceneData nextScene = curDc.getScene ( idx );
             if ( nextScene == null )
             {
                 return false;
@@ -483,12 +483,12 @@ namespace Loader
 
             MixDebug.Log ( "SwitchScene to:" + nextScene.sceneName );
 
-            if ( nextScene.gameTarget != null && mCurDc.rootContainer != null )
+            if ( nextScene.gameTarget != null && curDc.rootContainer != null )
             {
-                Int32 cnt = mCurDc.rootContainer.transform.childCount;
+                Int32 cnt = curDc.rootContainer.transform.childCount;
                 for ( Int32 i = 0; i < cnt; i++ )
                 {
-                    mCurDc.rootContainer.transform.GetChild ( i ).gameObject.SetActive ( false );
+                    curDc.rootContainer.transform.GetChild ( i ).gameObject.SetActive ( false );
                 }
                 MixDebug.Log ( "SwitchScene do:" + nextScene.gameTarget + ";count:" + cnt );
                 nextScene.gameTarget.SetActive ( true );
@@ -718,17 +718,17 @@ namespace Loader
                 return (UnityEngine.GameObject)UnityEngine.Object.Instantiate ( obj );
             };
 
-            taskDesc.coroutine_str_event = delegate ( Func<string, IEnumerator> m, string param )
+            taskDesc.coroutine_str_event = delegate ( Func<string, IEnumerator> routine, string param )
             {
-                this.StartCoroutine ( m ( param ) );
+                this.StartCoroutine ( routine ( param ) );
             };
-            taskDesc.coroutine_strint_event = delegate ( Func<string, int, IEnumerator> m, string p1, int p2 )
+            taskDesc.coroutine_strint_event = delegate ( Func<string, int, IEnumerator> routine, string p1, int p2 )
             {
-                this.StartCoroutine ( m ( p1, p2 ) );
+                this.StartCoroutine ( routine ( p1, p2 ) );
             };
-            taskDesc.coroutine_task_event = delegate ( Func<TaskDesc, ResouseDesc, IEnumerator> m, TaskDesc p1, ResouseDesc p2 )
+            taskDesc.coroutine_task_event = delegate ( Func<TaskDesc, ResouseDesc, IEnumerator> routine, TaskDesc p1, ResouseDesc p2 )
             {
-                this.StartCoroutine ( m ( p1, p2 ) );
+                this.StartCoroutine ( routine ( p1, p2 ) );
             };
 
             taskDesc.taskSwitch_event = delegate ( ISuccessorTask next )
