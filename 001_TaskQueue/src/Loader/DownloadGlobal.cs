@@ -137,17 +137,17 @@ namespace Loader
             {
                 return (GameObject)GameObject.Instantiate(obj);
             };
-            taskDesc.coroutine_str_event = (m, param)=> 
+            taskDesc.coroutine_str_event = (routine, param)=> 
             {
-                StartCoroutine(m(param));
+                StartCoroutine(routine(param));
             };
-            taskDesc.coroutine_strint_event = (m, p1, p2) =>
+            taskDesc.coroutine_strint_event = (routine, p1, p2) =>
             {
-                StartCoroutine(m(p1,p2));
+                StartCoroutine(routine(p1,p2));
             };
-            taskDesc.coroutine_task_event = (m, p1, p2) =>
+            taskDesc.coroutine_task_event = (routine, p1, p2) =>
             {
-                StartCoroutine(m(p1,p2));
+                StartCoroutine(routine(p1,p2));
             };
             taskDesc.taskSwitch_event = (next) =>
             {
