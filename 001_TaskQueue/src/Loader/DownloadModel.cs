@@ -39,7 +39,7 @@ namespace Loader
             base.OnDestory();
         }
 
-        public override void ClearCache(int flag = 255)
+        public override void ClearCache(int flag = (int)ClearFlag.CLEAR_ALL)
         {
             base.ClearCache(flag);
         }
