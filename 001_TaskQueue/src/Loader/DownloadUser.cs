@@ -112,13 +112,13 @@ namespace Loader
         /// After the base clears its cache, counts are cleared according to flag and the
         /// selected target id.
         /// </summary>
-        public override void ClearCache(int flag = 0xff)
+        public override void ClearCache(int flag = (int)ClearFlag.CLEAR_ALL)
         {
             base.ClearCache(flag);
             string key = getSelectTargetId().Key;
             // With no selected target, or a flag of 0xff, every count is zeroed; a negative flag
             // leaves all counts alone.
-            if (string.IsNullOrEmpty(key) || flag == 0xff)
+            if (string.IsNullOrEmpty(key) || flag == (int)ClearFlag.CLEAR_ALL)
             {
                 resetLoadedItemList();
                 return;
@@ -129,7 +129,7 @@ namespace Loader
             }
             MixDebug.Log("target:" + key);
             // Bit 1 zeroes only the selected target's count.
-            if ((flag & 1) != 0)
+            if ((flag & (int)ClearFlag.CLEAR_TARGET_OBJECT) != 0)
             {
                 if (mLoadedItems.ContainsKey(key))
                 {
@@ -139,7 +139,7 @@ namespace Loader
             // Bit 16 zeroes every other target but keeps the selected one's count; e.g. {a:2, b:3}
             // with a selected becomes {a:2, b:0}, and with bits 1 and 16 both set it becomes {a:0,
             // b:0}, because bit 1 already zeroed a.
-            if ((flag & 16) != 0)
+            if ((flag & (int)ClearFlag.CLEAR_EXCEPT_OBJECT) != 0)
             {
                 int cachedCount = 0;
                 if (mLoadedItems.ContainsKey(key))
