@@ -167,11 +167,11 @@ namespace Loader
         {
             // Keys are copied to a list first because the dictionary is cleared before it is
             // refilled; every known id comes back with count 0.
-            List<string> lst = mLoadedItems.Keys.ToList();
+            List<string> ids = mLoadedItems.Keys.ToList();
             mLoadedItems.Clear();
-            foreach (string s in lst)
+            foreach (string id in ids)
             {
-                mLoadedItems.Add(s, 0);
+                mLoadedItems.Add(id, 0);
             }
         }
 
@@ -261,8 +261,8 @@ namespace Loader
             {
                 return false;
             }
-            bool ret = false;
-            int i = 0;
+            bool isClone = false;
+            int cloneIdx = 0;
 
             // A name containing an underscore is treated as a clone: the part before the first
             // underscore is the image id and the part after it is parsed as the clone index, e.g.
@@ -270,12 +270,12 @@ namespace Loader
             string imageId = mPickObject.name;
             if (mPickObject.name.Contains("_"))
             {
-                ret = true;
+                isClone = true;
 
                 imageId = mPickObject.name.Split('_')[0];
-                i = int.Parse(mPickObject.name.Split('_')[1]);
+                cloneIdx = int.Parse(mPickObject.name.Split('_')[1]);
 
-                MixDebug.Log("image id:" + imageId + ";count:" + i);
+                MixDebug.Log("image id:" + imageId + ";count:" + cloneIdx);
             }
 
             // decrease count
@@ -284,25 +284,25 @@ namespace Loader
                 // Decrement first, then clamp, so a count of 0 stays 0 instead of becoming -1, the
                 // value DownloadTarget uses for a download in progress. The original's clear below
                 // takes its clones with it, so deleting it zeroes the count.
-                if (--mLoadedItems[imageId] <= 0 || !ret)
+                if (--mLoadedItems[imageId] <= 0 || !isClone)
                 {
                     mLoadedItems[imageId] = 0;
                 }
             }
 
             // clear
-            if (ret)
+            if (isClone)
             {
                 // Only that clone is removed; the original and any other clones stay.
-                mTaskTable.clearClone(imageId, i);
+                mTaskTable.clearClone(imageId, cloneIdx);
             }
             else
             {
                 // A name without an underscore is the original target, so both its object and its
                 // index entry are cleared from the table.
                 mTaskTable.clearTargetObject(imageId);
-                int c = mTaskTable.clearTargetIndex(imageId);
-                MixDebug.Log("Clear Cache count:" + c);
+                int clearedCount = mTaskTable.clearTargetIndex(imageId);
+                MixDebug.Log("Clear Cache count:" + clearedCount);
             }
             // cancel
             var gesture = RalraToStateMachine.GetGestureMgr().getGesture();
@@ -324,10 +324,10 @@ namespace Loader
         /// </summary>
         private float getModelDist(string id)
         {
-            var item = getConfigData(id);
-            if (item != null && item.camera != null)
+            var configData = getConfigData(id);
+            if (configData != null && configData.camera != null)
             {
-                return float.Parse(item.camera.ar_posz, CultureInfo.InvariantCulture);
+                return float.Parse(configData.camera.ar_posz, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -350,33 +350,33 @@ namespace Loader
             }
             if (isEdit)
             {
-                var one = mPickObject.GetComponent<CombineMeshComp>();
-                var ary = mPickObject.GetComponentsInChildren<CombineMeshComp>();
-                foreach (var item in ary)
+                var rootComp = mPickObject.GetComponent<CombineMeshComp>();
+                var comps = mPickObject.GetComponentsInChildren<CombineMeshComp>();
+                foreach (var item in comps)
                 {
                     // GetComponentsInChildren also returns the root's own component, so it is
                     // skipped here and set after the loop.
-                    if (item == one)
+                    if (item == rootComp)
                     {
                         continue;
                     }
                     item.enabled = true;
                 }
-                one.enabled = false;
+                rootComp.enabled = false;
             }
             else
             {
-                var one = mPickObject.GetComponent<CombineMeshComp>();
-                var ary = mPickObject.GetComponentsInChildren<CombineMeshComp>();
-                foreach (var item in ary)
+                var rootComp = mPickObject.GetComponent<CombineMeshComp>();
+                var comps = mPickObject.GetComponentsInChildren<CombineMeshComp>();
+                foreach (var item in comps)
                 {
-                    if (item == one)
+                    if (item == rootComp)
                     {
                         continue;
                     }
                     item.enabled = false;
                 }
-                one.enabled = true;
+                rootComp.enabled = true;
             }
         }
 
@@ -397,10 +397,10 @@ namespace Loader
             mTargetContainer.transform.localScale = new Vector3(1, 1, 1);
             mTargetContainer.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
             mPickObject.transform.parent = mTargetContainer.transform;
-            var item = getConfigData(getSelectTargetId().Key);
-            if (item.camera != null)
+            var configData = getConfigData(getSelectTargetId().Key);
+            if (configData.camera != null)
             {
-                var dist = float.Parse(item.camera.ar_posz, CultureInfo.InvariantCulture);
+                var dist = float.Parse(configData.camera.ar_posz, CultureInfo.InvariantCulture);
                 mPickObject.transform.localPosition = new Vector3(0, 0, dist);
                 mPickObject.transform.localScale = new Vector3(1, 1, 1);
                 // World rotation is reset here, not local, so the result matches the container's
@@ -463,15 +463,15 @@ namespace Loader
                     cmc = mPickObject.AddComponent<CombineMeshComp>();
 
                     var idpair = getSelectTargetId();
-                    var sceneName = idpair.Key;
-                    var sceneNames = getAllSceneNames(sceneName);
+                    var targetId = idpair.Key;
+                    var sceneNames = getAllSceneNames(targetId);
                     foreach (var name in sceneNames)
                     {
                         cmc.AddMesh(name);
                     }
                     // connect others
-                    var ary = mPickObject.GetComponentsInChildren<GroupMeshComp>(true);
-                    foreach (var item in ary)
+                    var groupComps = mPickObject.GetComponentsInChildren<GroupMeshComp>(true);
+                    foreach (var item in groupComps)
                     {
                         var buildin_cmc = item.GetComponent<CombineMeshComp>();
                         if (buildin_cmc == null)
@@ -488,19 +488,19 @@ namespace Loader
                 else
                 {
                     var idpair = getSelectTargetId();
-                    var sceneName = idpair.Key;
+                    var targetId = idpair.Key;
                     // Later calls switch the root combiner to the mesh of the current scene index;
                     // an index outside the list leaves the mesh unchanged.
-                    var curidx = getCurSceneIdx(sceneName);
-                    var sceneNames = getAllSceneNames(sceneName);
+                    var curidx = getCurSceneIdx(targetId);
+                    var sceneNames = getAllSceneNames(targetId);
                     if (curidx >= 0 && curidx < sceneNames.Count)
                     {
                         cmc.SwitchMesh(sceneNames[curidx]);
                     }
 
                     // connect others
-                    var ary = mPickObject.GetComponentsInChildren<GroupMeshComp>(true);
-                    foreach (var item in ary)
+                    var groupComps = mPickObject.GetComponentsInChildren<GroupMeshComp>(true);
+                    foreach (var item in groupComps)
                     {
                         var buildin_cmc = item.GetComponent<CombineMeshComp>();
                         if (buildin_cmc == null)
