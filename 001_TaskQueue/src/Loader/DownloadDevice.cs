@@ -226,7 +226,7 @@ namespace Loader
             else
             {
                 var target = mTargetContainer.transform;
-                var tempOriTransform = target.transform.parent;
+                var originalParent = target.transform.parent;
                 target.transform.parent = ARCamera.transform;
                 target.transform.localPosition = new Vector3(0f, 0f, float.Parse(configData.camera.ar_posz, CultureInfo.InvariantCulture));
                 target.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -238,7 +238,7 @@ namespace Loader
                 mPickObject.transform.rotation =
                     Quaternion.Euler(new Vector3(0, ARCamera.transform.rotation.eulerAngles.y, 0));
 
-                target.transform.parent = tempOriTransform;
+                target.transform.parent = originalParent;
             }
 
 
@@ -323,20 +323,20 @@ namespace Loader
                     GameObject.Destroy(collider);
                 }
 
-                var fatherMeshFilter = mPickObject.GetComponent<CombineMeshComp>();
+                var parentMeshComp = mPickObject.GetComponent<CombineMeshComp>();
 
-                if (fatherMeshFilter == null)
+                if (parentMeshComp == null)
                 {
                     List<String> nameList;
                     KeyValuePair<string, int> targetSelect;
                     //add combineComp
-                    fatherMeshFilter = mPickObject.AddComponent<CombineMeshComp>();
+                    parentMeshComp = mPickObject.AddComponent<CombineMeshComp>();
                     targetSelect = getSelectTargetId();
                     string targetId = targetSelect.Key;
                     nameList = getAllSceneNames(targetId);
                     foreach (string meshName in nameList)
                     {
-                        fatherMeshFilter.AddMesh(meshName, false);
+                        parentMeshComp.AddMesh(meshName, false);
                     }
 
                     foreach (var groupMeshComp in mPickObject.GetComponentsInChildren<GroupMeshComp>(true))
@@ -356,11 +356,11 @@ namespace Loader
                     //reset mesh
                     KeyValuePair<string, int> targetSelect = getSelectTargetId();
                     string targetId = targetSelect.Key;
-                    int value = getCurSceneIdx(targetId);
+                    int curSceneIdx = getCurSceneIdx(targetId);
                     List<String> nameList = getAllSceneNames(targetId);
-                    if (value >= 0 && value < nameList.Count)
+                    if (curSceneIdx >= 0 && curSceneIdx < nameList.Count)
                     {
-                        fatherMeshFilter.SwitchMesh(nameList[value]);
+                        parentMeshComp.SwitchMesh(nameList[curSceneIdx]);
                     }
 
                     foreach (var groupMeshComp in mPickObject.GetComponentsInChildren<GroupMeshComp>(true))
@@ -375,7 +375,7 @@ namespace Loader
                         groupMesh.enabled = false;
                     }
                 }
-                fatherMeshFilter.enabled = true;
+                parentMeshComp.enabled = true;
 
                
             }
@@ -424,9 +424,8 @@ namespace Loader
             {
                 if (status == 0)
                 {
-                    LitJson.JsonData jsondata = data.rawdata;
                     if(mBasePage != null)
-                        mBasePage.TriggerEvent(EventTag.EVENT_ITEM, new ItemInfo(jsondata));
+                        mBasePage.TriggerEvent(EventTag.EVENT_ITEM, new ItemInfo(data.rawdata));
                 }
             }, null);
         }
