@@ -91,32 +91,32 @@ using LitJson;
         public string toString()
         {
 
-            string temp_name = null;
-            string temp_url = null;
+            string joinedNames = null;
+            string joinedUrls = null;
             foreach (string item in names)
             {
                 // Only an unset accumulator counts as the start, so a leading empty name keeps its slot.
-                if (temp_name == null)
+                if (joinedNames == null)
                 {
-                    temp_name = item;
+                    joinedNames = item;
                 }
                 else
                 {
-                    temp_name = temp_name + "," + item;
+                    joinedNames = joinedNames + "," + item;
                 }
             }
             foreach (string item in urls)
             {
-                if (temp_url == null)
+                if (joinedUrls == null)
                 {
-                    temp_url = item;
+                    joinedUrls = item;
                 }
                 else
                 {
-                    temp_url = temp_url + "," + item;
+                    joinedUrls = joinedUrls + "," + item;
                 }
             }
-            return imagetype + ";" + temp_name + ";" + temp_url;
+            return imagetype + ";" + joinedNames + ";" + joinedUrls;
         }
 
 
