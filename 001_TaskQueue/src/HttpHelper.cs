@@ -86,8 +86,8 @@ public partial class HttpHelper
                 freeThreads.Wait();
                 try
                 {
-                    TaskLoom.MyAction<string, string, int> job = (TaskLoom.MyAction<string, string, int>)state;
-                    job.action(job.p1, job.p2, job.p3);
+                    TaskLoom.MyAction<string, string, int> work = (TaskLoom.MyAction<string, string, int>)state;
+                    work.action(work.p1, work.p2, work.p3);
                 }
                 catch
                 {
