@@ -93,9 +93,9 @@ namespace Loader
                 mDBConfigTask.setSuccessor(mDatabaseTask);
                 mDatabaseTask.setSuccessor(null);
 
-                mDBConfigTask.onDBConfigDone = (todo) =>
+                mDBConfigTask.onDBConfigDone = (dbPath) =>
                 {
-                    activeDatabase(todo);
+                    activeDatabase(dbPath);
                 };
 
                 mDatabaseTask.onDBTaskDone = (todo) =>
@@ -115,9 +115,9 @@ namespace Loader
                 TaskQueue.DBConfigTask.Scan_Subscribes = new string[] { dbname };
                 mDBConfigTask = new TaskQueue.DBConfigTask();
                 mDBConfigTask.setSuccessor(null);
-                mDBConfigTask.onDBConfigDone = (todo) =>
+                mDBConfigTask.onDBConfigDone = (dbPath) =>
                 {
-                    activeDatabase(todo);
+                    activeDatabase(dbPath);
                     mPrepareStatus = 0;
                 };
 
