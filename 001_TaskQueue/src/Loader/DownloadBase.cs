@@ -395,7 +395,6 @@ namespace Loader
                 return false;
             }
 
-            Int32 cid = curDc.getCurSceneIdx ();
             SceneData lastScene = curDc.getCurScene ();
             SceneData nextScene = curDc.switchScene ( isRight );
             if ( nextScene == null || lastScene == null )
