@@ -13,7 +13,7 @@ public abstract class CaptureImage : MonoBehaviour
 	public virtual void Update()
 	{
 	}
-	public abstract void startCapture( Action<String, Texture2D> onCaptrueDone);
+	public abstract void startCapture( Action<String, Texture2D> onCaptureDone);
 	public abstract void stopCapture();
 
 }
