@@ -58,23 +58,23 @@ public partial class HttpHelper
         {
             TaskLoom.MyAction<string, string, int> download = new TaskLoom.MyAction<string, string, int>((string u, string p, int v) =>
             {
-                HttpGetFileSync(u, p, v, (int code, long len, long down)=>
+                HttpGetFileSync(u, p, v, (int ver, long cur, long total)=>
                 {
                     TaskLoom.QueueOnMainThread(() =>
                     {
-                        if (onProgress != null) onProgress(code, len, down);
+                        if (onProgress != null) onProgress(ver, cur, total);
                     });
-                }, (int code, int ver) =>
+                }, (int ver, int code) =>
                 {
                     TaskLoom.QueueOnMainThread(() =>
                     {
-                        if (onFinish != null) onFinish(code, ver);
+                        if (onFinish != null) onFinish(ver, code);
                     });
-                }, (int code, int ver) =>
+                }, (int ver, int code) =>
                 {
                     TaskLoom.QueueOnMainThread(() =>
                     {
-                        if (onError != null) onError(code, ver);
+                        if (onError != null) onError(ver, code);
                     });
                 });
 
