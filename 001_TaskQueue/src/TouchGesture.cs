@@ -110,13 +110,13 @@ public class TouchGesture: IGesture
             skipCnt = 0;
             foreach (Func<Transform, Vector3, AttachType, bool> action in OnBeginObject)
             {
-                action(mOperateObject, (Vector3)touch.position, AttachType.TOUCH_ONE);
+                action(mOperateObject, touch.position, AttachType.TOUCH_ONE);
             }
         }
         else if (touch.phase == TouchPhase.Moved) {
             ++skipCnt;
             if (skipCnt >= SWEEP_THRESHOLD) {
-                Vector3 dpos = (Vector3)(touch.position - this.oldPosition1);
+                Vector3 dpos = touch.position - this.oldPosition1;
                 float delta = 200 * dpos.y / screenHeight;
                 float anlge = Mathf.Abs(Vector3.Angle(mOperateObject.up, Vector3.up) * (mOperateObject.up.z > 0 ? 1 : -1) + delta);
                 if (anlge < 45) {
@@ -135,7 +135,7 @@ public class TouchGesture: IGesture
         {
             foreach (Action<Transform, Vector3, AttachType> action in OnEndObject)
             {
-                action(mOperateObject, (Vector3)touch.position, AttachType.TOUCH_ONE);
+                action(mOperateObject, touch.position, AttachType.TOUCH_ONE);
             }
         }
     }
@@ -144,41 +144,41 @@ public class TouchGesture: IGesture
         // Pan
         if (touch.phase == TouchPhase.Began) {
             this.oldPosition1 = touch.position;
-            Ray ray = MainCamera.ScreenPointToRay((Vector3)touch.position);
+            Ray ray = MainCamera.ScreenPointToRay(touch.position);
             this.mPickedObject = this.getRaycastPick(ray);
 
             foreach (Func<Transform, Vector3, AttachType, bool> action in OnBeginObject)
             {
-                IsAllowGesture = action(mOperateObject, (Vector3)touch.position, AttachType.TOUCH_ONE);
+                IsAllowGesture = action(mOperateObject, touch.position, AttachType.TOUCH_ONE);
             }
         }
         else if (this.IsAllowGesture) {
             if (touch.phase == TouchPhase.Moved) {
                 foreach (Action<Transform, ActionType> action in OnTriggerObject) {
-                    action(this.mPickedObject, (ActionType)TouchActionType.TOUCH_DRAG);
+                    action(this.mPickedObject, TouchActionType.TOUCH_DRAG);
                 }
             }
             else if (touch.phase == TouchPhase.Ended)
             {
                 if (Vector2.Distance(touch.position, this.oldPosition1) <= 0.1f)
                 {
-                    Ray ray = MainCamera.ScreenPointToRay((Vector3)touch.position);
+                    Ray ray = MainCamera.ScreenPointToRay(touch.position);
                     this.mPickedObject = this.getRaycastPick(ray);
                     foreach (Action<Transform, ActionType> action in OnTriggerObject)
                     {
-                        action(this.mPickedObject, (ActionType)TouchActionType.TOUCH_CLICK);
+                        action(this.mPickedObject, TouchActionType.TOUCH_CLICK);
                     }
                 }
                 else {
                     foreach (Action<Transform, ActionType> action in OnTriggerObject)
                     {
-                        action(this.mPickedObject, (ActionType)TouchActionType.TOUCH_DRAG);
+                        action(this.mPickedObject, TouchActionType.TOUCH_DRAG);
                     }
                 }
 
                 foreach (Action<Transform, Vector3, AttachType> action in OnEndObject)
                 {
-                    action(mOperateObject, (Vector3)touch.position, AttachType.TOUCH_ONE);
+                    action(mOperateObject, touch.position, AttachType.TOUCH_ONE);
                 }
             }
         }
@@ -202,7 +202,7 @@ public class TouchGesture: IGesture
 
             foreach (Func<Transform, Vector3, AttachType, bool> action in OnBeginObject)
             {
-                IsAllowGesture = action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                IsAllowGesture = action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
             }
         }
         else if (IsAllowGesture)
@@ -233,7 +233,7 @@ public class TouchGesture: IGesture
             {
                 foreach (Action<Transform, Vector3, AttachType> action in OnEndObject)
                 {
-                    action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                    action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
                 }
             }
         }
@@ -253,7 +253,7 @@ public class TouchGesture: IGesture
 
             foreach (Func<Transform, Vector3, AttachType, bool> action in OnBeginObject)
             {
-                IsAllowGesture = action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                IsAllowGesture = action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
             }
         }
         else if (IsAllowGesture)
@@ -286,7 +286,7 @@ public class TouchGesture: IGesture
             {
                 foreach (Action<Transform, Vector3, AttachType> action in OnEndObject)
                 {
-                    action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                    action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
                 }
             }
         }
@@ -306,7 +306,7 @@ public class TouchGesture: IGesture
 
             foreach (Func<Transform, Vector3, AttachType, bool> action in OnBeginObject)
             {
-                IsAllowGesture = action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                IsAllowGesture = action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
             }
         }
         else if (IsAllowGesture)
@@ -333,7 +333,7 @@ public class TouchGesture: IGesture
             {
                 foreach (Action<Transform, Vector3, AttachType> action in OnEndObject)
                 {
-                    action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                    action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
                 }
             }
         }
@@ -353,7 +353,7 @@ public class TouchGesture: IGesture
 
             foreach (Func<Transform, Vector3, AttachType, bool> action in OnBeginObject)
             {
-                IsAllowGesture = action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                IsAllowGesture = action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
             }
         }
         else if (IsAllowGesture)
@@ -382,7 +382,7 @@ public class TouchGesture: IGesture
             {
                 foreach (Action<Transform, Vector3, AttachType> action in OnEndObject)
                 {
-                    action(mOperateObject, (Vector3)touch1.position, AttachType.TOUCH_ONE);
+                    action(mOperateObject, touch1.position, AttachType.TOUCH_ONE);
                 }
             }
         }
@@ -390,7 +390,7 @@ public class TouchGesture: IGesture
 
     void UpdatePosition(Touch touch)
     {
-        Ray ray = MainCamera.ScreenPointToRay((Vector3)touch.position);
+        Ray ray = MainCamera.ScreenPointToRay(touch.position);
 
         if (touch.phase == TouchPhase.Began)
         {
