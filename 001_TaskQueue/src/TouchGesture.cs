@@ -118,8 +118,8 @@ public class TouchGesture: IGesture
             if (skipCnt >= SWEEP_THRESHOLD) {
                 Vector3 dpos = touch.position - this.oldPosition1;
                 float delta = 200 * dpos.y / screenHeight;
-                float anlge = Mathf.Abs(Vector3.Angle(mOperateObject.up, Vector3.up) * (mOperateObject.up.z > 0 ? 1 : -1) + delta);
-                if (anlge < 45) {
+                float angle = Mathf.Abs(Vector3.Angle(mOperateObject.up, Vector3.up) * (mOperateObject.up.z > 0 ? 1 : -1) + delta);
+                if (angle < 45) {
                     mOperateObject.Rotate(MainCamera.transform.right * delta, Space.World);
                 }
 
@@ -505,11 +505,11 @@ public class TouchGesture: IGesture
             if (this.RealScale)
             {
                 float scale = delta * 4 / screenBevel;
-                Vector3 v3 = mOperateObject.localScale;
-                Vector3 v31 = new Vector3(v3.x * (1 + scale), v3.y * (1 + scale), v3.z * (1 + scale));
-                if (v31.x > 0.1f && v31.y > 0.1f && v31.z > 0.1f)
+                Vector3 oldScale = mOperateObject.localScale;
+                Vector3 newScale = new Vector3(oldScale.x * (1 + scale), oldScale.y * (1 + scale), oldScale.z * (1 + scale));
+                if (newScale.x > 0.1f && newScale.y > 0.1f && newScale.z > 0.1f)
                 {
-                    mOperateObject.localScale = v31;
+                    mOperateObject.localScale = newScale;
                     foreach (Action<Transform, AttachType> action in OnScaleObject)
                     {
                         action(mOperateObject, AttachType.TOUCH_TWO);
@@ -519,8 +519,8 @@ public class TouchGesture: IGesture
             else
             {
                 Vector3 cameraDir = (MainCamera.transform.position - mOperateObject.position).normalized;
-                float n = Vector3.Distance(mOperateObject.position, MainCamera.transform.position) * 4;
-                Vector3 newPos = mOperateObject.position + n * delta * cameraDir / screenBevel;
+                float distanceFactor = Vector3.Distance(mOperateObject.position, MainCamera.transform.position) * 4;
+                Vector3 newPos = mOperateObject.position + distanceFactor * delta * cameraDir / screenBevel;
                 float newDistance = Vector3.Distance(newPos, MainCamera.transform.position);
                 if (newDistance > 0.3f)
                 {
