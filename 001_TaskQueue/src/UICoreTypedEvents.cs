@@ -36,15 +36,15 @@ public class StringArrEvent : UICoreEvent
                 return;
             }
 
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
                 // The cast throws InvalidCastException if a param yields a non-string, such as the
                 // boxed int from IntParam; a null string is added as null.
-                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) strings.AddRange (arr.stringArrParam); else strings.Add ((string)uiparam.getParam (0));
             }
 
-            StringArrParam intparam = new StringArrParam (l);
-            func (intparam);
+            StringArrParam stringArrParam = new StringArrParam (strings);
+            func (stringArrParam);
             return;
         });
     }
@@ -60,13 +60,13 @@ public class StringArrEvent : UICoreEvent
                 return;
             }
 
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
-                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) strings.AddRange (arr.stringArrParam); else strings.Add ((string)uiparam.getParam (0));
             }
 
-            StringArrParam intparam = new StringArrParam (l);
-            func (intparam);
+            StringArrParam stringArrParam = new StringArrParam (strings);
+            func (stringArrParam);
             return;
         });
     }
@@ -82,13 +82,13 @@ public class StringArrEvent : UICoreEvent
                 return;
             }
 
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
-                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) strings.AddRange (arr.stringArrParam); else strings.Add ((string)uiparam.getParam (0));
             }
 
-            StringArrParam intparam = new StringArrParam (l);
-            func (intparam);
+            StringArrParam stringArrParam = new StringArrParam (strings);
+            func (stringArrParam);
             return;
         });
     }
@@ -103,13 +103,13 @@ public class StringArrEvent : UICoreEvent
             if (param.Count <= 0) {
                 return;
             }
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             foreach (UICoreEventParam uiparam in param) {
-                if (uiparam is StringArrParam arr) l.AddRange (arr.stringArrParam); else l.Add ((string)uiparam.getParam (0));
+                if (uiparam is StringArrParam arr) strings.AddRange (arr.stringArrParam); else strings.Add ((string)uiparam.getParam (0));
             }
 
-            StringArrParam intparam = new StringArrParam (l);
-            func (intparam);
+            StringArrParam stringArrParam = new StringArrParam (strings);
+            func (stringArrParam);
             return;
         });
     }
@@ -133,7 +133,7 @@ public class StringIntArrEvent : UICoreEvent
             if (param.Count <= 0) {
                 return;
             }
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             List<int> intArr = new List<int>();
             foreach (UICoreEventParam uiparam in param) {
                 string s = (string)uiparam.getParam (0);
@@ -145,12 +145,12 @@ public class StringIntArrEvent : UICoreEvent
                 if (int.TryParse (s, out i)) {
                     intArr.Add (i);
                 } else {
-                    l.Add (s);
+                    strings.Add (s);
                 }
             }
 
-            StringIntArrParam intparam = new StringIntArrParam (l, intArr);
-            func (intparam);
+            StringIntArrParam stringIntArrParam = new StringIntArrParam (strings, intArr);
+            func (stringIntArrParam);
             return;
         });
     }
@@ -165,7 +165,7 @@ public class StringIntArrEvent : UICoreEvent
             if (param.Count <= 0) {
                 return;
             }
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             List<int> intArr = new List<int>();
             foreach (UICoreEventParam uiparam in param) {
                 string s = (string)uiparam.getParam (0);
@@ -174,12 +174,12 @@ public class StringIntArrEvent : UICoreEvent
                 if (int.TryParse (s, out i)) {
                     intArr.Add (i);
                 } else {
-                    l.Add (s);
+                    strings.Add (s);
                 }
             }
 
-            StringIntArrParam intparam = new StringIntArrParam (l, intArr);
-            func (intparam);
+            StringIntArrParam stringIntArrParam = new StringIntArrParam (strings, intArr);
+            func (stringIntArrParam);
             return;
         });
     }
@@ -194,7 +194,7 @@ public class StringIntArrEvent : UICoreEvent
             if (param.Count <= 0) {
                 return;
             }
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             List<int> intArr = new List<int>();
             foreach (UICoreEventParam uiparam in param) {
                 string s = (string)uiparam.getParam (0);
@@ -203,12 +203,12 @@ public class StringIntArrEvent : UICoreEvent
                 if (int.TryParse (s, out i)) {
                     intArr.Add (i);
                 } else {
-                    l.Add (s);
+                    strings.Add (s);
                 }
             }
 
-            StringIntArrParam intparam = new StringIntArrParam (l, intArr);
-            func (intparam);
+            StringIntArrParam stringIntArrParam = new StringIntArrParam (strings, intArr);
+            func (stringIntArrParam);
             return;
         });
     }
@@ -223,7 +223,7 @@ public class StringIntArrEvent : UICoreEvent
             if (param.Count <= 0) {
                 return;
             }
-            List<string> l = new List<string>();
+            List<string> strings = new List<string>();
             List<int> intArr = new List<int>();
             foreach (UICoreEventParam uiparam in param) {
                 string s = (string)uiparam.getParam (0);
@@ -232,12 +232,12 @@ public class StringIntArrEvent : UICoreEvent
                 if (int.TryParse (s, out i)) {
                     intArr.Add (i);
                 } else {
-                    l.Add (s);
+                    strings.Add (s);
                 }
             }
 
-            StringIntArrParam intparam = new StringIntArrParam (l, intArr);
-            func (intparam);
+            StringIntArrParam stringIntArrParam = new StringIntArrParam (strings, intArr);
+            func (stringIntArrParam);
             return;
         });
     }
@@ -462,8 +462,8 @@ public class StringIntEvent : UICoreEvent {
             }
             // The (int) cast unboxes, so the second value must be a boxed int exactly: a
             // FloatParam's float or a StringParam's string throws InvalidCastException.
-            StringIntParam intparam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
-            func (intparam);
+            StringIntParam stringIntParam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
+            func (stringIntParam);
             return;
         });
     }
@@ -478,8 +478,8 @@ public class StringIntEvent : UICoreEvent {
             if (param.Count < 2) {
                 return;
             }
-            StringIntParam intparam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
-            func (intparam);
+            StringIntParam stringIntParam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
+            func (stringIntParam);
             return;
         });
     }
@@ -494,8 +494,8 @@ public class StringIntEvent : UICoreEvent {
             if (param.Count < 2) {
                 return;
             }
-            StringIntParam intparam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
-            func (intparam);
+            StringIntParam stringIntParam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
+            func (stringIntParam);
             return;
         });
     }
@@ -510,8 +510,8 @@ public class StringIntEvent : UICoreEvent {
             if (param.Count < 2) {
                 return;
             }
-            StringIntParam intparam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
-            func (intparam);
+            StringIntParam stringIntParam = new StringIntParam ((string)(param [0].getParam (0)), (int)(param [1].getParam (0)));
+            func (stringIntParam);
             return;
         });
     }
