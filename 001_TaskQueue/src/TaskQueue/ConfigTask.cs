@@ -564,15 +564,15 @@ namespace TaskQueue
                 {
                     mTaskTable.globalConfig.Add("CONFIG_PACKAGE_TYPE", type.ToString());
                 }
-                int slength = Convert.ToInt32(values[index++]);
+                int groupCount = Convert.ToInt32(values[index++]);
                 var cache = mTaskTable.getCacheOrNew(id);
                 cache.curIdx = 0;
                 cache.switchType = 1;
-                for (int i = 0; i < slength; i++)
+                for (int i = 0; i < groupCount; i++)
                 {
                     string title = values[index++];
-                    int ilenth = Convert.ToInt32(values[index++]);
-                    for (int ss = 0; ss < ilenth; ss++)
+                    int sceneCount = Convert.ToInt32(values[index++]);
+                    for (int sceneIndex = 0; sceneIndex < sceneCount; sceneIndex++)
                     {
                         string content = values[index++];
                         var sceneData = mTaskTable.getSceneOrNew(id, content);
@@ -581,18 +581,18 @@ namespace TaskQueue
                         sceneData.sceneType = type;
                         sceneData.frontLists.Clear();
                         sceneData.backLists.Clear();
-                        if (ss == 0)
+                        if (sceneIndex == 0)
                         {
                             int res_count = Convert.ToInt32(values[index++]);
-                            for (int rs = 0; rs < res_count; rs++)
+                            for (int r = 0; r < res_count; r++)
                             {
                                 AddOneLineToTable(sceneData, values[index++]);
                             }
                         }
                         else
                         {
-                            int nolens = Convert.ToInt32(values[index++]);
-                            index += nolens;    //ignore all other scene.
+                            int skipCount = Convert.ToInt32(values[index++]);
+                            index += skipCount;    //ignore all other scene.
                         }
                     }
                 }
