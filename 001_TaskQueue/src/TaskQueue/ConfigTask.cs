@@ -456,12 +456,12 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(cameraconfig_xml_str))
                 {
                     int index = 0;
-                    string[] cameraconfigest = cameraconfig_xml_str.Split(';');
-                    data.ar_posz = cameraconfigest[index++];
-                    data.m3d_field = cameraconfigest[index++];
-                    data.m3d_position = cameraconfigest[index++];
-                    data.m3d_rotation = cameraconfigest[index++];
-                    data.m3d_scale = cameraconfigest[index++];
+                    string[] values = cameraconfig_xml_str.Split(';');
+                    data.ar_posz = values[index++];
+                    data.m3d_field = values[index++];
+                    data.m3d_position = values[index++];
+                    data.m3d_rotation = values[index++];
+                    data.m3d_scale = values[index++];
                 }
                 else
                 {
@@ -648,10 +648,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -700,10 +700,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -752,10 +752,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -805,10 +805,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -856,10 +856,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.webtype = int.Parse(imageconfigst[index++]);
-                    data.title = imageconfigst[index++];
-                    data.url = imageconfigst[index++];
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.webtype = int.Parse(values[index++]);
+                    data.title = values[index++];
+                    data.url = values[index++];
                 }
                 else
                 {
@@ -908,8 +908,8 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] config_obj = lastconfig_xml_str.Split(';');
-                    data.version = int.Parse(config_obj[index++]);
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.version = int.Parse(values[index++]);
                     data.mattype = 600;
                     data.parts = new List<MaterialData.PartData>();
                     string[] types = new string[0];
@@ -919,12 +919,12 @@ namespace TaskQueue
                     string[] titles = new string[0];
                     string[] counts = new string[0];
 
-                    string typeLine = config_obj[index++];
-                    string nameLine = config_obj[index++];
-                    string imgLine = config_obj[index++];
-                    string matsLine = config_obj[index++];
-                    string titleLine = config_obj[index++];
-                    string countLine = config_obj[index++];
+                    string typeLine = values[index++];
+                    string nameLine = values[index++];
+                    string imgLine = values[index++];
+                    string matsLine = values[index++];
+                    string titleLine = values[index++];
+                    string countLine = values[index++];
 
                     if (!string.IsNullOrEmpty(typeLine))
                     {
@@ -1028,8 +1028,8 @@ namespace TaskQueue
             if (!string.IsNullOrEmpty(lastconfig_xml_str))
             {
                 int index = 0;
-                string[] resconfigst = lastconfig_xml_str.Split(';');
-                data.subtype = int.Parse(resconfigst[index++]);
+                string[] values = lastconfig_xml_str.Split(';');
+                data.subtype = int.Parse(values[index++]);
 
                 data.videos = setVideoData(data.videos, id);
                 data.images = setImageData(data.images, id);
