@@ -125,9 +125,9 @@ namespace TaskQueue
             }
             string env = data.Split(';')[0];
             int version = int.Parse(data.Split(';')[1]);
-            WWW w = WWW.LoadFromCacheOrDownload(env, version);
-            yield return w;
-            AssetBundle skyboxAssetBundle = w.assetBundle;
+            WWW loader = WWW.LoadFromCacheOrDownload(env, version);
+            yield return loader;
+            AssetBundle skyboxAssetBundle = loader.assetBundle;
             if (skyboxAssetBundle == null)
             {
                 yield break;
