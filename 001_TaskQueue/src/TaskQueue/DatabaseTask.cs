@@ -31,8 +31,8 @@ namespace TaskQueue
             {
                 int index = 0;
                 string[] cachesplit = Config_Data_Cache.Split('\n');
-                int num = System.Convert.ToInt32(cachesplit[index++]);
-                for (int i = 0; i < num; i++)
+                int databaseCount = System.Convert.ToInt32(cachesplit[index++]);
+                for (int i = 0; i < databaseCount; i++)
                 {
                     if (!string.IsNullOrEmpty(cachesplit[index]))
                     {
@@ -40,20 +40,20 @@ namespace TaskQueue
                         ResouseDesc database_dat = getOneLineResouseDesc(cachesplit[index++]);
                         ResouseDesc database_template = getOneLineResouseDesc(cachesplit[index++]);
 
-                        TaskContent<DBTaskData> tc = new TaskContent<DBTaskData>();
+                        TaskContent<DBTaskData> tc_xml = new TaskContent<DBTaskData>();
                         TaskContent<DBTaskData> tc_dat = new TaskContent<DBTaskData>();
-                        TaskContent<DBTaskData> tc_t = new TaskContent<DBTaskData>();
+                        TaskContent<DBTaskData> tc_template = new TaskContent<DBTaskData>();
 
-                        tc.data = new DBTaskData(database_xml.Url, database_xml.version);
+                        tc_xml.data = new DBTaskData(database_xml.Url, database_xml.version);
                         tc_dat.data = new DBTaskData(database_dat.Url, database_dat.version);
-                        tc_t.data = new DBTaskData(database_template.Url, database_template.version);
+                        tc_template.data = new DBTaskData(database_template.Url, database_template.version);
 
-                        tc.task = (DBTaskData data) =>
+                        tc_xml.task = (DBTaskData data) =>
                         {
                             string path = this.DownloadDatabaseXML(data.url, data.version);
                             mDatabasePaths.Add(path);
                         };
-                        mTasks.Add(tc);
+                        mTasks.Add(tc_xml);
 
                         tc_dat.task = (DBTaskData data) =>
                         {
@@ -61,16 +61,16 @@ namespace TaskQueue
                         };
                         mTasks.Add(tc_dat);
 
-                        tc_t.after = (DBTaskData data) =>
+                        tc_template.after = (DBTaskData data) =>
                         {
                             mTaskDesc.coroutine_strint_event(this.DownloadTemplate, data.url, data.version);
                         };
 
-                        tc_t.delay = (action) => {
+                        tc_template.delay = (action) => {
                             setDelayTask(action);
                         };
 
-                        mTasks.Add(tc_t);
+                        mTasks.Add(tc_template);
                     }
                 }
             }
