@@ -105,9 +105,9 @@ namespace TaskQueue
                     string dbjson = HttpHelper.HttpGet(dbapi);
                     if (!string.IsNullOrEmpty(dbjson))
                     {
-                        JsonData jd = JsonMapper.ToObject(new JsonReader(dbjson));
-                        if (jd != null)
-                            updateConfigData(table_name, jd);
+                        JsonData dbConfig = JsonMapper.ToObject(new JsonReader(dbjson));
+                        if (dbConfig != null)
+                            updateConfigData(table_name, dbConfig);
                         else
                             updateConfigData(table_name, null);
                     }
@@ -157,41 +157,41 @@ namespace TaskQueue
             string LocalFilePath = ConfigTask.MOBILE_LOCAL_ROOT_PATH + ConfigTask.LOCAL_FILE_PATH;
             string configpath = LocalFilePath + "/" + configName.ToLower() + ".config";
             MixDebug.Log("start DownLoadText()");
-            string str = "";
+            string configText = "";
 
             if (data != null)
             {//load Web config
                 int count = data["list"].Count;
                 MixDebug.Log("db count:" + count);
-                str = count + "\n";
+                configText = count + "\n";
                 for (int i = 0; i < count; i++)
                 {
-                    str = str + (string)data["list"][i]["xml"] + "\n";
-                    str = str + (string)data["list"][i]["dat"] + "\n";
-                    str = str + (string)data["list"][i]["template"] + "\n";
+                    configText = configText + (string)data["list"][i]["xml"] + "\n";
+                    configText = configText + (string)data["list"][i]["dat"] + "\n";
+                    configText = configText + (string)data["list"][i]["template"] + "\n";
                 }
                 if (!Directory.Exists(LocalFilePath))
                 {
                     Directory.CreateDirectory(LocalFilePath);
                 }
-                File.WriteAllText(configpath, str);
-                MixDebug.Log("db from web:" + str);
+                File.WriteAllText(configpath, configText);
+                MixDebug.Log("db from web:" + configText);
             }
             else
             {//load Local cache config
                 if(File.Exists(configpath))
                 {
-                    str = File.ReadAllText(configpath);
-                    MixDebug.Log("db from local:" + str);
+                    configText = File.ReadAllText(configpath);
+                    MixDebug.Log("db from local:" + configText);
                 }
             }
 
             if (Scan_Mode == 2)
             {
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(configText))
                 {
                     int pos = 0;
-                    string[] resouses = str.Split('\n');
+                    string[] resouses = configText.Split('\n');
                     int resouseCount = System.Convert.ToInt32(resouses[pos++]);
                     if (resouseCount <= 0)
                     {
@@ -211,7 +211,7 @@ namespace TaskQueue
             }
             else
             {//cache data, since Config_Data_Cache is a static;
-                Config_Data_Cache = str;
+                Config_Data_Cache = configText;
             }
         }
 
