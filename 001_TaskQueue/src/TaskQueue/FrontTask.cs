@@ -25,14 +25,14 @@ namespace TaskQueue
         protected List<TaskContent<ResouseDesc>> mFrontTask = null;
         public bool isPureTask = false;
 
-        void DestoryDirty(bool isTrue) //ture unload Object! false keep Object
+        void DestoryDirty(bool unloadAllObjects) //true unload Object! false keep Object
         {
             if (this.mWWWDownloader != null)
             {
                 AssetBundle bundle = mWWWDownloader.assetBundle;
                 if (null != bundle)
                 {
-                    bundle.Unload(isTrue);
+                    bundle.Unload(unloadAllObjects);
                 }
                 this.mWWWDownloader.Dispose();
                 this.mWWWDownloader = null;
@@ -42,7 +42,7 @@ namespace TaskQueue
             {
                 for (int i = 1; i < bundles.Length; i++)
                 {
-                    bundles[i].Unload(isTrue);
+                    bundles[i].Unload(unloadAllObjects);
                 }
             }
         }
@@ -194,17 +194,17 @@ namespace TaskQueue
                             else { this.OnTaskDelayFinished(-1, "FIEXED TARGET NAME not found!"); }
                             yield break;
                         }
-                        Transform parentParent = parent.transform.Find(scene.sceneName);
-						if (parentParent != null) 
+                        Transform sceneRoot = parent.transform.Find(scene.sceneName);
+						if (sceneRoot != null) 
 						{
-                            MixDebug.LogWarning("Important Find:" + parentParent.name);
+                            MixDebug.LogWarning("Important Find:" + sceneRoot.name);
 
                             if (curName == scene.sceneName)//initial
                             {
-                                parentParent.gameObject.SetActive(true);
+                                sceneRoot.gameObject.SetActive(true);
                             }
                             
-                            scene.gameTarget = parentParent.gameObject;
+                            scene.gameTarget = sceneRoot.gameObject;
                             scene.gameTarget.name = scene.sceneName;
                             this.OnSceneTaskFinished(rd.Reserve1, scene.sceneName);
 						}
@@ -225,8 +225,8 @@ namespace TaskQueue
                             yield break;
                         }
 
-                        List<SceneData> expand = tableCache.getSameScene(scene);
-                        foreach (SceneData sceneOne in expand)
+                        List<SceneData> sameScenes = tableCache.getSameScene(scene);
+                        foreach (SceneData sceneOne in sameScenes)
                         {
                             MixDebug.Log("DownLoadModelSingle Model:" + sceneOne.sceneName);
                             string oneName = sceneOne.sceneName.ToLower();
@@ -251,9 +251,9 @@ namespace TaskQueue
                                 }
 
                                 MixDebug.Log("Load Model Success!" + sceneOne.GetHashCode());
-                                GameObject res = mAsyncRequest.asset as GameObject;
+                                GameObject prefab = mAsyncRequest.asset as GameObject;
                                 
-                                GameObject instance = mTaskDesc.initialize_event(res);
+                                GameObject instance = mTaskDesc.initialize_event(prefab);
                                 instance.name = sceneOne.sceneName;
                                 sceneOne.gameTarget = instance;
                                 this.OnSceneTaskFinished(rd.Reserve1, sceneOne.sceneName);
