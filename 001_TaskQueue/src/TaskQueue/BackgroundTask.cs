@@ -271,16 +271,16 @@ namespace TaskQueue
                             File.Delete(localurl);
                         }
 
-                        HttpHelper.HttpGetFileAsync(url, localurl, rd.version, delegate (int id, long cur, long total)
+                        HttpHelper.HttpGetFileAsync(url, localurl, rd.version, delegate (int version, long cur, long total)
                         {
                             if (mTaskDesc.downUpdate_event != null) { mTaskDesc.downUpdate_event(mTaskDesc.img_id, cur, total); }
-                        }, delegate (int id, int flag)
+                        }, delegate (int version, int flag)
                         {
                             currentIndex++;
-                            File.WriteAllText(cachepath, id.ToString());
+                            File.WriteAllText(cachepath, version.ToString());
                             if (mTaskDesc.downSuccess_event != null) { mTaskDesc.downSuccess_event(mTaskDesc.img_id, -1); }
                             if (currentIndex >= totalCount) { this.OnTaskFinished(-1, 0, "Finished!"); }
-                        }, delegate (int id, int errorCode)
+                        }, delegate (int version, int errorCode)
                         {
                             currentIndex++;
                         if (mTaskDesc.downFail_event != null) { mTaskDesc.downFail_event(mTaskDesc.img_id, 2, errorCode.ToString()); }
