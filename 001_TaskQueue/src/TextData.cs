@@ -117,8 +117,7 @@ using LitJson;
                     temp_url = temp_url + "," + item;
                 }
             }
-            string ret = imagetype + ";" + temp_name + ";" + temp_url;
-            return ret;
+            return imagetype + ";" + temp_name + ";" + temp_url;
         }
 
 

@@ -64,8 +64,7 @@ using LitJson;
         {
 
 
-            string ret = webtype + ";" + title + ";" + url;
-            return ret;
+            return webtype + ";" + title + ";" + url;
         }
 
 
