@@ -22,16 +22,16 @@ namespace TaskQueue
         }
         public override void StartTask()
         {
-            var _scenes = mTaskTable.getCacheOrNew(mTaskDesc.img_id).getScenes();
-            foreach (var scene in _scenes)
+            var scenes = mTaskTable.getCacheOrNew(mTaskDesc.img_id).getScenes();
+            foreach (var scene in scenes)
             {
-                var _fronts = scene.frontLists;
-                foreach (var front in _fronts)
+                var fronts = scene.frontLists;
+                foreach (var front in fronts)
                 {
                     front.Reserve1 = mTaskDesc.img_id;
                     front.Reserve2 = scene.parentSceneName;
                     front.Reserve3 = scene.sceneName;
-                    front.MODELID = _fronts.Count;
+                    front.MODELID = fronts.Count;
                     mTaskDesc.coroutine_task_event(DownloadFrontRes, mTaskDesc, front);
                 }
             }
