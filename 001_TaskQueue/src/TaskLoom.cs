@@ -38,8 +38,8 @@ public class TaskLoom : MonoBehaviour
             if (!Application.isPlaying)
                 return;
             initialized = true;
-            var g = new GameObject("Loom");
-            _current = g.AddComponent<TaskLoom>();
+            var loomObject = new GameObject("Loom");
+            _current = loomObject.AddComponent<TaskLoom>();
         }
     }
 
