@@ -1052,41 +1052,41 @@ namespace TaskQueue
             if (!string.IsNullOrEmpty(resList) & isEnableEnv)
             {
                 int index = 0;
-                string[] resconfigst = resList.Split(';');
-                string[] skyBoxColor = resconfigst[index++].Split(',');
-                string[] equatorColor = resconfigst[index++].Split(',');
-                float intensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                string[] ambientLight = resconfigst[index++].Split(',');
-                AmbientMode ambientMode = (AmbientMode)int.Parse(resconfigst[index++]);
-                string[] skyColor = resconfigst[index++].Split(',');
-                DefaultReflectionMode reflectMode = (DefaultReflectionMode)int.Parse(resconfigst[index++]);
-                int reflectionResolution = int.Parse(resconfigst[index++]);
-                float flareFadeSpeed = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float flareStrength = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                bool fog = int.Parse(resconfigst[index++]) == 0 ? false : true;
-                string[] fogColor = resconfigst[index++].Split(',');
-                float fogDensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float fogEndDistance = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                FogMode fogMode = (FogMode)int.Parse(resconfigst[index++]);
-                float fogStartDistance = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float haloStrength = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                int reflectionBounces = int.Parse(resconfigst[index++]);
-                float reflectionIntensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float indirectScale = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                bool giSyncMode = int.Parse(resconfigst[index++]) == 0 ? false : true;
-                float updateTreshold = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                string[] values = resList.Split(';');
+                string[] skyBoxColor = values[index++].Split(',');
+                string[] equatorColor = values[index++].Split(',');
+                float intensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                string[] ambientLight = values[index++].Split(',');
+                AmbientMode ambientMode = (AmbientMode)int.Parse(values[index++]);
+                string[] skyColor = values[index++].Split(',');
+                DefaultReflectionMode reflectMode = (DefaultReflectionMode)int.Parse(values[index++]);
+                int reflectionResolution = int.Parse(values[index++]);
+                float flareFadeSpeed = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float flareStrength = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                bool fog = int.Parse(values[index++]) == 0 ? false : true;
+                string[] fogColor = values[index++].Split(',');
+                float fogDensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float fogEndDistance = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                FogMode fogMode = (FogMode)int.Parse(values[index++]);
+                float fogStartDistance = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float haloStrength = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                int reflectionBounces = int.Parse(values[index++]);
+                float reflectionIntensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float indirectScale = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                bool giSyncMode = int.Parse(values[index++]) == 0 ? false : true;
+                float updateTreshold = float.Parse(values[index++], CultureInfo.InvariantCulture);
 
 
-                float lightMapResolution = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float indirectResolution = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                int maxAtlasWidth = int.Parse(resconfigst[index++]);
-                int maxAtlasHeight = int.Parse(resconfigst[index++]);
-                int directionalityMode = int.Parse(resconfigst[index++]);
-                int lightmapBakeMode = int.Parse(resconfigst[index++]);
-                float lightProbeDensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float lightMapResolution = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float indirectResolution = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                int maxAtlasWidth = int.Parse(values[index++]);
+                int maxAtlasHeight = int.Parse(values[index++]);
+                int directionalityMode = int.Parse(values[index++]);
+                int lightmapBakeMode = int.Parse(values[index++]);
+                float lightProbeDensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
 
-                int lightmapCompression = int.Parse(resconfigst[index++]);
-                LightmapsMode lightmapsMode = (LightmapsMode)(int.Parse(resconfigst[index++]));
+                int lightmapCompression = int.Parse(values[index++]);
+                LightmapsMode lightmapsMode = (LightmapsMode)(int.Parse(values[index++]));
 
                 Color skyBoxCol = new Color(float.Parse(skyBoxColor[0], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[1], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[2], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[3], CultureInfo.InvariantCulture));
                 Color equaCol = new Color(float.Parse(equatorColor[0], CultureInfo.InvariantCulture), float.Parse(equatorColor[1], CultureInfo.InvariantCulture), float.Parse(equatorColor[2], CultureInfo.InvariantCulture), float.Parse(equatorColor[3], CultureInfo.InvariantCulture));
