@@ -1121,40 +1121,40 @@ namespace TaskQueue
             }
         }
 
-        protected ConfigData paraseJsonData(JsonData jr)
+        protected ConfigData paraseJsonData(JsonData json)
         {
             ConfigData config = new ConfigData();
 
-            config.global = new GlobalData(jr["global"]);
-            config.content = new ContentData(jr["content"]);
-            config.env = new EnvData(jr["env"]);
-            config.xml = new XmlData(jr["xml"]);
-            config.camera = new CameraData(jr["camera"]);
-            config.platform = new PlatformData(jr["platform"]);
-            config.resourse = new ResourseData(jr["resourse"]);
+            config.global = new GlobalData(json["global"]);
+            config.content = new ContentData(json["content"]);
+            config.env = new EnvData(json["env"]);
+            config.xml = new XmlData(json["xml"]);
+            config.camera = new CameraData(json["camera"]);
+            config.platform = new PlatformData(json["platform"]);
+            config.resourse = new ResourseData(json["resourse"]);
             if ((config.resourse.subtype & 2) != 0)
             {
-                config.resourse.videos = new VideoData(jr["resourse"]["videos"]);
+                config.resourse.videos = new VideoData(json["resourse"]["videos"]);
             }
             if ((config.resourse.subtype & 4) != 0)
             {
-                config.resourse.images = new ImageData(jr["resourse"]["images"]);
+                config.resourse.images = new ImageData(json["resourse"]["images"]);
             }
             if ((config.resourse.subtype & 8) != 0)
             {
-                config.resourse.webistes = new WebsiteData(jr["resourse"]["websites"]);
+                config.resourse.webistes = new WebsiteData(json["resourse"]["websites"]);
             }
             if ((config.resourse.subtype & 16) != 0)
             {
-                config.resourse.texts = new TextData(jr["resourse"]["texts"]);
+                config.resourse.texts = new TextData(json["resourse"]["texts"]);
             }
             if ((config.resourse.subtype & 32) != 0)
             {
-                config.resourse.voices = new VoiceData(jr["resourse"]["voices"]);
+                config.resourse.voices = new VoiceData(json["resourse"]["voices"]);
             }
             if ((config.resourse.subtype & 64) != 0)
             {
-                config.resourse.materials = new MaterialData(jr["resourse"]["materials"]);
+                config.resourse.materials = new MaterialData(json["resourse"]["materials"]);
             }
 
             return config;
