@@ -325,16 +325,16 @@ namespace TaskQueue
 
             string reslist_str = "";
             string skybox_str = "";
-            int currentcount = 0;
+            int currentVersion = 0;
 
             if (File.Exists(env_file_path) && File.Exists(env_file_path + ".version"))
             {
                 reslist_str = File.ReadAllText(env_file_path);
                 skybox_str = File.ReadAllText(skybox_file_path);
-                currentcount = int.Parse(File.ReadAllText(env_file_path + ".version"));
+                currentVersion = int.Parse(File.ReadAllText(env_file_path + ".version"));
             }
 
-            if (data != null && currentcount < data.version)
+            if (data != null && currentVersion < data.version)
             {
                 string newreslist_str = data.reslist;
                 if (!string.IsNullOrEmpty(newreslist_str))
@@ -355,7 +355,7 @@ namespace TaskQueue
             else
             {
                 data = new EnvData();
-                data.version = currentcount;
+                data.version = currentVersion;
                 data.reslist = reslist_str;
                 data.skybox = skybox_str;
             }
