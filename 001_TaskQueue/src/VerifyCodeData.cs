@@ -5,7 +5,7 @@ public class VerifyCodeData : ModelBase
     public string name;
     public string invite;
     public VerifyCodeData() : base() { }
-    public VerifyCodeData(JsonData Data) : base(Data) { }
+    public VerifyCodeData(JsonData data) : base(data) { }
 
     public override void paraseData(JsonData data)
     {
