@@ -385,8 +385,7 @@ namespace TaskQueue
 
             if (data != null && currentVersion < data.version)
             {
-                string newconfig_xml_str = data.toString();
-                lastconfig_xml_str = newconfig_xml_str;
+                lastconfig_xml_str = data.toString();
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     if (!Directory.Exists(FILE_ROOT_PATH))
@@ -437,8 +436,7 @@ namespace TaskQueue
 
             if (data != null && currentVersion < data.version)
             {
-                string newconfig_xml_str = data.toString();
-                cameraconfig_xml_str = newconfig_xml_str;
+                cameraconfig_xml_str = data.toString();
                 if (!string.IsNullOrEmpty(cameraconfig_xml_str))
                 {
                     if (!Directory.Exists(FILE_ROOT_PATH))
