@@ -125,9 +125,9 @@ namespace TaskQueue
             }
             string env = data.Split(';')[0];
             int version = int.Parse(data.Split(';')[1]);
-            WWW w = WWW.LoadFromCacheOrDownload(env, version);
-            yield return w;
-            AssetBundle skyboxAssetBundle = w.assetBundle;
+            WWW loader = WWW.LoadFromCacheOrDownload(env, version);
+            yield return loader;
+            AssetBundle skyboxAssetBundle = loader.assetBundle;
             if (skyboxAssetBundle == null)
             {
                 yield break;
@@ -305,7 +305,7 @@ namespace TaskQueue
             {
                 DIR_NAME = WEBDIR;
             }
-            else if ((type & 22) != 0)
+            else if ((type & 16) != 0)
             {
                 DIR_NAME = TEXTDIR;
             }
@@ -325,16 +325,16 @@ namespace TaskQueue
 
             string reslist_str = "";
             string skybox_str = "";
-            int currentcount = 0;
+            int currentVersion = 0;
 
             if (File.Exists(env_file_path) && File.Exists(env_file_path + ".version"))
             {
                 reslist_str = File.ReadAllText(env_file_path);
                 skybox_str = File.ReadAllText(skybox_file_path);
-                currentcount = int.Parse(File.ReadAllText(env_file_path + ".version"));
+                currentVersion = int.Parse(File.ReadAllText(env_file_path + ".version"));
             }
 
-            if (data != null && currentcount < data.version)
+            if (data != null && currentVersion < data.version)
             {
                 string newreslist_str = data.reslist;
                 if (!string.IsNullOrEmpty(newreslist_str))
@@ -355,7 +355,7 @@ namespace TaskQueue
             else
             {
                 data = new EnvData();
-                data.version = currentcount;
+                data.version = currentVersion;
                 data.reslist = reslist_str;
                 data.skybox = skybox_str;
             }
@@ -385,8 +385,7 @@ namespace TaskQueue
 
             if (data != null && currentVersion < data.version)
             {
-                string newconfig_xml_str = data.toString();
-                lastconfig_xml_str = newconfig_xml_str;
+                lastconfig_xml_str = data.toString();
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     if (!Directory.Exists(FILE_ROOT_PATH))
@@ -437,8 +436,7 @@ namespace TaskQueue
 
             if (data != null && currentVersion < data.version)
             {
-                string newconfig_xml_str = data.toString();
-                cameraconfig_xml_str = newconfig_xml_str;
+                cameraconfig_xml_str = data.toString();
                 if (!string.IsNullOrEmpty(cameraconfig_xml_str))
                 {
                     if (!Directory.Exists(FILE_ROOT_PATH))
@@ -456,12 +454,12 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(cameraconfig_xml_str))
                 {
                     int index = 0;
-                    string[] cameraconfigest = cameraconfig_xml_str.Split(';');
-                    data.ar_posz = cameraconfigest[index++];
-                    data.m3d_field = cameraconfigest[index++];
-                    data.m3d_position = cameraconfigest[index++];
-                    data.m3d_rotation = cameraconfigest[index++];
-                    data.m3d_scale = cameraconfigest[index++];
+                    string[] values = cameraconfig_xml_str.Split(';');
+                    data.ar_posz = values[index++];
+                    data.m3d_field = values[index++];
+                    data.m3d_position = values[index++];
+                    data.m3d_rotation = values[index++];
+                    data.m3d_scale = values[index++];
                 }
                 else
                 {
@@ -564,15 +562,15 @@ namespace TaskQueue
                 {
                     mTaskTable.globalConfig.Add("CONFIG_PACKAGE_TYPE", type.ToString());
                 }
-                int slength = Convert.ToInt32(values[index++]);
+                int groupCount = Convert.ToInt32(values[index++]);
                 var cache = mTaskTable.getCacheOrNew(id);
                 cache.curIdx = 0;
                 cache.switchType = 1;
-                for (int i = 0; i < slength; i++)
+                for (int i = 0; i < groupCount; i++)
                 {
                     string title = values[index++];
-                    int ilenth = Convert.ToInt32(values[index++]);
-                    for (int ss = 0; ss < ilenth; ss++)
+                    int sceneCount = Convert.ToInt32(values[index++]);
+                    for (int sceneIndex = 0; sceneIndex < sceneCount; sceneIndex++)
                     {
                         string content = values[index++];
                         var sceneData = mTaskTable.getSceneOrNew(id, content);
@@ -581,18 +579,18 @@ namespace TaskQueue
                         sceneData.sceneType = type;
                         sceneData.frontLists.Clear();
                         sceneData.backLists.Clear();
-                        if (ss == 0)
+                        if (sceneIndex == 0)
                         {
                             int res_count = Convert.ToInt32(values[index++]);
-                            for (int rs = 0; rs < res_count; rs++)
+                            for (int r = 0; r < res_count; r++)
                             {
                                 AddOneLineToTable(sceneData, values[index++]);
                             }
                         }
                         else
                         {
-                            int nolens = Convert.ToInt32(values[index++]);
-                            index += nolens;    //ignore all other scene.
+                            int skipCount = Convert.ToInt32(values[index++]);
+                            index += skipCount;    //ignore all other scene.
                         }
                     }
                 }
@@ -648,10 +646,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -700,10 +698,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -752,10 +750,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -805,10 +803,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.imagetype = int.Parse(imageconfigst[index++]);
-                    data.names = new List<string>(imageconfigst[index++].Split(','));
-                    data.urls = new List<string>(imageconfigst[index++].Split(','));
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.imagetype = int.Parse(values[index++]);
+                    data.names = new List<string>(values[index++].Split(','));
+                    data.urls = new List<string>(values[index++].Split(','));
                 }
                 else
                 {
@@ -856,10 +854,10 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] imageconfigst = lastconfig_xml_str.Split(';');
-                    data.webtype = int.Parse(imageconfigst[index++]);
-                    data.title = imageconfigst[index++];
-                    data.url = imageconfigst[index++];
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.webtype = int.Parse(values[index++]);
+                    data.title = values[index++];
+                    data.url = values[index++];
                 }
                 else
                 {
@@ -908,8 +906,8 @@ namespace TaskQueue
                 if (!string.IsNullOrEmpty(lastconfig_xml_str))
                 {
                     int index = 0;
-                    string[] config_obj = lastconfig_xml_str.Split(';');
-                    data.version = int.Parse(config_obj[index++]);
+                    string[] values = lastconfig_xml_str.Split(';');
+                    data.version = int.Parse(values[index++]);
                     data.mattype = 600;
                     data.parts = new List<MaterialData.PartData>();
                     string[] types = new string[0];
@@ -919,12 +917,12 @@ namespace TaskQueue
                     string[] titles = new string[0];
                     string[] counts = new string[0];
 
-                    string typeLine = config_obj[index++];
-                    string nameLine = config_obj[index++];
-                    string imgLine = config_obj[index++];
-                    string matsLine = config_obj[index++];
-                    string titleLine = config_obj[index++];
-                    string countLine = config_obj[index++];
+                    string typeLine = values[index++];
+                    string nameLine = values[index++];
+                    string imgLine = values[index++];
+                    string matsLine = values[index++];
+                    string titleLine = values[index++];
+                    string countLine = values[index++];
 
                     if (!string.IsNullOrEmpty(typeLine))
                     {
@@ -1028,8 +1026,8 @@ namespace TaskQueue
             if (!string.IsNullOrEmpty(lastconfig_xml_str))
             {
                 int index = 0;
-                string[] resconfigst = lastconfig_xml_str.Split(';');
-                data.subtype = int.Parse(resconfigst[index++]);
+                string[] values = lastconfig_xml_str.Split(';');
+                data.subtype = int.Parse(values[index++]);
 
                 data.videos = setVideoData(data.videos, id);
                 data.images = setImageData(data.images, id);
@@ -1052,41 +1050,41 @@ namespace TaskQueue
             if (!string.IsNullOrEmpty(resList) & isEnableEnv)
             {
                 int index = 0;
-                string[] resconfigst = resList.Split(';');
-                string[] skyBoxColor = resconfigst[index++].Split(',');
-                string[] equatorColor = resconfigst[index++].Split(',');
-                float intensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                string[] ambientLight = resconfigst[index++].Split(',');
-                AmbientMode ambientMode = (AmbientMode)int.Parse(resconfigst[index++]);
-                string[] skyColor = resconfigst[index++].Split(',');
-                DefaultReflectionMode reflectMode = (DefaultReflectionMode)int.Parse(resconfigst[index++]);
-                int reflectionResolution = int.Parse(resconfigst[index++]);
-                float flareFadeSpeed = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float flareStrength = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                bool fog = int.Parse(resconfigst[index++]) == 0 ? false : true;
-                string[] fogColor = resconfigst[index++].Split(',');
-                float fogDensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float fogEndDistance = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                FogMode fogMode = (FogMode)int.Parse(resconfigst[index++]);
-                float fogStartDistance = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float haloStrength = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                int reflectionBounces = int.Parse(resconfigst[index++]);
-                float reflectionIntensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float indirectScale = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                bool giSyncMode = int.Parse(resconfigst[index++]) == 0 ? false : true;
-                float updateTreshold = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                string[] values = resList.Split(';');
+                string[] skyBoxColor = values[index++].Split(',');
+                string[] equatorColor = values[index++].Split(',');
+                float intensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                string[] ambientLight = values[index++].Split(',');
+                AmbientMode ambientMode = (AmbientMode)int.Parse(values[index++]);
+                string[] skyColor = values[index++].Split(',');
+                DefaultReflectionMode reflectMode = (DefaultReflectionMode)int.Parse(values[index++]);
+                int reflectionResolution = int.Parse(values[index++]);
+                float flareFadeSpeed = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float flareStrength = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                bool fog = int.Parse(values[index++]) == 0 ? false : true;
+                string[] fogColor = values[index++].Split(',');
+                float fogDensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float fogEndDistance = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                FogMode fogMode = (FogMode)int.Parse(values[index++]);
+                float fogStartDistance = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float haloStrength = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                int reflectionBounces = int.Parse(values[index++]);
+                float reflectionIntensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float indirectScale = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                bool giSyncMode = int.Parse(values[index++]) == 0 ? false : true;
+                float updateTreshold = float.Parse(values[index++], CultureInfo.InvariantCulture);
 
 
-                float lightMapResolution = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                float indirectResolution = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
-                int maxAtlasWidth = int.Parse(resconfigst[index++]);
-                int maxAtlasHeight = int.Parse(resconfigst[index++]);
-                int directionalityMode = int.Parse(resconfigst[index++]);
-                int lightmapBakeMode = int.Parse(resconfigst[index++]);
-                float lightProbeDensity = float.Parse(resconfigst[index++], CultureInfo.InvariantCulture);
+                float lightMapResolution = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                float indirectResolution = float.Parse(values[index++], CultureInfo.InvariantCulture);
+                int maxAtlasWidth = int.Parse(values[index++]);
+                int maxAtlasHeight = int.Parse(values[index++]);
+                int directionalityMode = int.Parse(values[index++]);
+                int lightmapBakeMode = int.Parse(values[index++]);
+                float lightProbeDensity = float.Parse(values[index++], CultureInfo.InvariantCulture);
 
-                int lightmapCompression = int.Parse(resconfigst[index++]);
-                LightmapsMode lightmapsMode = (LightmapsMode)(int.Parse(resconfigst[index++]));
+                int lightmapCompression = int.Parse(values[index++]);
+                LightmapsMode lightmapsMode = (LightmapsMode)(int.Parse(values[index++]));
 
                 Color skyBoxCol = new Color(float.Parse(skyBoxColor[0], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[1], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[2], CultureInfo.InvariantCulture), float.Parse(skyBoxColor[3], CultureInfo.InvariantCulture));
                 Color equaCol = new Color(float.Parse(equatorColor[0], CultureInfo.InvariantCulture), float.Parse(equatorColor[1], CultureInfo.InvariantCulture), float.Parse(equatorColor[2], CultureInfo.InvariantCulture), float.Parse(equatorColor[3], CultureInfo.InvariantCulture));
@@ -1121,40 +1119,40 @@ namespace TaskQueue
             }
         }
 
-        protected ConfigData paraseJsonData(JsonData jr)
+        protected ConfigData paraseJsonData(JsonData json)
         {
             ConfigData config = new ConfigData();
 
-            config.global = new GlobalData(jr["global"]);
-            config.content = new ContentData(jr["content"]);
-            config.env = new EnvData(jr["env"]);
-            config.xml = new XmlData(jr["xml"]);
-            config.camera = new CameraData(jr["camera"]);
-            config.platform = new PlatformData(jr["platform"]);
-            config.resourse = new ResourseData(jr["resourse"]);
+            config.global = new GlobalData(json["global"]);
+            config.content = new ContentData(json["content"]);
+            config.env = new EnvData(json["env"]);
+            config.xml = new XmlData(json["xml"]);
+            config.camera = new CameraData(json["camera"]);
+            config.platform = new PlatformData(json["platform"]);
+            config.resourse = new ResourseData(json["resourse"]);
             if ((config.resourse.subtype & 2) != 0)
             {
-                config.resourse.videos = new VideoData(jr["resourse"]["videos"]);
+                config.resourse.videos = new VideoData(json["resourse"]["videos"]);
             }
             if ((config.resourse.subtype & 4) != 0)
             {
-                config.resourse.images = new ImageData(jr["resourse"]["images"]);
+                config.resourse.images = new ImageData(json["resourse"]["images"]);
             }
             if ((config.resourse.subtype & 8) != 0)
             {
-                config.resourse.webistes = new WebsiteData(jr["resourse"]["websites"]);
+                config.resourse.webistes = new WebsiteData(json["resourse"]["websites"]);
             }
             if ((config.resourse.subtype & 16) != 0)
             {
-                config.resourse.texts = new TextData(jr["resourse"]["texts"]);
+                config.resourse.texts = new TextData(json["resourse"]["texts"]);
             }
             if ((config.resourse.subtype & 32) != 0)
             {
-                config.resourse.voices = new VoiceData(jr["resourse"]["voices"]);
+                config.resourse.voices = new VoiceData(json["resourse"]["voices"]);
             }
             if ((config.resourse.subtype & 64) != 0)
             {
-                config.resourse.materials = new MaterialData(jr["resourse"]["materials"]);
+                config.resourse.materials = new MaterialData(json["resourse"]["materials"]);
             }
 
             return config;
