@@ -305,7 +305,7 @@ namespace TaskQueue
             {
                 DIR_NAME = WEBDIR;
             }
-            else if ((type & 16) != 0)
+            else if ((type & 22) != 0)
             {
                 DIR_NAME = TEXTDIR;
             }
