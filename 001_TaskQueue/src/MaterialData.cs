@@ -111,26 +111,26 @@ using LitJson;
             parts = new List<PartData>();
             // Each part object needs "type", "name", "title" and a "mats" array. Each mats entry
             // needs "name", "img" and "mat".
-            JsonData partData = data["parts"];
-            if (partData.Count > 0)
+            JsonData partsData = data["parts"];
+            if (partsData.Count > 0)
             {
-                for (int i = 0; i < partData.Count; i++)
+                for (int i = 0; i < partsData.Count; i++)
                 {
                     PartData part = new PartData();
-                    JsonData item_data = partData[i];
-                    part.type = (int)item_data["type"];
-                    part.name = (string)item_data["name"];
-                    part.title = (string)item_data["title"];
+                    JsonData partJson = partsData[i];
+                    part.type = (int)partJson["type"];
+                    part.name = (string)partJson["name"];
+                    part.title = (string)partJson["title"];
                     part.mats = new List<MaterialItem>();
-                    JsonData matsData = item_data["mats"];
+                    JsonData matsData = partJson["mats"];
                     // An empty mats array just skips this loop and leaves the part with no items.
                     for (int j = 0; j < matsData.Count; j++)
                     {
-                        JsonData mat = matsData[j];
+                        JsonData matJson = matsData[j];
                         MaterialItem item = new MaterialItem();
-                        item.name = (string)mat["name"];
-                        item.img = (string)mat["img"];
-                        item.mat = (string)mat["mat"];
+                        item.name = (string)matJson["name"];
+                        item.img = (string)matJson["img"];
+                        item.mat = (string)matJson["mat"];
                         part.mats.Add(item);
                     }
                     parts.Add(part);
@@ -160,69 +160,69 @@ using LitJson;
         public string toString()
         {
             string parttypes = "";
-            string imags = null;
+            string itemNames = null;
             string imgs = null;
             string mats = null;
-            string names = null;
+            string titles = null;
             string counts = "";
             if (parts != null && parts.Count > 0)
             {
-                foreach (PartData item in parts)
+                foreach (PartData part in parts)
                 {
                     // Joining checks whether the accumulator is still unset, so an empty value keeps
                     // its slot: values "" and then "a" give ",a".
                     if (string.IsNullOrEmpty(parttypes))
                     {
-                        parttypes = item.type + "";
+                        parttypes = part.type + "";
                     }
                     else
                     {
-                        parttypes = parttypes + "," + item.type;
+                        parttypes = parttypes + "," + part.type;
                     }
 
-                    if (names == null)
+                    if (titles == null)
                     {
-                        names = item.title;
+                        titles = part.title;
                     }
                     else
                     {
-                        names = names + "," + item.title;
+                        titles = titles + "," + part.title;
                     }
                     if (string.IsNullOrEmpty(counts))
                     {
-                        counts = item.mats.Count + "";
+                        counts = part.mats.Count + "";
                     }
                     else
                     {
-                        counts = counts + "," + item.mats.Count;
+                        counts = counts + "," + part.mats.Count;
                     }
                     // Item values are appended across all parts in part order, which the per-part
                     // counts depend on.
-                    foreach (MaterialItem part in item.mats)
+                    foreach (MaterialItem matItem in part.mats)
                     {
-                        if (imags == null)
+                        if (itemNames == null)
                         {
-                            imags = part.name;
+                            itemNames = matItem.name;
                         }
                         else
                         {
-                            imags = imags + "," + part.name;
+                            itemNames = itemNames + "," + matItem.name;
                         }
                         if (imgs == null)
                         {
-                            imgs = part.img;
+                            imgs = matItem.img;
                         }
                         else
                         {
-                            imgs = imgs + "," + part.img;
+                            imgs = imgs + "," + matItem.img;
                         }
                         if (mats == null)
                         {
-                            mats = part.mat;
+                            mats = matItem.mat;
                         }
                         else
                         {
-                            mats = mats + "," + part.mat;
+                            mats = mats + "," + matItem.mat;
                         }
                     }
                 }
@@ -234,7 +234,7 @@ using LitJson;
             {
                 return version + ";" + parttypes + ";;;;;0";
             }
-            return version + ";" + parttypes + ";" + imags + ";" + imgs + ";" + mats + ";" + names + ";" + counts;
+            return version + ";" + parttypes + ";" + itemNames + ";" + imgs + ";" + mats + ";" + titles + ";" + counts;
         }
 
 
