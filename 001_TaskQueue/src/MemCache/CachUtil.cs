@@ -264,9 +264,9 @@ namespace MemCache
             // and removed, and the result is always 0.
             if (targetCaches.ContainsKey(id))
             {
-                DataCache sellectedtarget = targetCaches[id];
+                DataCache keptCache = targetCaches[id];
                 targetCaches.Clear();
-                targetCaches.Add(id, sellectedtarget);
+                targetCaches.Add(id, keptCache);
             }
             foreach (string key in clonedCaches.Keys)
             {
@@ -333,24 +333,24 @@ namespace MemCache
                 return null;
 
             DataCache src = targetCaches[id];
-            DataCache obj = null;
+            DataCache clone = null;
 
             if (clonedCaches.ContainsKey(id))
             {
                 List<DataCache> caches = clonedCaches[id];
                 // The new copy's suffix is the current list length, so copies are numbered id_0,
                 // id_1 and so on in creation order. The list is created on the first copy.
-                obj = new DataCache(src, caches.Count);
-                obj.DestoryEvent = DestoryEvent;
+                clone = new DataCache(src, caches.Count);
+                clone.DestoryEvent = DestoryEvent;
             }
             else
             {
-                obj = new DataCache(src, 0);
-                obj.DestoryEvent = DestoryEvent;
+                clone = new DataCache(src, 0);
+                clone.DestoryEvent = DestoryEvent;
                 clonedCaches.Add(id, new List<DataCache>());
             }
-            clonedCaches[id].Add(obj);
-            return obj; //DataCache要拷贝一个副本
+            clonedCaches[id].Add(clone);
+            return clone; //DataCache要拷贝一个副本
         }
 
         //获取一个克隆对象
@@ -414,11 +414,11 @@ namespace MemCache
                 string[] ids = id.Split('_');
                 if (ids.Length > 1)
                 {
-                    string cid = ids[0];
-                    int cidx = int.Parse(ids[1]);
-                    if (clonedCaches.ContainsKey(cid) && cidx >= 0 && cidx < clonedCaches[cid].Count)
+                    string sourceId = ids[0];
+                    int cloneIdx = int.Parse(ids[1]);
+                    if (clonedCaches.ContainsKey(sourceId) && cloneIdx >= 0 && cloneIdx < clonedCaches[sourceId].Count)
                     {
-                        return clonedCaches[cid][cidx];
+                        return clonedCaches[sourceId][cloneIdx];
                     }
                 }
             }
@@ -661,7 +661,7 @@ namespace MemCache
             if (string.IsNullOrEmpty(sceneName))
                 return null;
 
-            SceneData fsd;
+            SceneData newScene;
             foreach (SceneData c in sceneList)
             {
                 if (c.sceneName == sceneName)
@@ -669,10 +669,10 @@ namespace MemCache
                     return c;
                 }
             }
-            fsd = new SceneData();
-            fsd.sceneName = sceneName;
-            sceneList.Add(fsd);
-            return fsd;
+            newScene = new SceneData();
+            newScene.sceneName = sceneName;
+            sceneList.Add(newScene);
+            return newScene;
         }
 
         public string getCurSceneName()
@@ -723,13 +723,13 @@ namespace MemCache
             // With no scenes, returns null and leaves curIdx alone.
             if (sceneList.Count <= 0)
                 return null;
-            var ret = 0;
+            var newIdx = 0;
             if(isRight)
             {
                 // Moving right wraps from last to first, so with 3 scenes curIdx 2 becomes 0.
-                ret = (curIdx + 1) % sceneList.Count;
-                curIdx = ret;
-                return sceneList[ret];
+                newIdx = (curIdx + 1) % sceneList.Count;
+                curIdx = newIdx;
+                return sceneList[newIdx];
             }
             else
             {
@@ -739,9 +739,9 @@ namespace MemCache
                 {
                     curIdx = sceneList.Count;
                 }
-                ret = (curIdx - 1) % sceneList.Count;
-                curIdx = ret;
-                return sceneList[ret];
+                newIdx = (curIdx - 1) % sceneList.Count;
+                curIdx = newIdx;
+                return sceneList[newIdx];
             }
         }
         #endregion
