@@ -54,12 +54,12 @@ using LitJson;
             scenes = new List<SceneData>();
             // "type", "count" and "scenes" must be present; an empty scenes array leaves the list
             // empty.
-            JsonData counterDatas = data["scenes"];
-            if (counterDatas.Count > 0)
+            JsonData scenesData = data["scenes"];
+            if (scenesData.Count > 0)
             {
-                for (int i = 0; i < counterDatas.Count; i++)
+                for (int i = 0; i < scenesData.Count; i++)
                 {
-                    var sceneData = new SceneData(counterDatas[i]);
+                    var sceneData = new SceneData(scenesData[i]);
                     scenes.Add(sceneData);
                 }
             }
@@ -88,45 +88,45 @@ using LitJson;
             string ret = type + "\n" + count + "\n";
             if (scenes != null)
             {
-                Dictionary<string, List<SceneData>> temp = new Dictionary<string, List<SceneData>>();
-                foreach (SceneData data in scenes)
+                Dictionary<string, List<SceneData>> groups = new Dictionary<string, List<SceneData>>();
+                foreach (SceneData scene in scenes)
                 {
-                    string pname = data.parentSceneName;
+                    string pname = scene.parentSceneName;
                     if (string.IsNullOrEmpty(pname))
                     {
                         // Scenes with no parent share the group "unknow", so two such scenes
                         // produce the lines "unknow" and "2" followed by their entries.
                         pname = "unknow";
                     }
-                    if (temp.ContainsKey(pname))
+                    if (groups.ContainsKey(pname))
                     {
-                        temp[pname].Add(data);
+                        groups[pname].Add(scene);
                     }
                     else
                     {
-                        List<SceneData> les = new List<SceneData>();
-                        les.Add(data);
-                        temp.Add(pname, les);
+                        List<SceneData> group = new List<SceneData>();
+                        group.Add(scene);
+                        groups.Add(pname, group);
                     }
                 }
-                foreach (var item in temp.Keys)
+                foreach (var parentName in groups.Keys)
                 {
-                    List<SceneData> datas = temp[item];
-                    ret = ret + item + "\n";
-                    ret = ret + datas.Count + "\n";
-                    foreach (SceneData res in datas)
+                    List<SceneData> groupScenes = groups[parentName];
+                    ret = ret + parentName + "\n";
+                    ret = ret + groupScenes.Count + "\n";
+                    foreach (SceneData scene in groupScenes)
                     {
-                        ret = ret + res.sceneName + "\n";
+                        ret = ret + scene.sceneName + "\n";
                         // One count covers both lists, matching the lines written below it. For
                         // example, 2 front and 1 back resources give "3" and then three lines.
-                        ret = ret + (res.frontLists.Count + res.backLists.Count) + "\n";
-                        foreach (ResouseDesc fronts in res.frontLists)
+                        ret = ret + (scene.frontLists.Count + scene.backLists.Count) + "\n";
+                        foreach (ResouseDesc front in scene.frontLists)
                         {
-                            ret = ret + fronts.toString() + "\n";
+                            ret = ret + front.toString() + "\n";
                         }
-                        foreach (ResouseDesc backs in res.backLists)
+                        foreach (ResouseDesc back in scene.backLists)
                         {
-                            ret = ret + backs.toString() + "\n";
+                            ret = ret + back.toString() + "\n";
                         }
                     }
                 }
