@@ -156,13 +156,13 @@ public class PagesManager : MonoBehaviour
         if (!m_StaticPages.ContainsKey(page))
         {
             string loadPath = CoreConfig.GetOne().getPageLoadPath(page);
-            GameObject obj = MonoBehaviour.Instantiate(Resources.Load(loadPath)) as GameObject;
-            if (obj == null)
+            GameObject pageObj = MonoBehaviour.Instantiate(Resources.Load(loadPath)) as GameObject;
+            if (pageObj == null)
             {
                 MixDebug.LogError(String.Format("NewPage Error: {0}-{1}", "Instantiate Fail", loadPath));
                 return null;
             }
-            top = obj.GetComponent<BasePage>();
+            top = pageObj.GetComponent<BasePage>();
             if (top != null)
             {
                 top.mPageName = page;
@@ -170,7 +170,7 @@ public class PagesManager : MonoBehaviour
             }
             else
             {
-                MonoBehaviour.Destroy(obj);
+                MonoBehaviour.Destroy(pageObj);
             }
         }
         else
@@ -191,13 +191,13 @@ public class PagesManager : MonoBehaviour
         if (!m_StaticPages.ContainsKey(page))
         {
             string loadPath = CoreConfig.GetOne().getPageLoadPath(page);
-            GameObject obj = MonoBehaviour.Instantiate(Resources.Load(loadPath)) as GameObject;
-            if (obj == null)
+            GameObject pageObj = MonoBehaviour.Instantiate(Resources.Load(loadPath)) as GameObject;
+            if (pageObj == null)
             {
                 MixDebug.LogError(String.Format("PushPage Error: {0}-{1}", "Instantiate Fail", loadPath));
                 return;
             }
-            top = obj.GetComponent<BasePage>();
+            top = pageObj.GetComponent<BasePage>();
             if (top != null)
             {
                 top.mPageName = page;
@@ -205,7 +205,7 @@ public class PagesManager : MonoBehaviour
             }
             else
             {
-                MonoBehaviour.Destroy(obj);
+                MonoBehaviour.Destroy(pageObj);
                 MixDebug.LogError(String.Format("Error Obj: {0}-{1}", "Lost Page Script", page.ToString()));
             }
         }
@@ -234,15 +234,15 @@ public class PagesManager : MonoBehaviour
 
         m_DynamicPages.Push(page.mPageName);
 
-        BetweenBase bp = page.GetComponent<BetweenBase>();
-        if (bp != null)
+        BetweenBase tween = page.GetComponent<BetweenBase>();
+        if (tween != null)
         {
             MixDebug.print("PushPage BP!");
-            bp.PlayForward();
+            tween.PlayForward();
             if (top != null)
             {
-                bp.OnFinish.RemoveAllListeners();
-                bp.OnFinish.AddListener(delegate () {
+                tween.OnFinish.RemoveAllListeners();
+                tween.OnFinish.AddListener(delegate () {
                     MixDebug.print("PushPage BP Remove Top!");
                     top.gameObject.SetActive(false);
                     top.OnSetBackground();
@@ -277,11 +277,11 @@ public class PagesManager : MonoBehaviour
 
         m_DynamicPages.Push(page.mPageName);
 
-        BetweenBase bp = page.GetComponent<BetweenBase>();
-        if (bp != null)
+        BetweenBase tween = page.GetComponent<BetweenBase>();
+        if (tween != null)
         {
             MixDebug.print("PushDialogPage BP!");
-            bp.PlayForward();
+            tween.PlayForward();
         }
     }
 
@@ -298,10 +298,10 @@ public class PagesManager : MonoBehaviour
             HeritableEnum.HEnum topEnum = m_DynamicPages.Pop();
             top.TriggerBackEvent();
             top.UnInit();
-            BasePage top2 = getTopPage();
-            if (top2 != null)
+            BasePage newTop = getTopPage();
+            if (newTop != null)
             {
-                top2.gameObject.SetActive(true);
+                newTop.gameObject.SetActive(true);
             }
             if (!m_DynamicPages.Contains(topEnum))
             {
@@ -315,9 +315,9 @@ public class PagesManager : MonoBehaviour
             {
                 top.gameObject.SetActive(false);
             }
-            if (top2 != null)
+            if (newTop != null)
             {
-                top2.OnSetFront();
+                newTop.OnSetFront();
             }
         }
         Resources.UnloadUnusedAssets();
@@ -356,13 +356,13 @@ public class PagesManager : MonoBehaviour
         if (urlarr.Length > methodidx) urltoken.method = urlarr[methodidx];
 
         int start = colonNum > 1 ? 5 : 4;
-        int pnum = slashNum - 3;
-        for (int i = start; i < start + pnum && i < urlarr.Length; i++)
+        int partCount = slashNum - 3;
+        for (int i = start; i < start + partCount && i < urlarr.Length; i++)
         {
             urltoken.parts.Add(urlarr[i]);
         }
 
-        for (int i = start + pnum + 1; i + 1 < urlarr.Length; i += 2)
+        for (int i = start + partCount + 1; i + 1 < urlarr.Length; i += 2)
         {
             urltoken.param.Add(new KeyValuePair<string, string>(urlarr[i], urlarr[i + 1]));
         }
