@@ -32,8 +32,8 @@ public class MouseGesture : IGesture{
 
 		this.screenHeight = Screen.height;
 		this.screenWidth = Screen.width;
-		float temp = (Screen.width) * Screen.width + Screen.height * Screen.height;
-		this.screenBevel = Mathf.FloorToInt(Mathf.Sqrt (temp));
+		float diagonalSquared = Screen.width * Screen.width + Screen.height * Screen.height;
+		this.screenBevel = Mathf.FloorToInt(Mathf.Sqrt (diagonalSquared));
 
 		if (Application.platform == RuntimePlatform.WebGLPlayer) {
 			this.MaxRagidSensity = 15.0F;
@@ -187,11 +187,11 @@ public class MouseGesture : IGesture{
 		if (this.OperationType == (int)ViewType.VR720 && this.mOperateObject != null) {
 
 			float angle = Vector3.Angle (mOperateObject.up, Vector3.up) * (mOperateObject.up.z > 0 ? 1 : -1);
-			float temp = MaxRotateSensity * axisY /(this.screenHeight) * Rigid ();
-			if (Mathf.Abs (angle + temp) < 45) {
-				mOperateObject.Rotate (MainCamera.transform.right * temp, Space.World);
+			float pitch = MaxRotateSensity * axisY /(this.screenHeight) * Rigid ();
+			if (Mathf.Abs (angle + pitch) < 45) {
+				mOperateObject.Rotate (MainCamera.transform.right * pitch, Space.World);
 			}
-			mOperateObject.Rotate (Vector3.up * MaxRotateSensity * axisX / ((float)this.screenWidth) * Rigid (),Space.Self);
+			mOperateObject.Rotate (Vector3.up * MaxRotateSensity * axisX / this.screenWidth * Rigid (),Space.Self);
 		}
 
 	}
@@ -229,12 +229,9 @@ public class MouseGesture : IGesture{
 		onDrag = false;
 
 		float delta = Input.GetAxis ("Mouse ScrollWheel");
-		float a = Mathf.Abs (delta);
-		float v = delta;
-		if (lastOffset * v > 0) {
-			float radio = v;
-			Vector3 temp = this.mOperateObject.localScale;
-			Vector3 target = new Vector3(temp.x * (1.0f + radio), temp.y * (1.0f + radio), temp.z * (1.0f + radio));
+		if (lastOffset * delta > 0) {
+			Vector3 scale = this.mOperateObject.localScale;
+			Vector3 target = new Vector3(scale.x * (1.0f + delta), scale.y * (1.0f + delta), scale.z * (1.0f + delta));
 			if (target.x > 0.2f && target.y > 0.2f && target.z > 0.2f) {
 				this.mOperateObject.localScale = target;
 				foreach (Action<Transform, AttachType> func in this.OnScaleObject) {
@@ -242,7 +239,7 @@ public class MouseGesture : IGesture{
 				}
 			}
 		} 
-		lastOffset = v;
+		lastOffset = delta;
 
 
 	}
@@ -312,16 +309,16 @@ public class MouseGesture : IGesture{
 
 			if (Application.platform == RuntimePlatform.Android) {
 				float lerptime = (Time.time - lastMoveTime) / 0.02f;
-				mOperateObject.position += deltaPlanePoint.normalized * lerptime * 10 * delta / (float)screenBevel;
+				mOperateObject.position += deltaPlanePoint.normalized * lerptime * 10 * delta / screenBevel;
 			}
 			else if(Application.platform == RuntimePlatform.IPhonePlayer){
-				mOperateObject.position += deltaPlanePoint.normalized * 4 * delta / (float)screenBevel;
+				mOperateObject.position += deltaPlanePoint.normalized * 4 * delta / screenBevel;
 				MixDebug.Log ("position" + mOperateObject.position);
 			}
 			else
 			{
 				float lerptime = (Time.time - lastMoveTime) / 0.02f;
-				mOperateObject.position += deltaPlanePoint.normalized * lerptime * 20 * delta / (float)screenBevel;
+				mOperateObject.position += deltaPlanePoint.normalized * lerptime * 20 * delta / screenBevel;
 			}
 		} else {
 			mOperateObject.position += deltaPlanePoint;
