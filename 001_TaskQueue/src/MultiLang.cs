@@ -31,21 +31,21 @@ public class MultiLang
     {
         UnityEngine.Object[] xmlObjects = Resources.LoadAll(path, typeof(TextAsset));
         Strings = new Hashtable();
-        foreach (TextAsset tes in xmlObjects)
+        foreach (TextAsset langAsset in xmlObjects)
         {
-            XmlDocument XmlDoc = new XmlDocument();
-            XmlDoc.LoadXml(tes.text);
-            XmlElement node = (XmlElement)XmlDoc.DocumentElement[language];
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.LoadXml(langAsset.text);
+            XmlElement node = (XmlElement)xmlDoc.DocumentElement[language];
             if (node != null)
             {
-                IEnumerator xem = node.GetEnumerator();
+                IEnumerator entries = node.GetEnumerator();
 
-                if (tes.text.Contains("RalraToSDK"))
+                if (langAsset.text.Contains("RalraToSDK"))
                 {
                     MixDebug.Log("Load SDK Language");
-                    while (xem.MoveNext())
+                    while (entries.MoveNext())
                     {
-                        XmlElement element = xem.Current as XmlElement;
+                        XmlElement element = entries.Current as XmlElement;
                         if (!Strings.ContainsKey(element.GetAttribute("name")))
                         {
                             Strings.Add(element.GetAttribute("name"), element.InnerText);
@@ -55,9 +55,9 @@ public class MultiLang
                 else
                 {
                     MixDebug.Log("Load Non SDK Language");
-                    while (xem.MoveNext())
+                    while (entries.MoveNext())
                     {
-                        XmlElement element = xem.Current as XmlElement;
+                        XmlElement element = entries.Current as XmlElement;
                         if (Strings.ContainsKey(element.GetAttribute("name")))
                         {
                             Strings[element.GetAttribute("name")] = element.InnerText;
@@ -101,15 +101,15 @@ public class MultiLang
 
     public static void setLanguageWeb(string xmlText, string language)
     {
-        XmlDocument XmlDoc = new XmlDocument();
-        XmlDoc.Load(new System.IO.StringReader(xmlText));
-        XmlElement node = (XmlElement)XmlDoc.DocumentElement[language];
+        XmlDocument xmlDoc = new XmlDocument();
+        xmlDoc.Load(new System.IO.StringReader(xmlText));
+        XmlElement node = (XmlElement)xmlDoc.DocumentElement[language];
         if (node != null)
         {
-            IEnumerator xem = node.GetEnumerator();
-            while (xem.MoveNext())
+            IEnumerator entries = node.GetEnumerator();
+            while (entries.MoveNext())
             {
-                XmlElement element = (XmlElement)xem.Current;
+                XmlElement element = (XmlElement)entries.Current;
                 string name = element.GetAttribute("name");
                 if (Strings.ContainsKey(name))
                 {
