@@ -103,15 +103,15 @@ public class SwitchLoginData : ModelBase
                     from = (string)data["from"];
                     to = (string)data["to"];
                     this.data = new LoginData();
-                    LitJson.JsonData d = data["data"];
-                    this.data.id = (string)d["id"];
-                    this.data.photo = (string)d["photo"];
-                    this.data.name = (string)d["name"];
-                    this.data.invite = (string)d["invite"];
-                    this.data.email = (string)d["email"];
-                    this.data.belong = (string)d["belong"];
-                    this.data.token = (string)d["token"];
-                    this.data.type = int.Parse((string)d["type"]);
+                    LitJson.JsonData user = data["data"];
+                    this.data.id = (string)user["id"];
+                    this.data.photo = (string)user["photo"];
+                    this.data.name = (string)user["name"];
+                    this.data.invite = (string)user["invite"];
+                    this.data.email = (string)user["email"];
+                    this.data.belong = (string)user["belong"];
+                    this.data.token = (string)user["token"];
+                    this.data.type = int.Parse((string)user["type"]);
                     break;
                 }
         }
@@ -293,7 +293,7 @@ public class AddHitData : ModelBase
     {
     }
 
-    public AddHitData(int s, int e, string msg) : base(s, e, msg)
+    public AddHitData(int status, int errcode, string msg) : base(status, errcode, msg)
     {
     }
 
@@ -680,7 +680,7 @@ public class FuncDotData : ModelBase
     {
     }
 
-    public FuncDotData(int s, int e, string msg) : base(s, e, msg)
+    public FuncDotData(int status, int errcode, string msg) : base(status, errcode, msg)
     {
     }
 
@@ -940,7 +940,7 @@ public class LoginoutData : ModelBase
     {
     }
 
-    public LoginoutData(int s, int e, string msg) : base(s, e, msg)
+    public LoginoutData(int status, int errcode, string msg) : base(status, errcode, msg)
     {
     }
 
@@ -1018,10 +1018,10 @@ public class ModelBase : UICoreEventParam
         errmsg = "";
     }
 
-    public ModelBase(int s, int e, string msg)
+    public ModelBase(int status, int errcode, string msg)
     {
-        status = s;
-        errcode = e;
+        this.status = status;
+        this.errcode = errcode;
         errmsg = msg;
     }
 
@@ -1100,12 +1100,12 @@ public class ModelBase : UICoreEventParam
     {
         Type type = this.GetType();
         System.Reflection.BindingFlags bindingFlags = System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public;
-        System.Reflection.FieldInfo[] fieles = type.GetFields(bindingFlags);
-        if (idx < 0 || idx >= fieles.Length)
+        System.Reflection.FieldInfo[] fields = type.GetFields(bindingFlags);
+        if (idx < 0 || idx >= fields.Length)
         {
             return "";
         }
-        return fieles[idx].GetValue(this);
+        return fields[idx].GetValue(this);
     }
 }
 [Serializable]
@@ -1170,21 +1170,21 @@ public partial class ItemInfo : ModelBase
 
         this.image_urls = new System.Collections.Generic.List<string>();
         this.bigimage_urls = new System.Collections.Generic.List<string>();
-        LitJson.JsonData srcdata = data["image_urls"];
-        if (srcdata.Count > 0)
+        LitJson.JsonData imageUrlsData = data["image_urls"];
+        if (imageUrlsData.Count > 0)
         {
-            for (int i = 0; i < srcdata.Count; i++)
+            for (int i = 0; i < imageUrlsData.Count; i++)
             {
-                this.image_urls.Add((string)srcdata[i]);
+                this.image_urls.Add((string)imageUrlsData[i]);
             }
 
         }
-        LitJson.JsonData srcdata2 = data["bigimage_urls"];
-        if (srcdata2.Count > 0)
+        LitJson.JsonData bigImageUrlsData = data["bigimage_urls"];
+        if (bigImageUrlsData.Count > 0)
         {
-            for (int i = 0; i < srcdata2.Count; i++)
+            for (int i = 0; i < bigImageUrlsData.Count; i++)
             {
-                this.bigimage_urls.Add((string)srcdata2[i]);
+                this.bigimage_urls.Add((string)bigImageUrlsData[i]);
             }
         }
     }
@@ -1424,10 +1424,10 @@ public class NotifyItem : ModelBase
         this.content = (string)data["content"];
         this.linkurl = (string)data["linkurl"];
         this.image_urls = new System.Collections.Generic.List<string>();
-        LitJson.JsonData srcdata = data["image_urls"];
-        for (int i = 0; i < srcdata.Count; i++)
+        LitJson.JsonData imageUrlsData = data["image_urls"];
+        for (int i = 0; i < imageUrlsData.Count; i++)
         {
-            this.image_urls.Add((string)srcdata[i]);
+            this.image_urls.Add((string)imageUrlsData[i]);
         }
     }
 }
