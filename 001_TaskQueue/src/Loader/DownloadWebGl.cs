@@ -104,12 +104,12 @@ namespace Loader
             if (isAnimPlay)
             {
                 GameObject target = getSelectTarget();
-                Animation[] animation = target.GetComponentsInChildren<Animation>(true);
+                Animation[] animations = target.GetComponentsInChildren<Animation>(true);
                 Animator[] animator = target.GetComponentsInChildren<Animator>(true);
 
-                if (animation != null && animation.Length > 0)
+                if (animations != null && animations.Length > 0)
                 {
-                    foreach (Animation anim in animation)
+                    foreach (Animation anim in animations)
                     {
                         anim[anim.clip.name].speed = 0.0f;
                     }
@@ -124,12 +124,12 @@ namespace Loader
                 // The tracked list is rebuilt from scratch on every play.
                 m_PlayAnims.Clear();
                 GameObject target = getSelectTarget();
-                Animation[] animation = target.GetComponentsInChildren<Animation>(true);
+                Animation[] animations = target.GetComponentsInChildren<Animation>(true);
                 Animator[] animator = target.GetComponentsInChildren<Animator>(true);
 
-                if (animation != null && animation.Length > 0)
+                if (animations != null && animations.Length > 0)
                 {
-                    foreach (Animation anim in animation)
+                    foreach (Animation anim in animations)
                     {
                         anim[anim.clip.name].speed = 1.0f;
                         anim.Play();
@@ -170,17 +170,17 @@ namespace Loader
                     MixDebug.Log("Load One Target1:" + selectObj.name);
                     if (mCamera != null)
                     {
-                        ConfigData item = getConfigData(id);
-                        MixDebug.Log("Config Data:" + item.camera.toString());
-                        var parsedpos = item.camera.m3d_position.Split(',');
-                        var parsedrot = item.camera.m3d_rotation.Split(',');
-                        var parsedscale = item.camera.m3d_scale.Split(',');
+                        ConfigData config = getConfigData(id);
+                        MixDebug.Log("Config Data:" + config.camera.toString());
+                        var parsedpos = config.camera.m3d_position.Split(',');
+                        var parsedrot = config.camera.m3d_rotation.Split(',');
+                        var parsedscale = config.camera.m3d_scale.Split(',');
                         // Position is set in world space, while rotation and scale are set in
                         // local space.
                         mCamera.transform.position = new Vector3(float.Parse(parsedpos[0], CultureInfo.InvariantCulture), float.Parse(parsedpos[1], CultureInfo.InvariantCulture), float.Parse(parsedpos[2], CultureInfo.InvariantCulture));
                         mCamera.transform.localRotation = Quaternion.Euler(new Vector3(float.Parse(parsedrot[0], CultureInfo.InvariantCulture), float.Parse(parsedrot[1], CultureInfo.InvariantCulture), float.Parse(parsedrot[2], CultureInfo.InvariantCulture)));
                         mCamera.transform.localScale = new Vector3(float.Parse(parsedscale[0], CultureInfo.InvariantCulture), float.Parse(parsedscale[1], CultureInfo.InvariantCulture), float.Parse(parsedscale[2], CultureInfo.InvariantCulture));
-                        mCamera.fieldOfView = float.Parse(item.camera.m3d_field, CultureInfo.InvariantCulture);
+                        mCamera.fieldOfView = float.Parse(config.camera.m3d_field, CultureInfo.InvariantCulture);
                     }
                     // The model sits at the container origin with unit scale and identity world
                     // rotation, unlike DownloadUser, which offsets it along z.
