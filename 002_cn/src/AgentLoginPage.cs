@@ -20,7 +20,7 @@ public class AgentLoginPage : LoginPage {
     Button m_AgentBtn;
     GameObject m_AgentPanel;
     GameObject m_VisitPanel;
-    bool t = false;
+    bool m_IsAgentLogin = false;
 
     private InputField m_PhoneInput;
     private InputField m_VisitCodeInput;
@@ -113,7 +113,7 @@ public class AgentLoginPage : LoginPage {
 
     void doLogin_Agent(string name, string password)
     {
-        t = true;
+        m_IsAgentLogin = true;
         JsonData data = new JsonData();
         data["user_name"] = name;
         data["user_pass"] = MixGoUtils.GetMD5(MixGoUtils.GetMD5("BriveBex").Substring(10, 20) + password);
@@ -142,11 +142,11 @@ public class AgentLoginPage : LoginPage {
                     MixGoSDKMain.GetOne().PushPage(MixPageTag.TabMainPage);
                 });
             }
-            if (t == true)
+            if (m_IsAgentLogin == true)
             {
                 m_Status.text = msg;
             }
-            else if (t == false)
+            else if (m_IsAgentLogin == false)
             {
                 m_StatusVisit.text = msg;
             }
