@@ -239,7 +239,7 @@ public class AgentLoginPage : LoginPage {
         m_StatusVisit.text = string.Empty;
     }
     private cn.SMSSDK.Unity.SMSSDK sdk;
-    void doVisitRegister(string name, string verCode, string password)
+    void doVisitRegister(string name, string inviteCode, string password)
     {
         // 提交验证码
         sdk = MixGoSDKMain.GetOne().SmsSDK;
