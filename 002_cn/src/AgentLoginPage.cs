@@ -73,7 +73,7 @@ public class AgentLoginPage : LoginPage {
             HttpProxy.SendPost<RegisterData>(url, bytes, (status, msg, result) =>
             {
                 m_NextButton.interactable = true;
-                if (status == 0) {
+                if (status == (int)LoginStatCode.Success) {
                     msg = MultiLang.text("login/register-success");
                     //Show Agent;
                     m_VisitPanel.gameObject.SetActive(false);
@@ -125,7 +125,7 @@ public class AgentLoginPage : LoginPage {
         {
             m_AgentLoginBtn.interactable = true;
             CoreConfig config = CoreConfig.GetOne();
-            if (status == 0)
+            if (status == (int)LoginStatCode.Success)
             {
                 msg = MultiLang.text("login/login-success");
                 config.UpdateLoginInfo(result, (LoginoutData model) =>
