@@ -22,14 +22,14 @@ public class DiscoverCell : Tacticsoft.TableViewCell
 
         m_Data = new AlbumItem(data);
 
-        var nameText = transform.Find("Content/Title").GetComponent<Text>();
-        nameText.text = m_Data.title;
+        var titleText = transform.Find("Content/Title").GetComponent<Text>();
+        titleText.text = m_Data.title;
 
-        var nameText2 = transform.Find("Content/Detail").GetComponent<Text>();
-        nameText2.text = m_Data.subtitle;
+        var detailText = transform.Find("Content/Detail").GetComponent<Text>();
+        detailText.text = m_Data.subtitle;
 
-        var nameText3 = transform.Find("Content/Image/Text").GetComponent<Text>();
-        nameText3.text = m_Data.category;
+        var categoryText = transform.Find("Content/Image/Text").GetComponent<Text>();
+        categoryText.text = m_Data.category;
 
         LLOptions options = new LLOptions();
         options.onImageLoad = OnThumbnail;
