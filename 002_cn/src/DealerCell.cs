@@ -46,8 +46,8 @@ public class DealerCell : TableViewCell
     
     private void OnThumbnail(Texture2D tex)
     {
-        RawImage obj = transform.Find("Profile/Icon").GetComponent<RawImage>();
-        obj.texture = tex;
+        RawImage icon = transform.Find("Profile/Icon").GetComponent<RawImage>();
+        icon.texture = tex;
     }
 
     private void OnProfileClick()
