@@ -102,12 +102,12 @@ public class BrandDetailPage : BasePage
 
     private void OnImage(Texture2D tex)
     {
-        RawImage obj = transform.Find("Panel/Logo").GetComponent<RawImage>();
-        if (obj.texture != null)
+        RawImage logo = transform.Find("Panel/Logo").GetComponent<RawImage>();
+        if (logo.texture != null)
         {
-            DestroyImmediate(obj.texture, true);
+            DestroyImmediate(logo.texture, true);
         }
-        obj.texture = tex;
+        logo.texture = tex;
     }
 
     public void OpenWebsite()
