@@ -93,7 +93,7 @@ public class DatabasePage : BasePage
     {
         // A new DataSet is created on every call instead of reusing one, so each activation adds
         // its own dataset to the tracker.
-        DataSet mDataset = null;
+        DataSet dataSet = null;
         string databasePath = param.stringParam;
 
         MixDebug.Log("Active Database:" + param.stringParam);
@@ -105,7 +105,7 @@ public class DatabasePage : BasePage
             {
                 return;
             }
-            if (mDataset == null)
+            if (dataSet == null)
             {
 				if (mTracker == null) {
 					TrackerManager.Instance.InitTracker<ObjectTracker>();
@@ -113,10 +113,10 @@ public class DatabasePage : BasePage
 				}
                 if (mTracker != null)
                 {
-                    mDataset = mTracker.CreateDataSet();
+                    dataSet = mTracker.CreateDataSet();
                 }
 
-                if (mDataset == null)
+                if (dataSet == null)
                 {
                     MixDebug.LogError("create dataset fail!");
                     return;
@@ -124,9 +124,9 @@ public class DatabasePage : BasePage
             }
             // STORAGE_ABSOLUTE treats the path as a full file-system path. If the load fails,
             // nothing is activated.
-            if (mDataset.Load(dataBasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
+            if (dataSet.Load(dataBasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
             {
-                mTracker.ActivateDataSet(mDataset);
+                mTracker.ActivateDataSet(dataSet);
                 mActived.Add(dataBasePath);
                 MixDebug.Log("Active Success at:" + dataBasePath);
             }
