@@ -100,8 +100,7 @@ public class DatabasePage : BasePage
 
         if (VuforiaRuntimeUtilities.IsVuforiaEnabled() && !string.IsNullOrEmpty(databasePath) && !mActived.Contains(databasePath))
         {
-            string dataBasePath = databasePath;
-            if (string.IsNullOrEmpty(dataBasePath))
+            if (string.IsNullOrEmpty(databasePath))
             {
                 return;
             }
@@ -124,11 +123,11 @@ public class DatabasePage : BasePage
             }
             // STORAGE_ABSOLUTE treats the path as a full file-system path. If the load fails,
             // nothing is activated.
-            if (dataSet.Load(dataBasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
+            if (dataSet.Load(databasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
             {
                 mTracker.ActivateDataSet(dataSet);
-                mActived.Add(dataBasePath);
-                MixDebug.Log("Active Success at:" + dataBasePath);
+                mActived.Add(databasePath);
+                MixDebug.Log("Active Success at:" + databasePath);
             }
         }
     }
