@@ -1816,7 +1816,7 @@ public class DIYViewerPage : BasePage
 
             cfg.RequsetFavoriteOp(mLoadedItems[id], !ckBtn.CheckedOn, (model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }
@@ -2161,7 +2161,7 @@ public class DIYViewerPage : BasePage
             CheckButton ckBtn = t.GetComponent<CheckButton>();
             cfg.RequsetFavoriteOp(info, !ckBtn.CheckedOn, (model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }
