@@ -1600,11 +1600,11 @@ public class DIYViewerPage : BasePage
 
     public virtual void OnOpenSelect()
     {
-        int step = CoreConfig.GetOne().GetTeacherFlag(2);
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (step == 3)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ClickBackground").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 4);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 4);
             onCopyPanel();
         }
 
@@ -1966,11 +1966,11 @@ public class DIYViewerPage : BasePage
     public override void OnSelectObject(Transform selectObj, ClickType click)
     {
         base.OnSelectObject(selectObj, click);
-        int step = CoreConfig.GetOne().GetTeacherFlag(2);
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (step == 3)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ClickBackground").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 4);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 4);
             onCopyPanel();
         }
         SetGroundSeekSlider();
@@ -3711,17 +3711,17 @@ public class DIYViewerPage : BasePage
     {
         base.OnEndObject(obj, pos, type);
 
-        int step = CoreConfig.GetOne().GetTeacherFlag(2);
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (flag == 1 && step == 1)
         {
             flag = -1;
-            CoreConfig.GetOne().SetTeacherFlag(2, 2);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 2);
             onRotate();
         }
         if (flag == 2 && step == 2)
         {
             flag = -1;
-            CoreConfig.GetOne().SetTeacherFlag(2, 3);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 3);
             onClickModel();
         }
     }
@@ -3755,7 +3755,7 @@ public class DIYViewerPage : BasePage
 
     protected virtual void InitAddPanel()
     {
-        int num = CoreConfig.GetOne().GetTeacherFlag(2);
+        int num = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (num == -1)
         {
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(true);
@@ -3773,7 +3773,7 @@ public class DIYViewerPage : BasePage
             return;
         }
 
-        int num = CoreConfig.GetOne().GetTeacherFlag(2);
+        int num = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (num == 1)
         {
             if (m_tween == null)
@@ -3810,12 +3810,12 @@ public class DIYViewerPage : BasePage
 
     public virtual void closeMaskPanel()
     {
-        int num = CoreConfig.GetOne().GetTeacherFlag(2);
+        int num = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (num == -1)
         {
             mAddModelPanel.SetActive(false);
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 1);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 1);
             if (GetModel(true) != null)
             {
                 InitGuidePanel();
@@ -3824,7 +3824,7 @@ public class DIYViewerPage : BasePage
         else if (num == 4)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/Copy").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 5);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 5);
             Transform enterpanel = transform.Find("Portrait/UIPanel/GuidePanel/Enter");
             enterpanel.gameObject.SetActive(true);
             float scaleItem = 1.2f;
@@ -3839,13 +3839,13 @@ public class DIYViewerPage : BasePage
             float scaleItem = 1.2f;
             float scaleduration = 0.8f;
             modelpanel.transform.DOScale(scaleItem, scaleduration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 6);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 6);
         }
         else if (num == 6)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ChangeModel").gameObject.SetActive(false);
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 7);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 7);
         }
     }
 }
