@@ -3697,14 +3697,14 @@ public class DIYViewerPage : BasePage
     {
         base.OnMoveObject(obj, type);
         transform.Find("Portrait/UIPanel/GuidePanel/MoveBackground").gameObject.SetActive(false);
-        flag = 1;
+        m_GuideGesture = 1;
     }
 
     public override void OnRotateObject(Transform obj, AttachType type)
     {
         base.OnRotateObject(obj, type);
         transform.Find("Portrait/UIPanel/GuidePanel/RotateBackground").gameObject.SetActive(false);
-        flag = 2;
+        m_GuideGesture = 2;
     }
 
     public override void OnEndObject(Transform obj, Vector3 pos, AttachType type)
@@ -3712,21 +3712,21 @@ public class DIYViewerPage : BasePage
         base.OnEndObject(obj, pos, type);
 
         int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
-        if (flag == 1 && step == 1)
+        if (m_GuideGesture == 1 && step == 1)
         {
-            flag = -1;
+            m_GuideGesture = -1;
             CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 2);
             onRotate();
         }
-        if (flag == 2 && step == 2)
+        if (m_GuideGesture == 2 && step == 2)
         {
-            flag = -1;
+            m_GuideGesture = -1;
             CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 3);
             onClickModel();
         }
     }
 
-    protected int flag = 0;
+    protected int m_GuideGesture = 0;
 
     protected Tween m_tween;
     protected virtual void onMove()
