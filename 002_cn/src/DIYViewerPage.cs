@@ -3755,8 +3755,8 @@ public class DIYViewerPage : BasePage
 
     protected virtual void InitAddPanel()
     {
-        int num = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
-        if (num == -1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (step == -1)
         {
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(true);
             mAddModelPanel.SetActive(true);
@@ -3773,22 +3773,22 @@ public class DIYViewerPage : BasePage
             return;
         }
 
-        int num = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
-        if (num == 1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (step == 1)
         {
             if (m_tween == null)
             {
                 onMove();
             }
         }
-        else if (num == 2)
+        else if (step == 2)
         {
             if (m_tween == null)
             {
                 onRotate();
             }
         }
-        else if (num == 3)
+        else if (step == 3)
         {
             if (m_tween == null)
             {
@@ -3810,8 +3810,8 @@ public class DIYViewerPage : BasePage
 
     public virtual void closeMaskPanel()
     {
-        int num = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
-        if (num == -1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (step == -1)
         {
             mAddModelPanel.SetActive(false);
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(false);
@@ -3821,7 +3821,7 @@ public class DIYViewerPage : BasePage
                 InitGuidePanel();
             }
         }
-        else if (num == 4)
+        else if (step == 4)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/Copy").gameObject.SetActive(false);
             CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 5);
@@ -3831,7 +3831,7 @@ public class DIYViewerPage : BasePage
             float scaleduration = 0.8f;
             enterpanel.transform.DOScale(scaleItem, scaleduration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if (num == 5)
+        else if (step == 5)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/Enter").gameObject.SetActive(false);
             Transform modelpanel = transform.Find("Portrait/UIPanel/GuidePanel/ChangeModel");
@@ -3841,7 +3841,7 @@ public class DIYViewerPage : BasePage
             modelpanel.transform.DOScale(scaleItem, scaleduration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
             CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 6);
         }
-        else if (num == 6)
+        else if (step == 6)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ChangeModel").gameObject.SetActive(false);
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(false);
