@@ -2569,7 +2569,7 @@ public class DIYViewerPage : BasePage
             {
                 return;
             }
-            GameObject objRoot = ((GameObject)target.transform.parent.gameObject);
+            GameObject objRoot = target.transform.parent.gameObject;
             Transform objRootPa = objRoot.transform.parent;
             objRoot.transform.parent = cam.transform;
             objRoot.transform.localPosition = new Vector3(0, 0, 3);
