@@ -837,8 +837,7 @@ public class DIYViewerPage : BasePage
             dialog.mCapturePath = path;
             MixGoSDKMain.GetOne().PushDialogPage(dialog);
 
-            GameObject obj = dialog.gameObject;
-            RawImage img = obj.GetComponentInChildren<RawImage>();
+            RawImage img = dialog.gameObject.GetComponentInChildren<RawImage>();
             if (img != null
                 && tex != null)
             {
