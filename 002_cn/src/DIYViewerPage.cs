@@ -993,12 +993,12 @@ public class DIYViewerPage : BasePage
             if (target != null
                 && slider != null)
             {
-                float temp = target.transform.localPosition.y - m_InitObjectHeight;
-                if (temp < 0)
+                float height = target.transform.localPosition.y - m_InitObjectHeight;
+                if (height < 0)
                 {
-                    temp = 0.0f;
+                    height = 0.0f;
                 }
-                float val = temp / m_MaxGroundHeight;
+                float val = height / m_MaxGroundHeight;
                 slider.value = val;
                 tvComponent.text = float.Parse(slider.value.ToString("F2")) * m_MaxGroundHeight * 100 + "CM";
             }
