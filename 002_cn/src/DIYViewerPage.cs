@@ -998,8 +998,7 @@ public class DIYViewerPage : BasePage
                 {
                     height = 0.0f;
                 }
-                float val = height / m_MaxGroundHeight;
-                slider.value = val;
+                slider.value = height / m_MaxGroundHeight;
                 tvComponent.text = float.Parse(slider.value.ToString("F2")) * m_MaxGroundHeight * 100 + "CM";
             }
         }
