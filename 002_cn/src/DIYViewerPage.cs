@@ -2926,11 +2926,11 @@ public class DIYViewerPage : BasePage
         yield return www;
         if (www != null && www.isDone && string.IsNullOrEmpty(www.error))
         {
-            Texture2D temp = www.texture;
+            Texture2D texture = www.texture;
             // Store To Local File
             if (!System.IO.File.Exists(localImg))
             {
-                byte[] bytes = temp.EncodeToPNG();
+                byte[] bytes = texture.EncodeToPNG();
                 System.IO.FileStream file = System.IO.File.Open(localImg, System.IO.FileMode.Create);
                 System.IO.BinaryWriter writer = new System.IO.BinaryWriter(file);
                 writer.Write(bytes);
