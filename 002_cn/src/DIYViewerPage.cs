@@ -876,54 +876,54 @@ public class DIYViewerPage : BasePage
         }
 
         Transform searchPh = getFilterHome_SearchPlaceHolder();
-        Transform cateHead = getFilterHome_CategoryHeadTitle();
-        Transform spaceHead = getFilterHome_SpaceHeadTitle();
-        Transform styleHead = getFilterHome_StyleHeadTitle();
-        Transform vendorHead = getFilterHome_VendorHeadTitle();
+        Transform cateHeadTitle = getFilterHome_CategoryHeadTitle();
+        Transform spaceHeadTitle = getFilterHome_SpaceHeadTitle();
+        Transform styleHeadTitle = getFilterHome_StyleHeadTitle();
+        Transform vendorHeadTitle = getFilterHome_VendorHeadTitle();
 
-        Transform cateHeadTitle = getFilterHome_CategoryHead();
-        Transform spaceHeadTitle = getFilterHome_SpaceHead();
-        Transform styleHeadTitle = getFilterHome_StyleHead();
-        Transform vendorHeadTitle = getFilterHome_VendorHead();
+        Transform cateHead = getFilterHome_CategoryHead();
+        Transform spaceHead = getFilterHome_SpaceHead();
+        Transform styleHead = getFilterHome_StyleHead();
+        Transform vendorHead = getFilterHome_VendorHead();
         if (searchPh != null)
         {
             searchPh.GetComponent<Text>().text = MultiLang.text("default/search");
         }
-        if (cateHead != null)
+        if (cateHeadTitle != null)
         {
-            cateHead.GetComponent<Text>().text = MultiLang.text("default/category");
+            cateHeadTitle.GetComponent<Text>().text = MultiLang.text("default/category");
         }
-        if (spaceHead != null)
+        if (spaceHeadTitle != null)
         {
-            spaceHead.GetComponent<Text>().text = MultiLang.text("default/space");
+            spaceHeadTitle.GetComponent<Text>().text = MultiLang.text("default/space");
         }
-        if (styleHead != null)
+        if (styleHeadTitle != null)
         {
-            styleHead.GetComponent<Text>().text = MultiLang.text("default/style");
+            styleHeadTitle.GetComponent<Text>().text = MultiLang.text("default/style");
         }
-        if (vendorHead != null)
+        if (vendorHeadTitle != null)
         {
-            vendorHead.GetComponent<Text>().text = MultiLang.text("default/brand");
+            vendorHeadTitle.GetComponent<Text>().text = MultiLang.text("default/brand");
         }
         if (m_SelectCate == "all"
-            && cateHeadTitle != null)
+            && cateHead != null)
         {
-            cateHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            cateHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
         if (m_SelectSpace == "all"
-            && spaceHeadTitle != null)
+            && spaceHead != null)
         {
-            spaceHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            spaceHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
         if (m_SelectStyle == "all"
-            && styleHeadTitle != null)
+            && styleHead != null)
         {
-            styleHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            styleHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
         if (m_SelectVendor == "all"
-            && vendorHeadTitle != null)
+            && vendorHead != null)
         {
-            vendorHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            vendorHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
     }
 
