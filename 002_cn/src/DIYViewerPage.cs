@@ -2439,25 +2439,25 @@ public class DIYViewerPage : BasePage
         }
     }
 
-    protected virtual void LoadModel(FavoriteCell cell, ItemInfo obj, int pos)
+    protected virtual void LoadModel(FavoriteCell cell, ItemInfo info, int pos)
     {
-        int hit = int.Parse(obj.view_count) + 1;
-        obj.view_count = string.Empty + hit;
-        CoreConfig.GetOne().AddHistoryItem(obj);
-        CoreConfig.GetOne().RequsetHit(obj, null);
+        int hit = int.Parse(info.view_count) + 1;
+        info.view_count = string.Empty + hit;
+        CoreConfig.GetOne().AddHistoryItem(info);
+        CoreConfig.GetOne().RequsetHit(info, null);
 
-        if (!mLoadedItems.ContainsKey(obj.image_id))
+        if (!mLoadedItems.ContainsKey(info.image_id))
         {
-            mLoadedItems.Add(obj.image_id, obj);
+            mLoadedItems.Add(info.image_id, info);
         }
 
         if (m_loader  != null)
         {
             Dictionary<string, int> items = m_loader.getLoadedItems();
-            if (items.ContainsKey(obj.image_id)
-                && items[obj.image_id] >= 0)
+            if (items.ContainsKey(info.image_id)
+                && items[info.image_id] >= 0)
             {
-                int cnt = items[obj.image_id];
+                int cnt = items[info.image_id];
                 if (cnt == 0)
                 {
                     m_loader.OnBeforeEvent = (type, msg) =>
@@ -2474,7 +2474,7 @@ public class DIYViewerPage : BasePage
                     };
 
                     // update object flag.
-                    m_loader.LoadTarget(obj.image_id, (id)=> {
+                    m_loader.LoadTarget(info.image_id, (id)=> {
                         MixDebug.Log("Success for:" + id);
                         cell.OnEndLoading(pos);
                         GameObject model = GetModel(false);
@@ -2491,7 +2491,7 @@ public class DIYViewerPage : BasePage
                 {
                     if (m_loader != null)
                     {
-                        GameObject model = m_loader.getTarget(obj.image_id);
+                        GameObject model = m_loader.getTarget(info.image_id);
                         if (model != null)
                         {
                             AimToCamera(model);
@@ -2504,7 +2504,7 @@ public class DIYViewerPage : BasePage
             else
             {
                 cell.OnBeginDownload(pos);
-                m_loader.DownloadTarget(obj.image_id, (id) => {
+                m_loader.DownloadTarget(info.image_id, (id) => {
                     MixDebug.LogError("Success for:" + id);
                     cell.OnDownloadSuccess(pos);
                 }, (id, cur, total) => {
