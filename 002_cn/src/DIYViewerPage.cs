@@ -572,8 +572,8 @@ public class DIYViewerPage : BasePage
         if (m_ObjSearchTable == null)
         {
             string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-            GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-            m_ObjSearchTable = prefab.GetComponent<UITableView>();
+            GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+            m_ObjSearchTable = tableObj.GetComponent<UITableView>();
             m_ObjSearchTable.m_CellPrefab = mFavoriteCell;
             m_ObjSearchTable.m_DoubleCell = true;
             m_ObjSearchTable.m_ReqUrl = string.Empty;
@@ -635,8 +635,8 @@ public class DIYViewerPage : BasePage
         if (m_VendorSearchTable == null)
         {
             string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-            GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-            m_VendorSearchTable = prefab.GetComponent<UITableView>();
+            GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+            m_VendorSearchTable = tableObj.GetComponent<UITableView>();
             m_VendorSearchTable.m_CellPrefab = mVendorCell;
             m_VendorSearchTable.m_DoubleCell = true;
             m_VendorSearchTable.m_ReqNum = 20;
@@ -865,8 +865,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_HomeTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_HomeTable = tableObj.GetComponent<UITableView>();
                 m_HomeTable.m_CellPrefab = mFavoriteCell;
                 m_HomeTable.transform.SetParent(content, false);
                 m_HomeTable.transform.SetSiblingIndex(1);
@@ -1048,8 +1048,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_CategoryTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_CategoryTable = tableObj.GetComponent<UITableView>();
                 m_CategoryTable.GetComponentInChildren<VerticalLayoutGroup>().spacing = 20;
                 m_CategoryTable.m_CellPrefab = mCategoryCell;
                 m_CategoryTable.transform.SetParent(content, false);
@@ -1090,8 +1090,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_SpaceTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_SpaceTable = tableObj.GetComponent<UITableView>();
                 m_SpaceTable.GetComponentInChildren<VerticalLayoutGroup>().spacing = 20;
                 m_SpaceTable.m_CellPrefab = mSpaceCell;
                 m_SpaceTable.transform.SetParent(content, false);
@@ -1132,8 +1132,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_StyleTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_StyleTable = tableObj.GetComponent<UITableView>();
                 m_StyleTable.GetComponentInChildren<VerticalLayoutGroup>().spacing = 20;
                 m_StyleTable.m_CellPrefab = mStyleCell;
                 m_StyleTable.transform.SetParent(content, false);
@@ -1174,8 +1174,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_VendorTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_VendorTable = tableObj.GetComponent<UITableView>();
                 m_VendorTable.m_CellPrefab = mVendorCell;
                 m_VendorTable.transform.SetParent(content, false);
                 m_VendorTable.transform.SetSiblingIndex(1);
@@ -1215,8 +1215,8 @@ public class DIYViewerPage : BasePage
                     title.GetComponent<Text>().text = m_CurrentVendorName;
                 }
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_BrandTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_BrandTable = tableObj.GetComponent<UITableView>();
                 m_BrandTable.m_CellPrefab = mBrandCell;
                 m_BrandTable.transform.SetParent(content, false);
                 m_BrandTable.transform.SetSiblingIndex(1);
@@ -1249,8 +1249,8 @@ public class DIYViewerPage : BasePage
                     }
 
                     string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                    GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                    m_FavoriteTable = prefab.GetComponent<UITableView>();
+                    GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                    m_FavoriteTable = tableObj.GetComponent<UITableView>();
                     m_FavoriteTable.m_CellPrefab = mFavoriteCell;
                     m_FavoriteTable.transform.SetParent(content, false);
                     m_FavoriteTable.transform.SetSiblingIndex(1);
