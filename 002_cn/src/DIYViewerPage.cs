@@ -1800,8 +1800,7 @@ public class DIYViewerPage : BasePage
         CoreConfig cfg = CoreConfig.GetOne();
         if (cfg.V.UserId != string.Empty)
         {
-            Transform t = getSelect_FavoriteBtn();
-            CheckButton ckBtn = t.GetComponent<CheckButton>();
+            CheckButton ckBtn = getSelect_FavoriteBtn().GetComponent<CheckButton>();
             string id = m_PickedItemId;
             if (m_PickedItemId.Contains("_"))
             {
@@ -2155,8 +2154,7 @@ public class DIYViewerPage : BasePage
         CoreConfig cfg = CoreConfig.GetOne();
         if (cfg.V.UserId != string.Empty)
         {
-            Transform t = cell.getCellFavBtn(pos);
-            CheckButton ckBtn = t.GetComponent<CheckButton>();
+            CheckButton ckBtn = cell.getCellFavBtn(pos).GetComponent<CheckButton>();
             cfg.RequsetFavoriteOp(info, !ckBtn.CheckedOn, (model) =>
             {
                 if (model.errcode == (int)MixGoError.Unauthorized)
