@@ -3264,10 +3264,10 @@ public class DIYViewerPage : BasePage
         Transform home = getFilter_HomePanel();
         if (home != null)
         {
-            Transform t = home.transform.Find("Head/SearchInput");
-            if (t != null)
+            Transform searchInput = home.transform.Find("Head/SearchInput");
+            if (searchInput != null)
             {
-                return t.GetComponent<InputField>();
+                return searchInput.GetComponent<InputField>();
             }
 
             return null;
@@ -3523,10 +3523,10 @@ public class DIYViewerPage : BasePage
         Transform vendor = getFilter_VendorPanel();
         if (vendor != null)
         {
-            Transform t = vendor.transform.Find("Head/SearchInput");
-            if (t != null)
+            Transform searchInput = vendor.transform.Find("Head/SearchInput");
+            if (searchInput != null)
             {
-                return t.GetComponent<InputField>();
+                return searchInput.GetComponent<InputField>();
             }
 
             return null;
