@@ -20,7 +20,7 @@ public class AgentLoginPage : LoginPage {
     Button m_AgentBtn;
     GameObject m_AgentPanel;
     GameObject m_VisitPanel;
-    bool t = false;
+    bool m_IsAgentLogin = false;
 
     private InputField m_PhoneInput;
     private InputField m_VisitCodeInput;
@@ -73,7 +73,7 @@ public class AgentLoginPage : LoginPage {
             HttpProxy.SendPost<RegisterData>(url, bytes, (status, msg, result) =>
             {
                 m_NextButton.interactable = true;
-                if (status == 0) {
+                if (status == (int)LoginStatCode.Success) {
                     msg = MultiLang.text("login/register-success");
                     //Show Agent;
                     m_VisitPanel.gameObject.SetActive(false);
@@ -113,7 +113,7 @@ public class AgentLoginPage : LoginPage {
 
     void doLogin_Agent(string name, string password)
     {
-        t = true;
+        m_IsAgentLogin = true;
         JsonData data = new JsonData();
         data["user_name"] = name;
         data["user_pass"] = MixGoUtils.GetMD5(MixGoUtils.GetMD5("BriveBex").Substring(10, 20) + password);
@@ -125,7 +125,7 @@ public class AgentLoginPage : LoginPage {
         {
             m_AgentLoginBtn.interactable = true;
             CoreConfig config = CoreConfig.GetOne();
-            if (status == 0)
+            if (status == (int)LoginStatCode.Success)
             {
                 msg = MultiLang.text("login/login-success");
                 config.UpdateLoginInfo(result, (LoginoutData model) =>
@@ -142,11 +142,11 @@ public class AgentLoginPage : LoginPage {
                     MixGoSDKMain.GetOne().PushPage(MixPageTag.TabMainPage);
                 });
             }
-            if (t == true)
+            if (m_IsAgentLogin == true)
             {
                 m_Status.text = msg;
             }
-            else if (t == false)
+            else if (m_IsAgentLogin == false)
             {
                 m_StatusVisit.text = msg;
             }
@@ -239,7 +239,7 @@ public class AgentLoginPage : LoginPage {
         m_StatusVisit.text = string.Empty;
     }
     private cn.SMSSDK.Unity.SMSSDK sdk;
-    void doVisitRegister(string name, string verCode, string password)
+    void doVisitRegister(string name, string inviteCode, string password)
     {
         // 提交验证码
         sdk = MixGoSDKMain.GetOne().SmsSDK;

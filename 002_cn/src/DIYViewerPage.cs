@@ -572,8 +572,8 @@ public class DIYViewerPage : BasePage
         if (m_ObjSearchTable == null)
         {
             string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-            GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-            m_ObjSearchTable = prefab.GetComponent<UITableView>();
+            GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+            m_ObjSearchTable = tableObj.GetComponent<UITableView>();
             m_ObjSearchTable.m_CellPrefab = mFavoriteCell;
             m_ObjSearchTable.m_DoubleCell = true;
             m_ObjSearchTable.m_ReqUrl = string.Empty;
@@ -635,8 +635,8 @@ public class DIYViewerPage : BasePage
         if (m_VendorSearchTable == null)
         {
             string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-            GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-            m_VendorSearchTable = prefab.GetComponent<UITableView>();
+            GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+            m_VendorSearchTable = tableObj.GetComponent<UITableView>();
             m_VendorSearchTable.m_CellPrefab = mVendorCell;
             m_VendorSearchTable.m_DoubleCell = true;
             m_VendorSearchTable.m_ReqNum = 20;
@@ -837,8 +837,7 @@ public class DIYViewerPage : BasePage
             dialog.mCapturePath = path;
             MixGoSDKMain.GetOne().PushDialogPage(dialog);
 
-            GameObject obj = dialog.gameObject;
-            RawImage img = obj.GetComponentInChildren<RawImage>();
+            RawImage img = dialog.gameObject.GetComponentInChildren<RawImage>();
             if (img != null
                 && tex != null)
             {
@@ -866,8 +865,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_HomeTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_HomeTable = tableObj.GetComponent<UITableView>();
                 m_HomeTable.m_CellPrefab = mFavoriteCell;
                 m_HomeTable.transform.SetParent(content, false);
                 m_HomeTable.transform.SetSiblingIndex(1);
@@ -877,54 +876,54 @@ public class DIYViewerPage : BasePage
         }
 
         Transform searchPh = getFilterHome_SearchPlaceHolder();
-        Transform cateHead = getFilterHome_CategoryHeadTitle();
-        Transform spaceHead = getFilterHome_SpaceHeadTitle();
-        Transform styleHead = getFilterHome_StyleHeadTitle();
-        Transform vendorHead = getFilterHome_VendorHeadTitle();
+        Transform cateHeadTitle = getFilterHome_CategoryHeadTitle();
+        Transform spaceHeadTitle = getFilterHome_SpaceHeadTitle();
+        Transform styleHeadTitle = getFilterHome_StyleHeadTitle();
+        Transform vendorHeadTitle = getFilterHome_VendorHeadTitle();
 
-        Transform cateHeadTitle = getFilterHome_CategoryHead();
-        Transform spaceHeadTitle = getFilterHome_SpaceHead();
-        Transform styleHeadTitle = getFilterHome_StyleHead();
-        Transform vendorHeadTitle = getFilterHome_VendorHead();
+        Transform cateHead = getFilterHome_CategoryHead();
+        Transform spaceHead = getFilterHome_SpaceHead();
+        Transform styleHead = getFilterHome_StyleHead();
+        Transform vendorHead = getFilterHome_VendorHead();
         if (searchPh != null)
         {
             searchPh.GetComponent<Text>().text = MultiLang.text("default/search");
         }
-        if (cateHead != null)
+        if (cateHeadTitle != null)
         {
-            cateHead.GetComponent<Text>().text = MultiLang.text("default/category");
+            cateHeadTitle.GetComponent<Text>().text = MultiLang.text("default/category");
         }
-        if (spaceHead != null)
+        if (spaceHeadTitle != null)
         {
-            spaceHead.GetComponent<Text>().text = MultiLang.text("default/space");
+            spaceHeadTitle.GetComponent<Text>().text = MultiLang.text("default/space");
         }
-        if (styleHead != null)
+        if (styleHeadTitle != null)
         {
-            styleHead.GetComponent<Text>().text = MultiLang.text("default/style");
+            styleHeadTitle.GetComponent<Text>().text = MultiLang.text("default/style");
         }
-        if (vendorHead != null)
+        if (vendorHeadTitle != null)
         {
-            vendorHead.GetComponent<Text>().text = MultiLang.text("default/brand");
+            vendorHeadTitle.GetComponent<Text>().text = MultiLang.text("default/brand");
         }
         if (m_SelectCate == "all"
-            && cateHeadTitle != null)
+            && cateHead != null)
         {
-            cateHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            cateHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
         if (m_SelectSpace == "all"
-            && spaceHeadTitle != null)
+            && spaceHead != null)
         {
-            spaceHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            spaceHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
         if (m_SelectStyle == "all"
-            && styleHeadTitle != null)
+            && styleHead != null)
         {
-            styleHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            styleHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
         if (m_SelectVendor == "all"
-            && vendorHeadTitle != null)
+            && vendorHead != null)
         {
-            vendorHeadTitle.GetComponent<Text>().text = MultiLang.text("default/title");
+            vendorHead.GetComponent<Text>().text = MultiLang.text("default/title");
         }
     }
 
@@ -994,13 +993,12 @@ public class DIYViewerPage : BasePage
             if (target != null
                 && slider != null)
             {
-                float temp = target.transform.localPosition.y - m_InitObjectHeight;
-                if (temp < 0)
+                float height = target.transform.localPosition.y - m_InitObjectHeight;
+                if (height < 0)
                 {
-                    temp = 0.0f;
+                    height = 0.0f;
                 }
-                float val = temp / m_MaxGroundHeight;
-                slider.value = val;
+                slider.value = height / m_MaxGroundHeight;
                 tvComponent.text = float.Parse(slider.value.ToString("F2")) * m_MaxGroundHeight * 100 + "CM";
             }
         }
@@ -1050,8 +1048,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_CategoryTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_CategoryTable = tableObj.GetComponent<UITableView>();
                 m_CategoryTable.GetComponentInChildren<VerticalLayoutGroup>().spacing = 20;
                 m_CategoryTable.m_CellPrefab = mCategoryCell;
                 m_CategoryTable.transform.SetParent(content, false);
@@ -1092,8 +1090,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_SpaceTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_SpaceTable = tableObj.GetComponent<UITableView>();
                 m_SpaceTable.GetComponentInChildren<VerticalLayoutGroup>().spacing = 20;
                 m_SpaceTable.m_CellPrefab = mSpaceCell;
                 m_SpaceTable.transform.SetParent(content, false);
@@ -1134,8 +1132,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_StyleTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_StyleTable = tableObj.GetComponent<UITableView>();
                 m_StyleTable.GetComponentInChildren<VerticalLayoutGroup>().spacing = 20;
                 m_StyleTable.m_CellPrefab = mStyleCell;
                 m_StyleTable.transform.SetParent(content, false);
@@ -1176,8 +1174,8 @@ public class DIYViewerPage : BasePage
                 }
 
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_VendorTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_VendorTable = tableObj.GetComponent<UITableView>();
                 m_VendorTable.m_CellPrefab = mVendorCell;
                 m_VendorTable.transform.SetParent(content, false);
                 m_VendorTable.transform.SetSiblingIndex(1);
@@ -1217,8 +1215,8 @@ public class DIYViewerPage : BasePage
                     title.GetComponent<Text>().text = m_CurrentVendorName;
                 }
                 string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                m_BrandTable = prefab.GetComponent<UITableView>();
+                GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                m_BrandTable = tableObj.GetComponent<UITableView>();
                 m_BrandTable.m_CellPrefab = mBrandCell;
                 m_BrandTable.transform.SetParent(content, false);
                 m_BrandTable.transform.SetSiblingIndex(1);
@@ -1251,8 +1249,8 @@ public class DIYViewerPage : BasePage
                     }
 
                     string strPrefabPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
-                    GameObject prefab = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
-                    m_FavoriteTable = prefab.GetComponent<UITableView>();
+                    GameObject tableObj = (GameObject)GameObject.Instantiate(Resources.Load(strPrefabPath));
+                    m_FavoriteTable = tableObj.GetComponent<UITableView>();
                     m_FavoriteTable.m_CellPrefab = mFavoriteCell;
                     m_FavoriteTable.transform.SetParent(content, false);
                     m_FavoriteTable.transform.SetSiblingIndex(1);
@@ -1600,11 +1598,11 @@ public class DIYViewerPage : BasePage
 
     public virtual void OnOpenSelect()
     {
-        int step = CoreConfig.GetOne().GetTeacherFlag(2);
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (step == 3)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ClickBackground").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 4);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 4);
             onCopyPanel();
         }
 
@@ -1802,8 +1800,7 @@ public class DIYViewerPage : BasePage
         CoreConfig cfg = CoreConfig.GetOne();
         if (cfg.V.UserId != string.Empty)
         {
-            Transform t = getSelect_FavoriteBtn();
-            CheckButton ckBtn = t.GetComponent<CheckButton>();
+            CheckButton ckBtn = getSelect_FavoriteBtn().GetComponent<CheckButton>();
             string id = m_PickedItemId;
             if (m_PickedItemId.Contains("_"))
             {
@@ -1816,7 +1813,7 @@ public class DIYViewerPage : BasePage
 
             cfg.RequsetFavoriteOp(mLoadedItems[id], !ckBtn.CheckedOn, (model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }
@@ -1966,11 +1963,11 @@ public class DIYViewerPage : BasePage
     public override void OnSelectObject(Transform selectObj, ClickType click)
     {
         base.OnSelectObject(selectObj, click);
-        int step = CoreConfig.GetOne().GetTeacherFlag(2);
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
         if (step == 3)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ClickBackground").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 4);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 4);
             onCopyPanel();
         }
         SetGroundSeekSlider();
@@ -2157,11 +2154,10 @@ public class DIYViewerPage : BasePage
         CoreConfig cfg = CoreConfig.GetOne();
         if (cfg.V.UserId != string.Empty)
         {
-            Transform t = cell.getCellFavBtn(pos);
-            CheckButton ckBtn = t.GetComponent<CheckButton>();
+            CheckButton ckBtn = cell.getCellFavBtn(pos).GetComponent<CheckButton>();
             cfg.RequsetFavoriteOp(info, !ckBtn.CheckedOn, (model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }
@@ -2441,25 +2437,25 @@ public class DIYViewerPage : BasePage
         }
     }
 
-    protected virtual void LoadModel(FavoriteCell cell, ItemInfo obj, int pos)
+    protected virtual void LoadModel(FavoriteCell cell, ItemInfo info, int pos)
     {
-        int hit = int.Parse(obj.view_count) + 1;
-        obj.view_count = string.Empty + hit;
-        CoreConfig.GetOne().AddHistoryItem(obj);
-        CoreConfig.GetOne().RequsetHit(obj, null);
+        int hit = int.Parse(info.view_count) + 1;
+        info.view_count = string.Empty + hit;
+        CoreConfig.GetOne().AddHistoryItem(info);
+        CoreConfig.GetOne().RequsetHit(info, null);
 
-        if (!mLoadedItems.ContainsKey(obj.image_id))
+        if (!mLoadedItems.ContainsKey(info.image_id))
         {
-            mLoadedItems.Add(obj.image_id, obj);
+            mLoadedItems.Add(info.image_id, info);
         }
 
         if (m_loader  != null)
         {
             Dictionary<string, int> items = m_loader.getLoadedItems();
-            if (items.ContainsKey(obj.image_id)
-                && items[obj.image_id] >= 0)
+            if (items.ContainsKey(info.image_id)
+                && items[info.image_id] >= 0)
             {
-                int cnt = items[obj.image_id];
+                int cnt = items[info.image_id];
                 if (cnt == 0)
                 {
                     m_loader.OnBeforeEvent = (type, msg) =>
@@ -2476,7 +2472,7 @@ public class DIYViewerPage : BasePage
                     };
 
                     // update object flag.
-                    m_loader.LoadTarget(obj.image_id, (id)=> {
+                    m_loader.LoadTarget(info.image_id, (id)=> {
                         MixDebug.Log("Success for:" + id);
                         cell.OnEndLoading(pos);
                         GameObject model = GetModel(false);
@@ -2493,7 +2489,7 @@ public class DIYViewerPage : BasePage
                 {
                     if (m_loader != null)
                     {
-                        GameObject model = m_loader.getTarget(obj.image_id);
+                        GameObject model = m_loader.getTarget(info.image_id);
                         if (model != null)
                         {
                             AimToCamera(model);
@@ -2506,7 +2502,7 @@ public class DIYViewerPage : BasePage
             else
             {
                 cell.OnBeginDownload(pos);
-                m_loader.DownloadTarget(obj.image_id, (id) => {
+                m_loader.DownloadTarget(info.image_id, (id) => {
                     MixDebug.LogError("Success for:" + id);
                     cell.OnDownloadSuccess(pos);
                 }, (id, cur, total) => {
@@ -2569,7 +2565,7 @@ public class DIYViewerPage : BasePage
             {
                 return;
             }
-            GameObject objRoot = ((GameObject)target.transform.parent.gameObject);
+            GameObject objRoot = target.transform.parent.gameObject;
             Transform objRootPa = objRoot.transform.parent;
             objRoot.transform.parent = cam.transform;
             objRoot.transform.localPosition = new Vector3(0, 0, 3);
@@ -2928,11 +2924,11 @@ public class DIYViewerPage : BasePage
         yield return www;
         if (www != null && www.isDone && string.IsNullOrEmpty(www.error))
         {
-            Texture2D temp = www.texture;
+            Texture2D texture = www.texture;
             // Store To Local File
             if (!System.IO.File.Exists(localImg))
             {
-                byte[] bytes = temp.EncodeToPNG();
+                byte[] bytes = texture.EncodeToPNG();
                 System.IO.FileStream file = System.IO.File.Open(localImg, System.IO.FileMode.Create);
                 System.IO.BinaryWriter writer = new System.IO.BinaryWriter(file);
                 writer.Write(bytes);
@@ -3268,10 +3264,10 @@ public class DIYViewerPage : BasePage
         Transform home = getFilter_HomePanel();
         if (home != null)
         {
-            Transform t = home.transform.Find("Head/SearchInput");
-            if (t != null)
+            Transform searchInput = home.transform.Find("Head/SearchInput");
+            if (searchInput != null)
             {
-                return t.GetComponent<InputField>();
+                return searchInput.GetComponent<InputField>();
             }
 
             return null;
@@ -3527,10 +3523,10 @@ public class DIYViewerPage : BasePage
         Transform vendor = getFilter_VendorPanel();
         if (vendor != null)
         {
-            Transform t = vendor.transform.Find("Head/SearchInput");
-            if (t != null)
+            Transform searchInput = vendor.transform.Find("Head/SearchInput");
+            if (searchInput != null)
             {
-                return t.GetComponent<InputField>();
+                return searchInput.GetComponent<InputField>();
             }
 
             return null;
@@ -3697,36 +3693,36 @@ public class DIYViewerPage : BasePage
     {
         base.OnMoveObject(obj, type);
         transform.Find("Portrait/UIPanel/GuidePanel/MoveBackground").gameObject.SetActive(false);
-        flag = 1;
+        m_GuideGesture = 1;
     }
 
     public override void OnRotateObject(Transform obj, AttachType type)
     {
         base.OnRotateObject(obj, type);
         transform.Find("Portrait/UIPanel/GuidePanel/RotateBackground").gameObject.SetActive(false);
-        flag = 2;
+        m_GuideGesture = 2;
     }
 
     public override void OnEndObject(Transform obj, Vector3 pos, AttachType type)
     {
         base.OnEndObject(obj, pos, type);
 
-        int step = CoreConfig.GetOne().GetTeacherFlag(2);
-        if (flag == 1 && step == 1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (m_GuideGesture == 1 && step == 1)
         {
-            flag = -1;
-            CoreConfig.GetOne().SetTeacherFlag(2, 2);
+            m_GuideGesture = -1;
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 2);
             onRotate();
         }
-        if (flag == 2 && step == 2)
+        if (m_GuideGesture == 2 && step == 2)
         {
-            flag = -1;
-            CoreConfig.GetOne().SetTeacherFlag(2, 3);
+            m_GuideGesture = -1;
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 3);
             onClickModel();
         }
     }
 
-    protected int flag = 0;
+    protected int m_GuideGesture = 0;
 
     protected Tween m_tween;
     protected virtual void onMove()
@@ -3755,8 +3751,8 @@ public class DIYViewerPage : BasePage
 
     protected virtual void InitAddPanel()
     {
-        int num = CoreConfig.GetOne().GetTeacherFlag(2);
-        if (num == -1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (step == -1)
         {
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(true);
             mAddModelPanel.SetActive(true);
@@ -3773,22 +3769,22 @@ public class DIYViewerPage : BasePage
             return;
         }
 
-        int num = CoreConfig.GetOne().GetTeacherFlag(2);
-        if (num == 1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (step == 1)
         {
             if (m_tween == null)
             {
                 onMove();
             }
         }
-        else if (num == 2)
+        else if (step == 2)
         {
             if (m_tween == null)
             {
                 onRotate();
             }
         }
-        else if (num == 3)
+        else if (step == 3)
         {
             if (m_tween == null)
             {
@@ -3810,28 +3806,28 @@ public class DIYViewerPage : BasePage
 
     public virtual void closeMaskPanel()
     {
-        int num = CoreConfig.GetOne().GetTeacherFlag(2);
-        if (num == -1)
+        int step = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG);
+        if (step == -1)
         {
             mAddModelPanel.SetActive(false);
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 1);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 1);
             if (GetModel(true) != null)
             {
                 InitGuidePanel();
             }
         }
-        else if (num == 4)
+        else if (step == 4)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/Copy").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 5);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 5);
             Transform enterpanel = transform.Find("Portrait/UIPanel/GuidePanel/Enter");
             enterpanel.gameObject.SetActive(true);
             float scaleItem = 1.2f;
             float scaleduration = 0.8f;
             enterpanel.transform.DOScale(scaleItem, scaleduration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if (num == 5)
+        else if (step == 5)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/Enter").gameObject.SetActive(false);
             Transform modelpanel = transform.Find("Portrait/UIPanel/GuidePanel/ChangeModel");
@@ -3839,13 +3835,13 @@ public class DIYViewerPage : BasePage
             float scaleItem = 1.2f;
             float scaleduration = 0.8f;
             modelpanel.transform.DOScale(scaleItem, scaleduration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 6);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 6);
         }
-        else if (num == 6)
+        else if (step == 6)
         {
             transform.Find("Portrait/UIPanel/GuidePanel/ChangeModel").gameObject.SetActive(false);
             transform.Find("Portrait/UIPanel/MaskPanel").gameObject.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(2, 7);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.DIY_VIEW_FLAG, 7);
         }
     }
 }

@@ -93,19 +93,18 @@ public class DatabasePage : BasePage
     {
         // A new DataSet is created on every call instead of reusing one, so each activation adds
         // its own dataset to the tracker.
-        DataSet mDataset = null;
+        DataSet dataSet = null;
         string databasePath = param.stringParam;
 
         MixDebug.Log("Active Database:" + param.stringParam);
 
         if (VuforiaRuntimeUtilities.IsVuforiaEnabled() && !string.IsNullOrEmpty(databasePath) && !mActived.Contains(databasePath))
         {
-            string dataBasePath = databasePath;
-            if (string.IsNullOrEmpty(dataBasePath))
+            if (string.IsNullOrEmpty(databasePath))
             {
                 return;
             }
-            if (mDataset == null)
+            if (dataSet == null)
             {
 				if (mTracker == null) {
 					TrackerManager.Instance.InitTracker<ObjectTracker>();
@@ -113,10 +112,10 @@ public class DatabasePage : BasePage
 				}
                 if (mTracker != null)
                 {
-                    mDataset = mTracker.CreateDataSet();
+                    dataSet = mTracker.CreateDataSet();
                 }
 
-                if (mDataset == null)
+                if (dataSet == null)
                 {
                     MixDebug.LogError("create dataset fail!");
                     return;
@@ -124,11 +123,11 @@ public class DatabasePage : BasePage
             }
             // STORAGE_ABSOLUTE treats the path as a full file-system path. If the load fails,
             // nothing is activated.
-            if (mDataset.Load(dataBasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
+            if (dataSet.Load(databasePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE) && mTracker != null)
             {
-                mTracker.ActivateDataSet(mDataset);
-                mActived.Add(dataBasePath);
-                MixDebug.Log("Active Success at:" + dataBasePath);
+                mTracker.ActivateDataSet(dataSet);
+                mActived.Add(databasePath);
+                MixDebug.Log("Active Success at:" + databasePath);
             }
         }
     }
