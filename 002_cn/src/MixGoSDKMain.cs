@@ -172,7 +172,7 @@ public class MixGoSDKMain : PagesManager
         base.OnBack();
     }
 
-    public virtual void OnApplicationPause(bool hasFocus)
+    public virtual void OnApplicationPause(bool pauseStatus)
     {
         if (isPause == false)
         {
@@ -195,7 +195,7 @@ public class MixGoSDKMain : PagesManager
         isPause = true;
     }
 
-    public virtual void OnApplicationFocus(bool pauseStatus)
+    public virtual void OnApplicationFocus(bool hasFocus)
     {
         if (isFocus)
         {

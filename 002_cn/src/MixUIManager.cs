@@ -35,15 +35,15 @@ public class MixUIManager : MixGoSDKMain
         base.OnDestroy();
     }
 
-    override public void OnApplicationFocus(bool pauseStatus)
+    override public void OnApplicationFocus(bool hasFocus)
     {
-        base.OnApplicationFocus(pauseStatus);
+        base.OnApplicationFocus(hasFocus);
 
     }
 
-    override public void OnApplicationPause(bool hasFocus)
+    override public void OnApplicationPause(bool pauseStatus)
     {
-        base.OnApplicationPause(hasFocus);
+        base.OnApplicationPause(pauseStatus);
 
     }
 
