@@ -46,8 +46,8 @@ public class ModelViewerPage : BasePage
     public GameObject t_More;
     public GameObject t_EnterAR;
     public GameObject t_mask;
-    private int i;
-    Tweener t;
+    private int mMaskStep;
+    Tweener mTeachTween;
 
     public override void Awake()
     {
@@ -73,21 +73,21 @@ public class ModelViewerPage : BasePage
     {
         if (t_yidong.transform.localPosition != new Vector3(4, 0, 0))
         {
-            t.Pause();
+            mTeachTween.Pause();
             t_yidong.transform.localPosition = new Vector3(4, 0, 0);
         }
         if (t_yidong.transform.localPosition != new Vector3(4, 0, 0))
         {
-            t.Play();
+            mTeachTween.Play();
         }
         if (t_rotate.transform.localPosition != new Vector3(-50, 0, 0))
         {
-            t.Pause();
+            mTeachTween.Pause();
             t_rotate.transform.localPosition = new Vector3(-50, 0, 0);
         }
         if (t_rotate.transform.localPosition != new Vector3(-50, 0, 0))
         {
-            t.Play();
+            mTeachTween.Play();
         }
 
         if (mTipsText != null)
@@ -1046,26 +1046,26 @@ public class ModelViewerPage : BasePage
 
     public virtual void OnMaskClick()
     {
-        i++;
-        if (i == 1)
+        mMaskStep++;
+        if (mMaskStep == 1)
         {
             t_SwitchModel.SetActive(false);
             t_EnterAR.SetActive(true);
             Tweener t = t_EnterAR.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if (i == 2)
+        else if (mMaskStep == 2)
         {
             t_EnterAR.SetActive(false);
             t_ModelResetl.SetActive(true);
             Tweener temp = t_ModelResetl.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if(i == 3)
+        else if(mMaskStep == 3)
         {
             t_ModelResetl.SetActive(false);
             t_More.SetActive(true);
             Tweener temp = t_More.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if (i == 4)
+        else if (mMaskStep == 4)
         {
             t_mask.SetActive(false);
             t_More.SetActive(false);
@@ -1079,8 +1079,8 @@ public class ModelViewerPage : BasePage
         transform.Find("UIPanel/TeachPanel/MoveBackground").gameObject.SetActive(true);
         float y = t_yidong.transform.localPosition.y + 80;
         float duration = 0.8f;
-        t = t_yidong.transform.DOLocalMoveY(y, duration).SetLoops(-1, LoopType.Yoyo);
-        t.SetAutoKill(false);
+        mTeachTween = t_yidong.transform.DOLocalMoveY(y, duration).SetLoops(-1, LoopType.Yoyo);
+        mTeachTween.SetAutoKill(false);
     }
 
     protected virtual void RotateTo()
@@ -1088,15 +1088,15 @@ public class ModelViewerPage : BasePage
         transform.Find("UIPanel/TeachPanel/RotateBackground").gameObject.SetActive(true);
         float x = t_rotate.transform.localPosition.x + 80;
         float duration = 0.8f;
-        t = t_rotate.transform.DOLocalMoveX(x, duration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
-        t.Play();
+        mTeachTween = t_rotate.transform.DOLocalMoveX(x, duration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+        mTeachTween.Play();
     }
 
     protected virtual void Scale()
     {
         transform.Find("UIPanel/TeachPanel/ScaleBackground").gameObject.SetActive(true);
-        t = t_scale.transform.DOScale(1.3f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
-        t.Play();
+        mTeachTween = t_scale.transform.DOScale(1.3f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+        mTeachTween.Play();
     }
 
     public override bool OnBeginObject(Transform obj, Vector3 pos, AttachType type)
