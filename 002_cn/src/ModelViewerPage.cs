@@ -1035,7 +1035,7 @@ public class ModelViewerPage : BasePage
         {
             t_mask.SetActive(true);
             t_SwitchModel.SetActive(true);
-            Tweener temp = t_SwitchModel.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_SwitchModel.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
 
         if (tag == 1) RotateTo();
@@ -1051,19 +1051,19 @@ public class ModelViewerPage : BasePage
         {
             t_SwitchModel.SetActive(false);
             t_EnterAR.SetActive(true);
-            Tweener t = t_EnterAR.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_EnterAR.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
         else if (mMaskStep == 2)
         {
             t_EnterAR.SetActive(false);
             t_ModelResetl.SetActive(true);
-            Tweener temp = t_ModelResetl.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_ModelResetl.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
         else if(mMaskStep == 3)
         {
             t_ModelResetl.SetActive(false);
             t_More.SetActive(true);
-            Tweener temp = t_More.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_More.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
         else if (mMaskStep == 4)
         {
