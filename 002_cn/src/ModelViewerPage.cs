@@ -973,14 +973,14 @@ public class ModelViewerPage : BasePage
 
     public virtual void OnSnapClick()
     {
-        var compcute = MixGoSDKMain.GetOne().MainCapture;
-        if (compcute == null)
+        var capture = MixGoSDKMain.GetOne().MainCapture;
+        if (capture == null)
         {
             return;
         }
-        compcute.storeToMemory = false;
-        compcute.captureCamera = Camera.main;
-        compcute.startCapture((path,tex) => {
+        capture.storeToMemory = false;
+        capture.captureCamera = Camera.main;
+        capture.startCapture((path,tex) => {
 
             var snapDialog = MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().SnapViewDialog) as SnapDialog;
             snapDialog.mCapturePath = path;
