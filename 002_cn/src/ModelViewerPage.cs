@@ -469,24 +469,24 @@ public class ModelViewerPage : BasePage
 
                         Material[] src = part.Optionals;
                         Material[] targetMaterial = render.materials;
-                        int iter = 0;
-                        int.TryParse(cell.matname.Replace(".mat", string.Empty), out iter);
-                        int tex_cnt = targetMaterial.Length;
-                        if (tex_cnt == 0) tex_cnt = 1;
+                        int optionIdx = 0;
+                        int.TryParse(cell.matname.Replace(".mat", string.Empty), out optionIdx);
+                        int matCount = targetMaterial.Length;
+                        if (matCount == 0) matCount = 1;
 
-                        Material[] tex_arr = new Material[targetMaterial.Length];
+                        Material[] materials = new Material[targetMaterial.Length];
                         for (int i = 0; i < targetMaterial.Length; i++)
                         {
-                            if (tex_cnt == 1)
+                            if (matCount == 1)
                             {
-                                render.material = src[tex_cnt * iter + i];
+                                render.material = src[matCount * optionIdx + i];
                             }
                             else
                             {
-                                tex_arr[i] = src[tex_cnt * iter + i];
+                                materials[i] = src[matCount * optionIdx + i];
                             }
                         }
-                        if (tex_arr.Length > 1) render.materials = tex_arr;
+                        if (materials.Length > 1) render.materials = materials;
                     }
                 }
                 else
@@ -539,8 +539,8 @@ public class ModelViewerPage : BasePage
                 foreach (PickAnim anim in animlist)
                 {
                     Animator target = anim.mAnimator;
-                    int iter = 0;
-                    int.TryParse(cell.matname.Replace(".mat", string.Empty), out iter);
+                    int optionIdx = 0;
+                    int.TryParse(cell.matname.Replace(".mat", string.Empty), out optionIdx);
 
                     GameObject[] targetShadow = anim.mShadows;
                     string[] targetname = anim.Option_Names;
@@ -549,7 +549,7 @@ public class ModelViewerPage : BasePage
                     {
                         target.SetTrigger(triggername);
                     }
-                    target.SetBool(targetname[iter], true);
+                    target.SetBool(targetname[optionIdx], true);
                 }
             }
         };
