@@ -355,7 +355,7 @@ public class ModelViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(255);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_ALL);
         }
     }
 
@@ -363,7 +363,7 @@ public class ModelViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(-1);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_NONE);
         }
     }
 
@@ -999,7 +999,7 @@ public class ModelViewerPage : BasePage
     public virtual void OnShareClick()
     {
         MixGoSDKMain.GetOne().ShowShareDialog(m_ItemInfo.title, MultiLang.text("share/webpage"), m_ItemInfo.desc, m_ItemInfo.image_urls[0], m_ItemInfo.image_urls[0],
-        CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, 4);
+        CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, (int)ShareType.WeChat_Fav_Type_Url);
     }
 
     public virtual void OnFavoriteClick()
@@ -1010,7 +1010,7 @@ public class ModelViewerPage : BasePage
             config.RequsetFavoriteOp(m_ItemInfo, !m_FavoriteButton.CheckedOn,
             (ModelBase model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }
@@ -1030,7 +1030,7 @@ public class ModelViewerPage : BasePage
 
     public virtual void OnStep()
     {
-        int tag = CoreConfig.GetOne().GetTeacherFlag(0);
+        int tag = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG);
         if (tag == -1)
         {
             t_mask.SetActive(true);
@@ -1069,7 +1069,7 @@ public class ModelViewerPage : BasePage
         {
             t_mask.SetActive(false);
             t_More.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(0, 1);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 1);
             RotateTo();
         }
     }
@@ -1129,22 +1129,22 @@ public class ModelViewerPage : BasePage
     public override void OnEndObject(Transform obj, Vector3 pos, AttachType type)
     {
         base.OnEndObject(obj, pos, type);
-        int tag = CoreConfig.GetOne().GetTeacherFlag(0);
+        int tag = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG);
         if(tag == 1 && mTechStep == 1)
         {
-            CoreConfig.GetOne().SetTeacherFlag(0, 2);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 2);
             transform.Find("UIPanel/TeachPanel/RotateBackground").gameObject.SetActive(false);
             MoveTo();
         }
         else if(tag == 2 && mTechStep == 2)
         {
-            CoreConfig.GetOne().SetTeacherFlag(0, 3);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 3);
             transform.Find("UIPanel/TeachPanel/MoveBackground").gameObject.SetActive(false);
             Scale();
         }
         else if(tag == 3 && mTechStep == 3)
         {
-            CoreConfig.GetOne().SetTeacherFlag(0, 4);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 4);
             transform.Find("UIPanel/TeachPanel/ScaleBackground").gameObject.SetActive(false);
         }
     }
