@@ -36,7 +36,7 @@ public class HeroControl : MonoBehaviour
     /// Once set, the idle animation and OnStopEvent fire on every frame in which the character is
     /// not moving.
     /// </summary>
-    bool inited = false;
+    bool hasMoved = false;
 
     Vector3 mInitPosition;
     private Vector3 mInitScale;
@@ -100,9 +100,9 @@ public class HeroControl : MonoBehaviour
             // wider adds 0.1 to each axis.
             if (lastOffset * delta > 0)
             {
-                var modifer = delta / 400;
-                var scale = hero.transform.localScale;
-                Vector3 scaleDst = new Vector3(scale.x + modifer, scale.y + modifer, scale.z + modifer);
+                var modifier = delta / 400;
+                var oldScale = hero.transform.localScale;
+                Vector3 scaleDst = new Vector3(oldScale.x + modifier, oldScale.y + modifier, oldScale.z + modifier);
 
                 // Shrinking stops once any axis would drop to 0.2 or below.
                 if (scaleDst.x > 0.2f && scaleDst.y > 0.2f && scaleDst.z > 0.2f)
@@ -113,10 +113,10 @@ public class HeroControl : MonoBehaviour
             oldPosition2 = touch2.position;
         }
         // Height is dropped, so only horizontal distance counts.
-        float distanec = Vector3.Distance(
+        float flatDistance = Vector3.Distance(
         ignoreY(dstPositon),
         ignoreY(hero.transform.position));
-        if (distanec > 0.15f && dstPositon != Vector3.zero)
+        if (flatDistance > 0.15f && dstPositon != Vector3.zero)
         {
             Vector3 moveDir = (ignoreY(dstPositon) - ignoreY(hero.transform.position)).normalized;
             if (turn)
@@ -127,16 +127,16 @@ public class HeroControl : MonoBehaviour
             else
                 hero.transform.forward = moveDir;
 
-            bool isMove = false;
+            bool isGrounded = false;
             // SimpleMove takes a speed in units per second and applies gravity, so using the
             // remaining distance slows the final approach.
-            if (distanec > moveSpeed)
-                isMove = hero.SimpleMove(hero.transform.forward * moveSpeed);
+            if (flatDistance > moveSpeed)
+                isGrounded = hero.SimpleMove(hero.transform.forward * moveSpeed);
             else
-                isMove = hero.SimpleMove(hero.transform.forward * distanec);
+                isGrounded = hero.SimpleMove(hero.transform.forward * flatDistance);
             // SimpleMove returns whether the controller is grounded. When it is not, the target
             // becomes the current spot, which halts the walk.
-            if (!isMove)
+            if (!isGrounded)
                 dstPositon = hero.transform.position;
 
             if (check)
@@ -152,9 +152,9 @@ public class HeroControl : MonoBehaviour
             if (OnRunEvent != null)
                 OnRunEvent();
 
-            inited = true;
+            hasMoved = true;
         }
-        else if (inited)
+        else if (hasMoved)
         {
             if (check)
             {
