@@ -16,7 +16,7 @@ public class MixGoContentPositioningBehaviour : ContentPositioningBehaviour
 	/// Latches after the first plane hit, so OnGroundPlandFound acts once until Reset(false) clears
 	/// it.
 	/// </summary>
-	bool isPrepareToLocate;
+	bool isLocateDone;
 	bool isArInitDone;
 	PositionalDeviceTracker _deviceTracker;
 	public System.Action<UnityARPlaneEventType, GameObject> OnLocateEvent;
@@ -51,13 +51,13 @@ public class MixGoContentPositioningBehaviour : ContentPositioningBehaviour
 		_deviceTracker = null;
 	}
 
-	public bool IsFindPlane(){return isPrepareToLocate;}
+	public bool IsFindPlane(){return isLocateDone;}
 	public void OnGroundPlandFound(HitTestResult result)
 	{
-		if (isPrepareToLocate)
+		if (isLocateDone)
 			return;
 		
-		isPrepareToLocate = true;
+		isLocateDone = true;
 		CreatePlane (result);
 
 		if (OnLocateEvent != null)
@@ -123,10 +123,10 @@ public class MixGoContentPositioningBehaviour : ContentPositioningBehaviour
 
 		if (isDone) {
 			isArInitDone = true;
-			isPrepareToLocate = true;
+			isLocateDone = true;
 		} else {
 			isArInitDone = false;
-			isPrepareToLocate = false;
+			isLocateDone = false;
 		}
 	}
 
