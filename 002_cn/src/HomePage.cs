@@ -94,8 +94,8 @@ public class HomePage : BasePage
 		
 		// Each list view is instantiated from the shared table-view prefab with its cell prefab, a
 		// page size of 20 and an empty URL; Refresh fills in the URL later.
-		var SubsOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
-		m_SubsTableView = SubsOjb.GetComponent<UITableView>();
+		var subsObj = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
+		m_SubsTableView = subsObj.GetComponent<UITableView>();
 		m_SubsTableView.m_CellPrefab = m_SubsCell;
 		m_SubsTableView.m_DoubleCell = true;
 		m_SubsTableView.m_ReqUrl = string.Empty;
@@ -112,8 +112,8 @@ public class HomePage : BasePage
 										GetComponent<RectTransform>().sizeDelta.y-258);
 		m_SubsTableView.gameObject.SetActive(true);
 
-		var BrandOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
-		m_BrandsTableView = BrandOjb.GetComponent<UITableView>();
+		var brandsObj = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
+		m_BrandsTableView = brandsObj.GetComponent<UITableView>();
 		m_BrandsTableView.m_CellPrefab = m_BrandCell;
 		m_BrandsTableView.m_DoubleCell = true;
 		m_BrandsTableView.m_ReqUrl = string.Empty;
@@ -126,8 +126,8 @@ public class HomePage : BasePage
 										GetComponent<RectTransform>().sizeDelta.y-258);
 		m_BrandsTableView.gameObject.SetActive(true);
 		
-		var SearchOjb = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
-		m_SearchTableView = SearchOjb.GetComponent<UITableView>();
+		var searchObj = Instantiate(Resources.Load(CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout))) as GameObject;
+		m_SearchTableView = searchObj.GetComponent<UITableView>();
 		m_SearchTableView.m_CellPrefab = m_ItemCell;
 		m_SearchTableView.m_DoubleCell = true;
 		m_SearchTableView.m_ReqUrl = string.Empty;
@@ -210,8 +210,8 @@ public class HomePage : BasePage
 		// Opening a product raises its view count in memory, so a view_count of "41" becomes "42";
 		// int.Parse throws if the string is not a whole number.
 		ObjectCell.OnClick = ((int pos, ItemInfo item) => {	
-			int nOldCount = int.Parse(item.view_count) + 1;
-			item.view_count = string.Empty + nOldCount;
+			int newCount = int.Parse(item.view_count) + 1;
+			item.view_count = string.Empty + newCount;
 
 			ProductDetailPage dp = MixUIManager.GetOne ().NewPage (MixPageTag.ProductDetailPage) as ProductDetailPage;
 			dp.m_ItemInfo = item;
@@ -228,12 +228,12 @@ public class HomePage : BasePage
 			MixUIManager.GetOne ().PushPage (dp);
 		});
 	
-		SubsCell.OnClick = ((int pos, CategoryItem obj) => {			
+		SubsCell.OnClick = ((int pos, CategoryItem category) => {			
 			// A category cell opens the product list for that category name, which also serves as
 			// its title.
 			ProductsListPage lp = MixUIManager.GetOne().NewPage(MixPageTag.ProductsListPage) as ProductsListPage;
-			lp.m_Title = obj.cate;
-			lp.m_Category = obj.cate;
+			lp.m_Title = category.cate;
+			lp.m_Category = category.cate;
 			MixUIManager.GetOne().PushPage(lp);
 		});
 		
@@ -445,23 +445,23 @@ public class HomePage : BasePage
 		
 		// Old finish listeners are removed first so they do not pile up on each toggle.
 		bb.OnFinish.RemoveAllListeners();
-		GameObject obj = m_CatagoryPanel.transform.Find("Button").gameObject;
+		GameObject panelButton = m_CatagoryPanel.transform.Find("Button").gameObject;
 		GameObject objFix = transform.Find("NavigationBar").Find("FixBug").gameObject;
 		// An active Button child marks the panel as open. Closing plays the tween backward and
 		// hides its object only when the tween finishes, so the animation stays visible; opening
 		// activates it before playing forward.
-		if (obj.activeSelf) {
+		if (panelButton.activeSelf) {
 			bb.PlayReverse();
 			bb.OnFinish.AddListener(delegate {
 				bb.gameObject.SetActive(false);
 			});
-			obj.SetActive(false);
+			panelButton.SetActive(false);
 			objFix.SetActive(false);
 			m_MaskPanel.gameObject.SetActive(false);
 		} else {
 			bb.gameObject.SetActive(true);
 			bb.PlayForward();
-			obj.SetActive(true);
+			panelButton.SetActive(true);
 			objFix.SetActive(true);
 			m_MaskPanel.gameObject.SetActive(true);
 		}
