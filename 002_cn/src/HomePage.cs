@@ -331,7 +331,7 @@ public class HomePage : BasePage
 						}
 					}
 				} else {
-					if ((int)jdStatus["errcode"] == 2) {
+					if ((int)jdStatus["errcode"] == (int)MixGoError.Unauthorized) {
 						MixUIManager.GetOne().Logout();
 					}
 					return;
@@ -406,7 +406,7 @@ public class HomePage : BasePage
 					}
 				} else {
 					// Error code 2 logs the user out; any other failure is ignored.
-					if ((int)jdCat["errcode"] == 2) {
+					if ((int)jdCat["errcode"] == (int)MixGoError.Unauthorized) {
 						MixUIManager.GetOne().Logout();
 					} 
 					return;
