@@ -15,12 +15,12 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
     public override void Awake() {
         //加载 LoadingPageCenter
         var lpath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        var obj = Instantiate(Resources.Load(lpath)) as GameObject;
-        m_LoadingCenter = obj.GetComponentInChildren<LoadingPanel>();
+        var loadingObj = Instantiate(Resources.Load(lpath)) as GameObject;
+        m_LoadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         m_LoadingCenter.transform.parent = transform;
         m_LoadingCenter.transform.localScale = new Vector3(1, 1, 1);
-        var targetT = m_LoadingCenter.GetComponent<RectTransform>();
-        targetT.anchoredPosition3D = new Vector3(0, 0, 0);
+        var rect = m_LoadingCenter.GetComponent<RectTransform>();
+        rect.anchoredPosition3D = new Vector3(0, 0, 0);
         m_LoadingCenter.gameObject.SetActive(true);
         m_TableView = transform.Find("TableViewContainer/TableView").GetComponent<TableView>();
         m_TableView.dataSource = this;
@@ -28,9 +28,9 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
 
         ObjectCell.OnClick = (pos, item) => {
             //增加查看 次数
-            var c = int.Parse(item.view_count);
-            c += 1;
-            item.view_count = "" + c;
+            var viewCount = int.Parse(item.view_count);
+            viewCount += 1;
+            item.view_count = "" + viewCount;
             var page = MixUIManager.GetOne().NewPage(MixPageTag.ProductDetailPage) as ProductDetailPage;
             page.m_ItemInfo = item;
             page.OnEnterEvent = () => { MixUIManager.GetOne().setTimeStamp(Time.fixedTime); };
@@ -112,28 +112,28 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
             bool ischange = false;
             var rows = getRows();
             for (int i = 0; i < rows; i++) {
-                var obj = m_TableView.GetCellAtRow(i) as ObjectCell;
-                if (obj == null)
+                var cell = m_TableView.GetCellAtRow(i) as ObjectCell;
+                if (cell == null)
                     continue;
-                if (obj.IsLeftChecked()) {
+                if (cell.IsLeftChecked()) {
                     ischange = true;
-                    m_List.Remove(obj.m_LeftData);
-                    CoreConfig.GetOne().RequsetFavoriteOp(obj.m_LeftData, false, (model) => {
+                    m_List.Remove(cell.m_LeftData);
+                    CoreConfig.GetOne().RequsetFavoriteOp(cell.m_LeftData, false, (model) => {
                         if (model.errcode == 2) {
                             MessageDialog.Show(MultiLang.text("me/not-login"), MultiLang.text("me/not-login-warning"));
                         }
                     });
                 }
-                if (obj.IsRightChecked()) {
+                if (cell.IsRightChecked()) {
                     ischange = true;
-                    m_List.Remove(obj.m_RightData);
-                    CoreConfig.GetOne().RequsetFavoriteOp(obj.m_RightData, false, (model) => {
+                    m_List.Remove(cell.m_RightData);
+                    CoreConfig.GetOne().RequsetFavoriteOp(cell.m_RightData, false, (model) => {
                         if (model.errcode == 2) {
                             MessageDialog.Show(MultiLang.text("me/not-login"), MultiLang.text("me/not-login-warning"));
                         }
                     });
                 }
-                obj.SetEditMode(false);
+                cell.SetEditMode(false);
             }
             transform.Find("NavigationBar/Edit/Text").GetComponent<Text>().text = MultiLang.text("favorites/delete");
             if (ischange) {
@@ -144,10 +144,10 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
         } else {
             var rows = getRows();
             for (int i = 0; i < rows; i++) {
-                var obj = m_TableView.GetCellAtRow(i) as ObjectCell;
-                if (obj == null)
+                var cell = m_TableView.GetCellAtRow(i) as ObjectCell;
+                if (cell == null)
                     continue;
-                obj.SetEditMode(true);
+                cell.SetEditMode(true);
             }
             transform.Find("NavigationBar/Edit/Text").GetComponent<Text>().text = MultiLang.text("favorites/done");
             m_Edit = true;
@@ -175,13 +175,13 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
         }
 
         int index = 2 * row;
-        var plist = m_List[index];
-        ItemInfo ilist = null;
+        var leftItem = m_List[index];
+        ItemInfo rightItem = null;
         index++;
         if (index <= m_List.Count - 1) {
-            ilist = m_List[index];
+            rightItem = m_List[index];
         }
-        cell.InitViews(plist, ilist);
+        cell.InitViews(leftItem, rightItem);
         cell.gameObject.SetActive(true);
 
         return cell;

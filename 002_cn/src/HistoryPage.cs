@@ -15,12 +15,12 @@ public class HistoryPage : BasePage, ITableViewDataSource {
     public override void Awake() {
         //加载 LoadingPageCenter
         var lpath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        var obj = Instantiate(Resources.Load(lpath)) as GameObject;
-        m_LoadingCenter = obj.GetComponentInChildren<LoadingPanel>();
+        var loadingObj = Instantiate(Resources.Load(lpath)) as GameObject;
+        m_LoadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         m_LoadingCenter.transform.parent = transform;
         m_LoadingCenter.transform.localScale = new Vector3(1, 1, 1);
-        var targetT = m_LoadingCenter.GetComponent<RectTransform>();
-        targetT.anchoredPosition3D = new Vector3(0, 0, 0);
+        var rect = m_LoadingCenter.GetComponent<RectTransform>();
+        rect.anchoredPosition3D = new Vector3(0, 0, 0);
         m_LoadingCenter.gameObject.SetActive(true);
 
         m_TableView = transform.Find("TableViewContainer/TableView").GetComponent<TableView>();
@@ -28,9 +28,9 @@ public class HistoryPage : BasePage, ITableViewDataSource {
         m_TableView.onCellVisibilityChanged.AddListener((row, isVisible) => { TableViewCellVisibilityChanged(row, isVisible); });
         ObjectCell.OnClick = (pos, item) => {
             //增加查看 次数
-            var c = int.Parse(item.view_count);
-            c += 1;
-            item.view_count = "" + c;
+            var viewCount = int.Parse(item.view_count);
+            viewCount += 1;
+            item.view_count = "" + viewCount;
             var page = MixUIManager.GetOne().NewPage(MixPageTag.ProductDetailPage) as ProductDetailPage;
             page.m_ItemInfo = item;
             page.OnEnterEvent = () => { MixUIManager.GetOne().setTimeStamp(Time.fixedTime); };
@@ -83,21 +83,21 @@ public class HistoryPage : BasePage, ITableViewDataSource {
             bool ischange = false;
             var rows = getRows();
             for (int i = 0; i < rows; i++) {
-                var obj = m_TableView.GetCellAtRow(i) as ObjectCell;
-                if (obj == null)
+                var cell = m_TableView.GetCellAtRow(i) as ObjectCell;
+                if (cell == null)
                     continue;
-                if (obj.IsLeftChecked()) {
+                if (cell.IsLeftChecked()) {
                     ischange = true;
-                    m_List.Remove(obj.m_LeftData);
+                    m_List.Remove(cell.m_LeftData);
                     CoreConfig.GetOne().UpdateHistory();
                 }
-                if (obj.IsRightChecked()) {
+                if (cell.IsRightChecked()) {
                     ischange = true;
-                    m_List.Remove(obj.m_RightData);
+                    m_List.Remove(cell.m_RightData);
                     CoreConfig.GetOne().UpdateHistory();
                 }
 
-                obj.SetEditMode(false);
+                cell.SetEditMode(false);
             }
             transform.Find("NavigationBar/Edit/Text").GetComponent<Text>().text = MultiLang.text("favorites/delete");
             if (ischange) {
@@ -108,10 +108,10 @@ public class HistoryPage : BasePage, ITableViewDataSource {
         } else {
             var rows = getRows();
             for (int i = 0; i < rows; i++) {
-                var obj = m_TableView.GetCellAtRow(i) as ObjectCell;
-                if (obj == null)
+                var cell = m_TableView.GetCellAtRow(i) as ObjectCell;
+                if (cell == null)
                     continue;
-                obj.SetEditMode(true);
+                cell.SetEditMode(true);
             }
             transform.Find("NavigationBar/Edit/Text").GetComponent<Text>().text = MultiLang.text("favorites/done");
             m_Edit = true;
@@ -139,13 +139,13 @@ public class HistoryPage : BasePage, ITableViewDataSource {
         }
 
         int index = 2 * row;
-        var plist = m_List[index];
-        ItemInfo ilist = null;
+        var leftItem = m_List[index];
+        ItemInfo rightItem = null;
         index++;
         if (index <= m_List.Count - 1) {
-            ilist = m_List[index];
+            rightItem = m_List[index];
         }
-        cell.InitViews(plist, ilist);
+        cell.InitViews(leftItem, rightItem);
         cell.gameObject.SetActive(true);
 
         return cell;
