@@ -73,7 +73,7 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
         var url = CoreConfig.HomeUrl + "/app/api/getfav" + "?token=" + CoreConfig.GetOne().V.Token + "&id=" + CoreConfig.GetOne().V.UserId + CoreConfig.GetOne().ApiCommonParams();
         MixDebug.print(CoreConfig.HomeUrl + "/app/api/getfav");
         HttpProxy.SendRequest<GetFavData>(url, (status, msg, data) => {
-            if (status == 0) {
+            if (status == (int)MixGoError.OK) {
                 var fds = data.rawdata;
                 if (fds.Count > 0) {
                     CoreConfig.GetOne().V.m_Favorites.Clear();
@@ -85,9 +85,9 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
                 m_List = CoreConfig.GetOne().V.m_Favorites;
                 transform.Find("NoDataPanel").gameObject.SetActive(m_List.Count == 0);
                 m_TableView.ReloadData();
-            } else if (status == 2) {
+            } else if (status == (int)MixGoError.Unauthorized) {
                 MixUIManager.GetOne().Logout();
-            } else if (status == 14) {
+            } else if (status == (int)MixGoError.KickOut) {
                 msg = MultiLang.text("login/kickout");
                 MessageDialog.Show(MultiLang.text("warning/title"), MultiLang.text("login/kickout"),
                     () => {
@@ -119,7 +119,7 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
                     ischange = true;
                     m_List.Remove(cell.m_LeftData);
                     CoreConfig.GetOne().RequsetFavoriteOp(cell.m_LeftData, false, (model) => {
-                        if (model.errcode == 2) {
+                        if (model.errcode == (int)MixGoError.Unauthorized) {
                             MessageDialog.Show(MultiLang.text("me/not-login"), MultiLang.text("me/not-login-warning"));
                         }
                     });
@@ -128,7 +128,7 @@ public class FavoritesPage : BasePage, ITableViewDataSource {
                     ischange = true;
                     m_List.Remove(cell.m_RightData);
                     CoreConfig.GetOne().RequsetFavoriteOp(cell.m_RightData, false, (model) => {
-                        if (model.errcode == 2) {
+                        if (model.errcode == (int)MixGoError.Unauthorized) {
                             MessageDialog.Show(MultiLang.text("me/not-login"), MultiLang.text("me/not-login-warning"));
                         }
                     });
