@@ -32,7 +32,7 @@ public class LoginPage : BasePage
 			{
 				m_LoginBtn.interactable = true;
 				var cfg = CoreConfig.GetOne();
-				if (status == 0)
+				if (status == (int)LoginStatCode.Success)
 				{
 					msg = MultiLang.text("login/login-success");
 					cfg.UpdateLoginInfo(data, null);

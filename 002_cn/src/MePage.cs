@@ -144,7 +144,7 @@ public class MePage : BasePage
 					llo.setUseFile(true).setUseCache(true).setCacheLife(432000);
 					LeanLoader.load(profile.photo, llo);
 				}
-				else if((int)data["errcode"] == 2)
+				else if((int)data["errcode"] == (int)MixGoError.Unauthorized)
 				{
 				}
 			}

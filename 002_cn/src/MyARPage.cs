@@ -123,7 +123,7 @@ public class MyARPage : BasePage, Tacticsoft.ITableViewDataSource
 					
                 	m_TableView.ReloadData();
 				}
-				else if((int)data["errcode"] == 2)
+				else if((int)data["errcode"] == (int)MixGoError.Unauthorized)
 				{
 					MixUIManager.GetOne().Logout();
 				}
