@@ -26,9 +26,9 @@ public class MyARPage : BasePage, Tacticsoft.ITableViewDataSource
 	{
 		
 
-		string nwPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject nwObj = Instantiate(Resources.Load(nwPath)) as GameObject;
-        m_LoadingCenter = nwObj.GetComponentInChildren<LoadingPanel>();
+		string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        m_LoadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         m_LoadingCenter.transform.parent = this.transform;
         m_LoadingCenter.transform.localScale = new Vector3(1, 1, 1);
         RectTransform rt = m_LoadingCenter.GetComponent<RectTransform>();
@@ -41,14 +41,14 @@ public class MyARPage : BasePage, Tacticsoft.ITableViewDataSource
 		
 		ObjectCell.OnClick = (pos, item) =>
 		{
-			int view_count = int.Parse (item.view_count) + 1;
-			item.view_count = string.Empty + view_count;
+			int viewCount = int.Parse (item.view_count) + 1;
+			item.view_count = string.Empty + viewCount;
 			ProductDetailPage page = MixUIManager.GetOne().NewPage(MixPageTag.ProductDetailPage) as ProductDetailPage;
 			page.m_ItemInfo = item;
 			page.OnEnterEvent = delegate(){ MixUIManager.GetOne().setTimeStamp(Time.fixedTime); };
 			page.OnBackEvent = delegate(){
-				float timestamp = Time.fixedTime - MixUIManager.GetOne().getTimeStamp();
-				CoreConfig.GetOne().RequestDot(3, int.Parse(item.id), "myar", timestamp, null);
+				float duration = Time.fixedTime - MixUIManager.GetOne().getTimeStamp();
+				CoreConfig.GetOne().RequestDot(3, int.Parse(item.id), "myar", duration, null);
 			};
 			MixDebug.Log("info:" + item.meta_type);
 			MixUIManager.GetOne().PushPage(page);
