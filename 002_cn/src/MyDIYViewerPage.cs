@@ -37,29 +37,29 @@ public class MyDIYViewerPage : DIYViewerPage
 
             if(m_SubsTableView == null || m_BrandsTableView == null)
             {
-                // baby_panel 节点
-                Transform baby_panel = getFilterHome_ContentView();
+                // homeContentView 节点
+                Transform homeContentView = getFilterHome_ContentView();
 
-                string home_tableview_path = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
+                string tableViewPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
                 // 注意！必须设置为实例化parent去设置，对应panel位置才是正确的！
-                m_SubsTableView = (GameObject.Instantiate(Resources.Load(home_tableview_path)) as GameObject).GetComponent<UITableView>();
+                m_SubsTableView = (GameObject.Instantiate(Resources.Load(tableViewPath)) as GameObject).GetComponent<UITableView>();
                 m_SubsTableView.m_CellPrefab = m_SubsCell;
                 m_SubsTableView.m_DoubleCell = true;
-                m_SubsTableView.transform.SetParent(baby_panel, false);
+                m_SubsTableView.transform.SetParent(homeContentView, false);
                 m_SubsTableView.transform.SetSiblingIndex(1);
                 m_SubsTableView.gameObject.SetActive(true);
 
-                m_BrandsTableView = (GameObject.Instantiate(Resources.Load(home_tableview_path)) as GameObject).GetComponent<UITableView>();
+                m_BrandsTableView = (GameObject.Instantiate(Resources.Load(tableViewPath)) as GameObject).GetComponent<UITableView>();
                 m_BrandsTableView.m_CellPrefab = m_BrandCell;
                 m_BrandsTableView.m_DoubleCell = true;
                 m_BrandsTableView.m_ReqUrl = string.Empty;
                 m_BrandsTableView.m_ReqNum = 20;
-                m_BrandsTableView.transform.SetParent(baby_panel, false);
+                m_BrandsTableView.transform.SetParent(homeContentView, false);
                 m_BrandsTableView.transform.SetSiblingIndex(1);
                 m_BrandsTableView.gameObject.SetActive(true);
 
-                GameObject go = getFilter_HomePanel().transform.Find("Head/Groups").gameObject;
-                Seg2Page seg2 = go.GetComponent<Seg2Page>();
+                GameObject groups = getFilter_HomePanel().transform.Find("Head/Groups").gameObject;
+                Seg2Page seg2 = groups.GetComponent<Seg2Page>();
                 seg2.m_LeftSegView = m_BrandsTableView;
                 seg2.m_RightSegView = m_SubsTableView;
 
@@ -81,8 +81,8 @@ public class MyDIYViewerPage : DIYViewerPage
 
     private void InitAllEvents()
     {
-        SubsCell.OnClick = (pos, obj) => {
-            m_SelectCate = obj.name.ToLower();
+        SubsCell.OnClick = (pos, category) => {
+            m_SelectCate = category.name.ToLower();
             OnOpenCategoryPanel();
         };
 
@@ -146,12 +146,12 @@ public class MyDIYViewerPage : DIYViewerPage
 
     public override void OnOpenCategoryPanel()
     {
-        Transform cp = getFilter_CategoryPanel();
-        if (cp != null)
+        Transform categoryPanel = getFilter_CategoryPanel();
+        if (categoryPanel != null)
         {
             // 恢复正式面板
-            cp.gameObject.SetActive(true);
-            BetweenPosition bp = cp.GetComponent<BetweenPosition>();
+            categoryPanel.gameObject.SetActive(true);
+            BetweenPosition bp = categoryPanel.GetComponent<BetweenPosition>();
             bp.From = new Vector3(0f, -Screen.height, 0f);
             bp.To = new Vector3(0f, 0f, 0f);
             bp.OnFinish.RemoveAllListeners();
@@ -168,9 +168,9 @@ public class MyDIYViewerPage : DIYViewerPage
                     title.GetComponent<Text>().text = MultiLang.text("category/" + m_SelectCate);
                 }
 
-                string home_tableview_path = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
+                string tableViewPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
                 // 注意！必须设置为实例化parent去设置，对应panel位置才是正确的！
-                m_CategoryTable = (GameObject.Instantiate(Resources.Load(home_tableview_path)) as GameObject).GetComponent<UITableView>();
+                m_CategoryTable = (GameObject.Instantiate(Resources.Load(tableViewPath)) as GameObject).GetComponent<UITableView>();
                 m_CategoryTable.m_CellPrefab = mFavoriteCell;
                 m_CategoryTable.transform.SetParent(contentView, false);
                 m_CategoryTable.transform.SetSiblingIndex(1);
@@ -211,13 +211,13 @@ public class MyDIYViewerPage : DIYViewerPage
 
     public override void OnOpenBrandPanel()
     {
-        Transform bp = getFilter_BrandPanel();
-        if (bp != null)
+        Transform brandPanel = getFilter_BrandPanel();
+        if (brandPanel != null)
         {
             // 恢复正式面板
-            bp.gameObject.SetActive(true);
+            brandPanel.gameObject.SetActive(true);
 
-            BetweenPosition betweenPos = bp.GetComponent<BetweenPosition>();
+            BetweenPosition betweenPos = brandPanel.GetComponent<BetweenPosition>();
             betweenPos.From = new Vector3(0f, -Screen.height, 0f);
             betweenPos.To = new Vector3(0f, 0f, 0f);
             betweenPos.OnFinish.RemoveAllListeners();
@@ -234,9 +234,9 @@ public class MyDIYViewerPage : DIYViewerPage
                     title.GetComponent<Text>().text = MultiLang.text("brand/cell/" + m_SelectBrand);
                 }
 
-                string home_tableview_path = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
+                string tableViewPath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
                 // 注意！必须设置为实例化parent去设置，对应panel位置才是正确的！
-                m_BrandTable = (GameObject.Instantiate(Resources.Load(home_tableview_path)) as GameObject).GetComponent<UITableView>();
+                m_BrandTable = (GameObject.Instantiate(Resources.Load(tableViewPath)) as GameObject).GetComponent<UITableView>();
                 m_BrandTable.m_CellPrefab = mFavoriteCell;
                 m_BrandTable.transform.SetParent(contentView, false);
                 m_BrandTable.transform.SetSiblingIndex(1);
