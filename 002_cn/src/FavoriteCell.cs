@@ -250,34 +250,34 @@ public class FavoriteCell : TableViewCell
 
     public void OnBegionLoading(int pos)
     {
-        Transform btnAdd = this.getCellRoot(pos);
-        Transform m_Loading = btnAdd.Find("Loading");
-        if (m_Loading != null)
+        Transform cellRoot = this.getCellRoot(pos);
+        Transform loading = cellRoot.Find("Loading");
+        if (loading != null)
         {
-            Image m_LoadingImg = m_Loading.GetComponent<Image>();
-            m_LoadingImg.fillAmount = 0;
+            Image loadingImg = loading.GetComponent<Image>();
+            loadingImg.fillAmount = 0;
         }
     }
 
     public void OnUpadateLoading(int pos,float progress)
     {
-        Transform btnAdd = this.getCellRoot(pos);
-        Transform m_Loading = btnAdd.Find("Loading");
-        if (m_Loading != null)
+        Transform cellRoot = this.getCellRoot(pos);
+        Transform loading = cellRoot.Find("Loading");
+        if (loading != null)
         {
-            Image m_LoadingImg = m_Loading.GetComponent<Image>();
-            m_LoadingImg.fillAmount = progress;
+            Image loadingImg = loading.GetComponent<Image>();
+            loadingImg.fillAmount = progress;
         }
     }
 
     public void OnEndLoading(int pos)
     {
-        Transform btnAdd = this.getCellRoot(pos);
-        Transform m_Loading = btnAdd.Find("Loading");
-        if (m_Loading != null)
+        Transform cellRoot = this.getCellRoot(pos);
+        Transform loading = cellRoot.Find("Loading");
+        if (loading != null)
         {
-            Image m_LoadingImg = m_Loading.GetComponent<Image>();
-            m_LoadingImg.fillAmount = 0;
+            Image loadingImg = loading.GetComponent<Image>();
+            loadingImg.fillAmount = 0;
         }
     }
 
