@@ -69,10 +69,10 @@ public class NotificationCell : Tacticsoft.TableViewCell
             CoreConfig.GetOne().UpdateNotification();
 
             // 打开详情
-            var m_Page = MixUIManager.GetOne().NewPage(PageTag.WebPage) as WebViewPage;
-            m_Page.m_Site = CoreConfig.HomeUrl + "/app/notification?id=" + m_Data.id + CoreConfig.GetOne().ApiCommonParams();
-            m_Page.m_Title = m_Data.title;
-            MixUIManager.GetOne().PushPage(m_Page);
+            var page = MixUIManager.GetOne().NewPage(PageTag.WebPage) as WebViewPage;
+            page.m_Site = CoreConfig.HomeUrl + "/app/notification?id=" + m_Data.id + CoreConfig.GetOne().ApiCommonParams();
+            page.m_Title = m_Data.title;
+            MixUIManager.GetOne().PushPage(page);
         }
     }
 
