@@ -139,10 +139,10 @@ public class MePage : BasePage
 					transform.Find("Panel/ProfileButton/Position").GetComponentInChildren<Text>().text = "示例市示例区示例路1号";
 					MixUIManager.GetOne().m_Profile = profile;
 					
-					LLOptions llo = new LLOptions();
-					llo.onImageLoad = OnThumbnail;
-					llo.setUseFile(true).setUseCache(true).setCacheLife(432000);
-					LeanLoader.load(profile.photo, llo);
+					LLOptions options = new LLOptions();
+					options.onImageLoad = OnThumbnail;
+					options.setUseFile(true).setUseCache(true).setCacheLife(432000);
+					LeanLoader.load(profile.photo, options);
 				}
 				else if((int)data["errcode"] == (int)MixGoError.Unauthorized)
 				{
