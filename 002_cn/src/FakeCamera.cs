@@ -21,14 +21,14 @@ public class FakeCamera : MonoBehaviour
 
     private void Update()
     {
-        float inS = getInHeritScale();
-        if (inS != scale)
+        float inheritedScale = getInHeritScale();
+        if (inheritedScale != scale)
         {
-            if (inS > 0)
+            if (inheritedScale > 0)
             {
-                Camera tempcam = GetComponent<Camera>();
-                tempcam.orthographicSize = size * inS;
-                scale = inS;
+                Camera cam = GetComponent<Camera>();
+                cam.orthographicSize = size * inheritedScale;
+                scale = inheritedScale;
             }
         }
     }
@@ -37,11 +37,11 @@ public class FakeCamera : MonoBehaviour
     {
         // Only x scale counts. For example, a local 2 under a parent of 0.5 gives 1.
         float result = this.transform.localScale.x;
-        Transform temp = transform.parent;
-        while (temp != null)
+        Transform parent = transform.parent;
+        while (parent != null)
         {
-            result *= temp.localScale.x;
-            temp = temp.parent;
+            result *= parent.localScale.x;
+            parent = parent.parent;
         }
         return result;
     }
