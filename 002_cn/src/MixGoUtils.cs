@@ -10,16 +10,16 @@ public class MixGoUtils
 {
     public static string GetMD5(string myString)
     {
-        System.Security.Cryptography.MD5CryptoServiceProvider x = new System.Security.Cryptography.MD5CryptoServiceProvider();
-        byte[] bs = System.Text.Encoding.UTF8.GetBytes(myString);
-        bs = x.ComputeHash(bs);
-        System.Text.StringBuilder s = new System.Text.StringBuilder();
-        foreach (byte b in bs)
+        System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+        byte[] bytes = System.Text.Encoding.UTF8.GetBytes(myString);
+        bytes = md5.ComputeHash(bytes);
+        System.Text.StringBuilder hex = new System.Text.StringBuilder();
+        foreach (byte b in bytes)
         {
             // x2 gives two hex digits per byte, so the result is always 32 lowercase characters.
-            s.Append(b.ToString("x2").ToLower());
+            hex.Append(b.ToString("x2").ToLower());
         }
-        return s.ToString();
+        return hex.ToString();
     }
 
     public static string Base64Enc(string myString)
