@@ -20,8 +20,8 @@ public class LoadingPanel : MonoBehaviour
 			m_AnimateImage = trans.GetComponent<Image>();
 		}
 
-		Image[] col = this.GetComponentsInChildren<Image>();
-		foreach (Image img in col)
+		Image[] images = this.GetComponentsInChildren<Image>();
+		foreach (Image img in images)
 		{
 			if (img.transform == this.transform)
 				continue;
