@@ -143,8 +143,8 @@ public class LeanJSON : Dictionary<string, string>
 			{
 				// The split is at the first colon only, so a value that contains colons, such as a
 				// URL, stays whole.
-				int spli=kvs[i].IndexOf(colon);
-				string[] kv=new string[]{kvs[i].Substring(0, spli), kvs[i].Substring(spli+1)};
+				int colonAt=kvs[i].IndexOf(colon);
+				string[] kv=new string[]{kvs[i].Substring(0, colonAt), kvs[i].Substring(colonAt+1)};
 				for (int j=0; j<kv.Length; j++)
 				{
 					kv[j]=kv[j].Trim();
@@ -295,15 +295,15 @@ public class LeanJSON : Dictionary<string, string>
 				inEscaped--;
 			}
 		}
-		LeanJSON[] Json=new LeanJSON[kvs.Count];
-		for (int i=0; i<Json.Length; i++)
+		LeanJSON[] objects=new LeanJSON[kvs.Count];
+		for (int i=0; i<objects.Length; i++)
 		{
 			if (kvs[i].Length>2)
 			{
-				Json[i]=new LeanJSON(kvs[i]);
+				objects[i]=new LeanJSON(kvs[i]);
 			}
 		}
-		return Json;
+		return objects;
 	}
 	public string String (string key)
 	{
