@@ -445,13 +445,13 @@ public class ModelViewerPage : BasePage
         {
             if (cell.type == 601)
             {
-                int strtype = 2;
+                int materialSource = 2;
                 LineRenderer linerender = m_loader.GetComponentInChildren<LineRenderer>(true);
                 if (linerender != null)
                 {
-                    strtype = 1;
+                    materialSource = 1;
                 }
-                if (strtype == 2)
+                if (materialSource == 2)
                 {
                     
                     List<PickPart> parts = getParts(cell.partname);
