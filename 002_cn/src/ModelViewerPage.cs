@@ -46,8 +46,8 @@ public class ModelViewerPage : BasePage
     public GameObject t_More;
     public GameObject t_EnterAR;
     public GameObject t_mask;
-    private int i;
-    Tweener t;
+    private int mMaskStep;
+    Tweener mTeachTween;
 
     public override void Awake()
     {
@@ -73,21 +73,21 @@ public class ModelViewerPage : BasePage
     {
         if (t_yidong.transform.localPosition != new Vector3(4, 0, 0))
         {
-            t.Pause();
+            mTeachTween.Pause();
             t_yidong.transform.localPosition = new Vector3(4, 0, 0);
         }
         if (t_yidong.transform.localPosition != new Vector3(4, 0, 0))
         {
-            t.Play();
+            mTeachTween.Play();
         }
         if (t_rotate.transform.localPosition != new Vector3(-50, 0, 0))
         {
-            t.Pause();
+            mTeachTween.Pause();
             t_rotate.transform.localPosition = new Vector3(-50, 0, 0);
         }
         if (t_rotate.transform.localPosition != new Vector3(-50, 0, 0))
         {
-            t.Play();
+            mTeachTween.Play();
         }
 
         if (mTipsText != null)
@@ -355,7 +355,7 @@ public class ModelViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(255);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_ALL);
         }
     }
 
@@ -363,7 +363,7 @@ public class ModelViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(-1);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_NONE);
         }
     }
 
@@ -445,13 +445,13 @@ public class ModelViewerPage : BasePage
         {
             if (cell.type == 601)
             {
-                int strtype = 2;
+                int materialSource = 2;
                 LineRenderer linerender = m_loader.GetComponentInChildren<LineRenderer>(true);
                 if (linerender != null)
                 {
-                    strtype = 1;
+                    materialSource = 1;
                 }
-                if (strtype == 2)
+                if (materialSource == 2)
                 {
                     
                     List<PickPart> parts = getParts(cell.partname);
@@ -469,24 +469,24 @@ public class ModelViewerPage : BasePage
 
                         Material[] src = part.Optionals;
                         Material[] targetMaterial = render.materials;
-                        int iter = 0;
-                        int.TryParse(cell.matname.Replace(".mat", string.Empty), out iter);
-                        int tex_cnt = targetMaterial.Length;
-                        if (tex_cnt == 0) tex_cnt = 1;
+                        int optionIdx = 0;
+                        int.TryParse(cell.matname.Replace(".mat", string.Empty), out optionIdx);
+                        int matCount = targetMaterial.Length;
+                        if (matCount == 0) matCount = 1;
 
-                        Material[] tex_arr = new Material[targetMaterial.Length];
+                        Material[] materials = new Material[targetMaterial.Length];
                         for (int i = 0; i < targetMaterial.Length; i++)
                         {
-                            if (tex_cnt == 1)
+                            if (matCount == 1)
                             {
-                                render.material = src[tex_cnt * iter + i];
+                                render.material = src[matCount * optionIdx + i];
                             }
                             else
                             {
-                                tex_arr[i] = src[tex_cnt * iter + i];
+                                materials[i] = src[matCount * optionIdx + i];
                             }
                         }
-                        if (tex_arr.Length > 1) render.materials = tex_arr;
+                        if (materials.Length > 1) render.materials = materials;
                     }
                 }
                 else
@@ -539,8 +539,8 @@ public class ModelViewerPage : BasePage
                 foreach (PickAnim anim in animlist)
                 {
                     Animator target = anim.mAnimator;
-                    int iter = 0;
-                    int.TryParse(cell.matname.Replace(".mat", string.Empty), out iter);
+                    int optionIdx = 0;
+                    int.TryParse(cell.matname.Replace(".mat", string.Empty), out optionIdx);
 
                     GameObject[] targetShadow = anim.mShadows;
                     string[] targetname = anim.Option_Names;
@@ -549,7 +549,7 @@ public class ModelViewerPage : BasePage
                     {
                         target.SetTrigger(triggername);
                     }
-                    target.SetBool(targetname[iter], true);
+                    target.SetBool(targetname[optionIdx], true);
                 }
             }
         };
@@ -973,14 +973,14 @@ public class ModelViewerPage : BasePage
 
     public virtual void OnSnapClick()
     {
-        var compcute = MixGoSDKMain.GetOne().MainCapture;
-        if (compcute == null)
+        var capture = MixGoSDKMain.GetOne().MainCapture;
+        if (capture == null)
         {
             return;
         }
-        compcute.storeToMemory = false;
-        compcute.captureCamera = Camera.main;
-        compcute.startCapture((path,tex) => {
+        capture.storeToMemory = false;
+        capture.captureCamera = Camera.main;
+        capture.startCapture((path,tex) => {
 
             var snapDialog = MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().SnapViewDialog) as SnapDialog;
             snapDialog.mCapturePath = path;
@@ -999,7 +999,7 @@ public class ModelViewerPage : BasePage
     public virtual void OnShareClick()
     {
         MixGoSDKMain.GetOne().ShowShareDialog(m_ItemInfo.title, MultiLang.text("share/webpage"), m_ItemInfo.desc, m_ItemInfo.image_urls[0], m_ItemInfo.image_urls[0],
-        CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, 4);
+        CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, (int)ShareType.WeChat_Fav_Type_Url);
     }
 
     public virtual void OnFavoriteClick()
@@ -1010,7 +1010,7 @@ public class ModelViewerPage : BasePage
             config.RequsetFavoriteOp(m_ItemInfo, !m_FavoriteButton.CheckedOn,
             (ModelBase model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }
@@ -1030,12 +1030,12 @@ public class ModelViewerPage : BasePage
 
     public virtual void OnStep()
     {
-        int tag = CoreConfig.GetOne().GetTeacherFlag(0);
+        int tag = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG);
         if (tag == -1)
         {
             t_mask.SetActive(true);
             t_SwitchModel.SetActive(true);
-            Tweener temp = t_SwitchModel.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_SwitchModel.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
 
         if (tag == 1) RotateTo();
@@ -1046,30 +1046,30 @@ public class ModelViewerPage : BasePage
 
     public virtual void OnMaskClick()
     {
-        i++;
-        if (i == 1)
+        mMaskStep++;
+        if (mMaskStep == 1)
         {
             t_SwitchModel.SetActive(false);
             t_EnterAR.SetActive(true);
-            Tweener t = t_EnterAR.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_EnterAR.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if (i == 2)
+        else if (mMaskStep == 2)
         {
             t_EnterAR.SetActive(false);
             t_ModelResetl.SetActive(true);
-            Tweener temp = t_ModelResetl.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_ModelResetl.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if(i == 3)
+        else if(mMaskStep == 3)
         {
             t_ModelResetl.SetActive(false);
             t_More.SetActive(true);
-            Tweener temp = t_More.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+            t_More.transform.DOScale(1.2f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
         }
-        else if (i == 4)
+        else if (mMaskStep == 4)
         {
             t_mask.SetActive(false);
             t_More.SetActive(false);
-            CoreConfig.GetOne().SetTeacherFlag(0, 1);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 1);
             RotateTo();
         }
     }
@@ -1079,8 +1079,8 @@ public class ModelViewerPage : BasePage
         transform.Find("UIPanel/TeachPanel/MoveBackground").gameObject.SetActive(true);
         float y = t_yidong.transform.localPosition.y + 80;
         float duration = 0.8f;
-        t = t_yidong.transform.DOLocalMoveY(y, duration).SetLoops(-1, LoopType.Yoyo);
-        t.SetAutoKill(false);
+        mTeachTween = t_yidong.transform.DOLocalMoveY(y, duration).SetLoops(-1, LoopType.Yoyo);
+        mTeachTween.SetAutoKill(false);
     }
 
     protected virtual void RotateTo()
@@ -1088,15 +1088,15 @@ public class ModelViewerPage : BasePage
         transform.Find("UIPanel/TeachPanel/RotateBackground").gameObject.SetActive(true);
         float x = t_rotate.transform.localPosition.x + 80;
         float duration = 0.8f;
-        t = t_rotate.transform.DOLocalMoveX(x, duration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
-        t.Play();
+        mTeachTween = t_rotate.transform.DOLocalMoveX(x, duration).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+        mTeachTween.Play();
     }
 
     protected virtual void Scale()
     {
         transform.Find("UIPanel/TeachPanel/ScaleBackground").gameObject.SetActive(true);
-        t = t_scale.transform.DOScale(1.3f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
-        t.Play();
+        mTeachTween = t_scale.transform.DOScale(1.3f, 0.8f).SetLoops(-1, LoopType.Yoyo).SetAutoKill(false);
+        mTeachTween.Play();
     }
 
     public override bool OnBeginObject(Transform obj, Vector3 pos, AttachType type)
@@ -1129,22 +1129,22 @@ public class ModelViewerPage : BasePage
     public override void OnEndObject(Transform obj, Vector3 pos, AttachType type)
     {
         base.OnEndObject(obj, pos, type);
-        int tag = CoreConfig.GetOne().GetTeacherFlag(0);
+        int tag = CoreConfig.GetOne().GetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG);
         if(tag == 1 && mTechStep == 1)
         {
-            CoreConfig.GetOne().SetTeacherFlag(0, 2);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 2);
             transform.Find("UIPanel/TeachPanel/RotateBackground").gameObject.SetActive(false);
             MoveTo();
         }
         else if(tag == 2 && mTechStep == 2)
         {
-            CoreConfig.GetOne().SetTeacherFlag(0, 3);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 3);
             transform.Find("UIPanel/TeachPanel/MoveBackground").gameObject.SetActive(false);
             Scale();
         }
         else if(tag == 3 && mTechStep == 3)
         {
-            CoreConfig.GetOne().SetTeacherFlag(0, 4);
+            CoreConfig.GetOne().SetTeacherFlag((int)TechFlag.MODEL_VIEW_FLAG, 4);
             transform.Find("UIPanel/TeachPanel/ScaleBackground").gameObject.SetActive(false);
         }
     }
