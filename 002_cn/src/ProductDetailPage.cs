@@ -164,7 +164,7 @@ public class ProductDetailPage : WebViewPage
             m_ItemInfo.image_urls[0], 
             m_ItemInfo.image_urls[0],
                 CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(),
-                CoreConfig.GetOne().V.Site, 4);
+                CoreConfig.GetOne().V.Site, (int)ShareType.WeChat_Fav_Type_Url);
     }
 
     public override void OnBackClick()

@@ -852,7 +852,7 @@ public class ScanViewerPage : BasePage
         m_ItemInfo.image_urls[0],
         m_ItemInfo.image_urls[0],
         CoreConfig.HomeUrl + "/app/share?id=" + m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(),
-        CoreConfig.GetOne().V.Site, 4);
+        CoreConfig.GetOne().V.Site, (int)ShareType.WeChat_Fav_Type_Url);
     }
 
     public virtual void OnFavoriteClick()

@@ -51,7 +51,7 @@ public class SnapDialog : BasePage
                                                 mCapturePath,
                                                 CoreConfig.HomeUrl + "/app/share?sharetype=1&path="+CoreConfig.GetOne().ApiCommonParams(),
                                                 CoreConfig.GetOne().V.Site,
-                                                2);
+                                                (int)ShareType.WeChat_Fav_Type_Private_Ar);
     }
     /// <summary>
     /// Coroutine variant that waits for the request to finish. Only if the response body is
@@ -70,7 +70,7 @@ public class SnapDialog : BasePage
                                                 www.text,
                                                 CoreConfig.HomeUrl + "/app/share?sharetype=1&path="+www.text+CoreConfig.GetOne().ApiCommonParams(),
                                                 CoreConfig.GetOne().V.Site,
-                                                2);
+                                                (int)ShareType.WeChat_Fav_Type_Private_Ar);
 		}
 		MixDebug.Log(www.text);
     }
