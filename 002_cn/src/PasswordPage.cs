@@ -68,7 +68,7 @@ public class PasswordPage : BasePage
                     {
                         JsonData jsonData = JsonMapper.ToObject(new JsonReader(resp.DataAsText));
                         status = jsonData.ContainsKey("msg") ? (string)jsonData["msg"] : "Update success!";
-                        if ((int)jsonData["status"] == 0)
+                        if ((int)jsonData["status"] == (int)LoginStatCode.Success)
                         {
                             // 更换多语言/成功
                             status = MultiLang.text("password/update-success");

@@ -136,15 +136,15 @@ public class ProductDetailPage : WebViewPage
                             CoreConfig.GetOne().ApiCommonParams();
         HttpProxy.SendRequest<VendorInfoData>(urlStr, delegate (int status, string msg, VendorInfoData data)
         {
-            if (status == 0)
+            if (status == (int)MixGoError.OK)
             {
                 m_VendorInfo = data.data;
             }
-            else if (status == 2)
+            else if (status == (int)MixGoError.Unauthorized)
             {
                 MixUIManager.GetOne().Logout();
             }
-            else if (status == 14)  // 账户已被禁用--强制登出
+            else if (status == (int)MixGoError.KickOut)  // 账户已被禁用--强制登出
             {
                 msg = MultiLang.text("login/kickout");
                 MessageDialog.Show(MultiLang.text("warning/title"),
@@ -188,7 +188,7 @@ public class ProductDetailPage : WebViewPage
                 delegate (ModelBase model)
                 {
                     // 2017/5/12--多语言化
-                    if (model.errcode == 2)
+                    if (model.errcode == (int)MixGoError.Unauthorized)
                     {
                         MessageDialog.Show(MultiLang.text("me/not-login"), MultiLang.text("me/not-login-warning"),
                         null);

@@ -863,7 +863,7 @@ public class ScanViewerPage : BasePage
         {
             var_core.RequsetFavoriteOp(m_ItemInfo, !m_FavoriteButton.CheckedOn, (ModelBase model) =>
             {
-                if (model.errcode == 2)
+                if (model.errcode == (int)MixGoError.Unauthorized)
                 {
                     MixGoSDKMain.GetOne().Logout();
                 }

@@ -77,7 +77,7 @@ public class SettingsPage : BasePage
 		CoreConfig.GetOne().RequestVersionForce((info) =>
 		{
 			string current = CoreConfig.GetOne().V.Version;
-			if (info.status == 0)
+			if (info.status == (int)MixGoError.OK)
 			{
 				if (Application.platform == RuntimePlatform.IPhonePlayer)
 				{

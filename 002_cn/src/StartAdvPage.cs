@@ -27,7 +27,7 @@ public class StartAdvPage : BasePage
         string url = CoreConfig.HomeUrl + "/app/api/startadv?p=1" + CoreConfig.GetOne().ApiCommonParams();
         HttpProxy.SendRequest<StartAdvData>(url, (int status, string msg, StartAdvData data) =>
         {
-            if (status == 0 )
+            if (status == (int)MixGoError.OK )
             {
                 LLOptions options = new LLOptions();
                 options.onImageLoad = (Texture2D image) =>

@@ -46,7 +46,7 @@ public class VisitRegisterPage : RegisterPage
             HttpProxy.SendPost<RegisterData>(url, body, (int status, string msg, RegisterData data) =>
             {
                 m_NextButton.interactable = true;
-                if (status == 0)
+                if (status == (int)LoginStatCode.Success)
                 {
                     msg = MultiLang.text("login/register-success");
                     MixUIManager.GetOne().PopPage();
