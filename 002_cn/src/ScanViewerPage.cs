@@ -321,7 +321,7 @@ public class ScanViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(0xFF);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_ALL);
         }
     }
 
@@ -329,7 +329,7 @@ public class ScanViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(0x0F);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_TARGET_MODE);
         }
     }
 
@@ -337,7 +337,7 @@ public class ScanViewerPage : BasePage
     {
         if (m_loader != null)
         {
-            m_loader.setClearFlag(0xF0);
+            m_loader.setClearFlag((int)Loader.DownloadBase.ClearFlag.CLEAR_EXCEPT_MODE);
         }
     }
 
