@@ -125,7 +125,7 @@ public class WebViewPage: BasePage
 	public virtual void OnReceivedKeyCode(UniWebView webView, int keyCode)
 	{
         // The page closes on this key only when the web view has no history to go back through.
-        if (keyCode == 27 && !webView.CanGoBack())
+        if (keyCode == (int)KeyCode.Escape && !webView.CanGoBack())
         {
             OnBackClick();
         }
