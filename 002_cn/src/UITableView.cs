@@ -253,7 +253,7 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
         // The reuse identifier includes the row, so a cell is reused only for the same row index.
         TableViewCell cell = tableView.GetReusableCell(m_CellPrefab.reuseIdentifier + row);
         if (cell == null)
-            cell = GameObject.Instantiate(m_CellPrefab) as TableViewCell;
+            cell = GameObject.Instantiate(m_CellPrefab);
         if(m_DoubleCell)
         {
             // Row r shows items 2r and 2r+1. With 5 items, row 2 gets item 4 on the left and no

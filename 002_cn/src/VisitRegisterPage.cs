@@ -52,7 +52,7 @@ public class VisitRegisterPage : RegisterPage
                     MixUIManager.GetOne().PopPage();
                 }
                 m_Status.text = msg;
-            }, (Action<long, long, string>)null);
+            }, null);
             m_Status.text = MultiLang.text("login/processing");
             m_NextButton.interactable = false;
         };

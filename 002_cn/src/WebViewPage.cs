@@ -155,11 +155,11 @@ public class WebViewPage: BasePage
         {
             // The top inset scales 88 by screen height against 1136 in portrait and 640 otherwise.
             // For example, a 2272-pixel-high portrait screen gives 2272 / 1136 * 88 = 176.
-            int magrin = (int)((float)Screen.height / (float)1136 * (float)88);
+            int magrin = (int)(Screen.height / 1136f * 88f);
             return new UniWebViewEdgeInsets(magrin, 0, 0, 0);
         } else
         {
-            int magrin = (int)((float)Screen.height / (float)640 * (float)88);
+            int magrin = (int)(Screen.height / 640f * 88f);
             return new UniWebViewEdgeInsets(magrin, 0, 0, 0);
         }
     }

@@ -39,7 +39,7 @@ namespace Tacticsoft
         {
             // This compares references, not values, so an equal but newly parsed JsonData still
             // triggers a rebuild.
-            if ((object)m_LeftRaw == (object)data) {
+            if (m_LeftRaw == data) {
                 needReinit = false;
                 return;
             }
@@ -51,7 +51,7 @@ namespace Tacticsoft
         {
             // Both sides must be the very same objects to skip; a change on either side rebuilds
             // the whole row.
-            if ((object)m_LeftRaw == (object)leftData && (object)m_RightRaw == (object)rightData)
+            if (m_LeftRaw == leftData && m_RightRaw == rightData)
             {
                 needReinit = false;
                 return;
