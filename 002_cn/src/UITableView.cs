@@ -40,7 +40,6 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
     /// Counts Refresh calls; a response to a request sent before the latest Refresh is dropped.
     /// </summary>
     private int m_Generation;
-    private static System.Action ev;
 
     void Awake()
     {
@@ -48,8 +47,8 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
         m_ErrorPanel = transform.Find("ErrorPanel");
 
         string _path = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingFooter);
-        GameObject obj =  Instantiate(Resources.Load(_path)) as GameObject;
-        m_LoadingFooter = obj.GetComponentInChildren<LoadingPanel>();
+        GameObject loading =  Instantiate(Resources.Load(_path)) as GameObject;
+        m_LoadingFooter = loading.GetComponentInChildren<LoadingPanel>();
         // Passing false to SetParent keeps the prefab's local layout instead of its world
         // position, and the spinner is then pinned at the anchor origin.
         m_LoadingFooter.transform.SetParent(this.transform,false);
@@ -59,8 +58,8 @@ public class UITableView:MonoBehaviour, ITableViewDataSource
         m_LoadingFooter.gameObject.SetActive(false);
 
         _path = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        obj =  Instantiate(Resources.Load(_path)) as GameObject;
-        m_LoadingCenter = obj.GetComponentInChildren<LoadingPanel>();
+        loading =  Instantiate(Resources.Load(_path)) as GameObject;
+        m_LoadingCenter = loading.GetComponentInChildren<LoadingPanel>();
         m_LoadingCenter.transform.SetParent(this.transform, false);
         rect = m_LoadingCenter.GetComponent<RectTransform>();
         rect.anchoredPosition3D = new Vector3(0, 0, 0);
