@@ -48,8 +48,8 @@ public class SingFavorites : BasePage, ITableViewDataSource
 		});
 
 		ObjectCell.OnClick = delegate(int pos, ItemInfo item) {
-			int cclick = int.Parse(item.view_count) + 1;
-			item.view_count = "" + cclick;
+			int viewCount = int.Parse(item.view_count) + 1;
+			item.view_count = "" + viewCount;
 			ProductDetailPage detailPage = MixUIManager.GetOne().NewPage(MixPageTag.ProductDetailPage) as ProductDetailPage;
 			detailPage.m_ItemInfo = item;
 
@@ -58,8 +58,8 @@ public class SingFavorites : BasePage, ITableViewDataSource
 			};
 
 			detailPage.OnBackEvent = delegate() {
-				float over = Time.fixedTime - MixUIManager.GetOne().getTimeStamp();
-				CoreConfig.GetOne().RequestDot(3, int.Parse(item.id), "custom", over);
+				float elapsed = Time.fixedTime - MixUIManager.GetOne().getTimeStamp();
+				CoreConfig.GetOne().RequestDot(3, int.Parse(item.id), "custom", elapsed);
 			};
 
 			MixDebug.Log("info:" + item.meta_type);
@@ -207,10 +207,10 @@ public class SingFavorites : BasePage, ITableViewDataSource
 
     public float GetHeightForRowInTableView(TableView tableView, int row)
     {
-        var electInfo = m_CellPrefab.GetComponent<UIElement>();
-        if (electInfo)
+        var uiElement = m_CellPrefab.GetComponent<UIElement>();
+        if (uiElement)
         {
-            return electInfo.getValue();
+            return uiElement.getValue();
         }
         return (m_CellPrefab.transform as RectTransform).rect.height;
     }
@@ -225,13 +225,13 @@ public class SingFavorites : BasePage, ITableViewDataSource
 
 		List<ItemInfo> elements = SingCustomerManager.Instance().GetCustomerItems(m_Customer.m_Ctime);
 
-		int cc = 2 * row;
-		ItemInfo left = elements[cc];
+		int index = 2 * row;
+		ItemInfo left = elements[index];
 		ItemInfo right = null;
-		++cc;
-		if (cc <= elements.Count - 1)
+		++index;
+		if (index <= elements.Count - 1)
 		{
-			right = elements[cc];
+			right = elements[index];
 		}
 
         cell.InitViews(left, right);
