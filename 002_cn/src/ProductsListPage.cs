@@ -40,8 +40,8 @@ public class ProductsListPage : BasePage
 
 		ObjectCell.OnClick = delegate(int pos, ItemInfo item) {
 
-			int cclick = int.Parse(item.view_count) + 1;
-			item.view_count = "" + cclick;
+			int viewCount = int.Parse(item.view_count) + 1;
+			item.view_count = "" + viewCount;
 			ProductDetailPage detailPage = MixUIManager.GetOne().NewPage(MixPageTag.ProductDetailPage) as ProductDetailPage;
 			detailPage.m_ItemInfo = item;
 
@@ -50,8 +50,8 @@ public class ProductsListPage : BasePage
 			};
 
 			detailPage.OnBackEvent = delegate() {
-				float over = Time.fixedTime - MixUIManager.GetOne().getTimeStamp();
-				CoreConfig.GetOne().RequestDot(3, int.Parse(item.id), "product", over);
+				float elapsed = Time.fixedTime - MixUIManager.GetOne().getTimeStamp();
+				CoreConfig.GetOne().RequestDot(3, int.Parse(item.id), "product", elapsed);
 			};
 
 			MixDebug.Log("info:" + item.meta_type);
