@@ -25,10 +25,10 @@ public class UIAutoPosition : UIElement
     public override void setValue()
     {
         
-        BetweenPosition _p = this.GetComponent<BetweenPosition>();
-        if (_p != null)
+        BetweenPosition betweenPosition = this.GetComponent<BetweenPosition>();
+        if (betweenPosition != null)
         {
-            _p.From = new Vector3(Screen.width, 0, 0);
+            betweenPosition.From = new Vector3(Screen.width, 0, 0);
         }
     }
 
