@@ -50,9 +50,9 @@ public class RecoverPage : BasePage
 		HttpProxy.SendRequest<VerifyData>(url, (int status, string msg, VerifyData data) => {
 			m_RecoverButton.interactable = true;
 			if (status == (int)LoginStatCode.Success) {
-				RecoverNextPage verForgerPage = MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().RecoverNextViewPage) as RecoverNextPage;
-				verForgerPage.m_Email = m_EmailInput.text;
-				MixGoSDKMain.GetOne().PushPage(verForgerPage);
+				RecoverNextPage nextPage = MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().RecoverNextViewPage) as RecoverNextPage;
+				nextPage.m_Email = m_EmailInput.text;
+				MixGoSDKMain.GetOne().PushPage(nextPage);
 			}
 			m_Status.text = msg;
 		});
