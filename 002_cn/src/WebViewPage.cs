@@ -22,13 +22,13 @@ public class WebViewPage: BasePage
     public override void Start()
     {
         base.Start();
-        Transform mTitle = transform.Find("NavigationBar/Title");
-        Transform mShare = transform.Find("NavigationBar/Share");
+        Transform title = transform.Find("NavigationBar/Title");
+        Transform share = transform.Find("NavigationBar/Share");
         Transform errPanel = transform.Find("ErrorPanel");
-        if (mTitle != null)
-        mTitle.GetComponent<Text>().text = m_Title;
-        if (mShare != null)
-        mShare.gameObject.SetActive(m_EnableShare);
+        if (title != null)
+        title.GetComponent<Text>().text = m_Title;
+        if (share != null)
+        share.gameObject.SetActive(m_EnableShare);
         if (errPanel != null)
         errPanel.gameObject.SetActive(false);
         // Inactive children are included, so a loading panel disabled in the prefab is found and
@@ -37,8 +37,8 @@ public class WebViewPage: BasePage
         if (m_LoadingCenter == null)
         {
             string loadpath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-            GameObject mLoadingCenter = Instantiate(Resources.Load(loadpath)) as GameObject;
-            m_LoadingCenter = mLoadingCenter.GetComponentInChildren<LoadingPanel>();
+            GameObject loading = Instantiate(Resources.Load(loadpath)) as GameObject;
+            m_LoadingCenter = loading.GetComponentInChildren<LoadingPanel>();
             // A newly created panel is reparented under this page and given unit scale. Its
             // anchored position is zeroed just below, for both a found and a created panel.
             m_LoadingCenter.transform.parent = this.transform;
@@ -167,10 +167,10 @@ public class WebViewPage: BasePage
     {
 	    // Android only. It fetches the Unity player's current activity and asks a Java helper
 	    // class whether the device has a navigation bar.
-	    AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-	    AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+	    AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+	    AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-	    AndroidJavaClass ajc = new AndroidJavaClass("com.ralrato.proxy.ProxyMain");
-        return ajc.CallStatic<bool>("checkDeviceHasNavigationBar", currentActivity);
+	    AndroidJavaClass proxyMain = new AndroidJavaClass("com.ralrato.proxy.ProxyMain");
+        return proxyMain.CallStatic<bool>("checkDeviceHasNavigationBar", currentActivity);
     }
 }
