@@ -146,11 +146,11 @@ public class OpCaptureImage : CaptureImage
 
                     File.WriteAllBytes(gallery, bytes);
 
-                    AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                    AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+                    AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                    AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-                    AndroidJavaClass Proxy = new AndroidJavaClass("com.mixgo.proxy.ProxyMain");
-                    Proxy.CallStatic("RefreshGallery", jo, gallery);
+                    AndroidJavaClass proxyMain = new AndroidJavaClass("com.mixgo.proxy.ProxyMain");
+                    proxyMain.CallStatic("RefreshGallery", currentActivity, gallery);
                 }
                 else if (Application.platform == RuntimePlatform.IPhonePlayer)
                 {
