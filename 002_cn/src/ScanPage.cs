@@ -22,9 +22,9 @@ public class ScanPage : BasePage
 				m_LastFilter = filters[t];
 			}
 
-			Button one = filters[t];
-			one.onClick.AddListener(delegate() {
-				OnFilterChange(one);
+			Button filter = filters[t];
+			filter.onClick.AddListener(delegate() {
+				OnFilterChange(filter);
 			});
 		}
 	}
@@ -38,9 +38,9 @@ public class ScanPage : BasePage
 		transform.Find("Desc").GetComponent<Text>().text = MultiLang.text("scan/scan-launch-desc");
 		transform.Find("Button/Text").GetComponent<Text>().text = MultiLang.text("scan/launch-scan");
 		transform.Find("NavigationBar/Title").GetComponent<Text>().text = MultiLang.text("scan/scan");
-		var te = transform.Find("StateText").GetComponent<Text>();
-		te.text = MultiLang.text("scan/loading-camera");
-		te.gameObject.SetActive(false);
+		var stateText = transform.Find("StateText").GetComponent<Text>();
+		stateText.text = MultiLang.text("scan/loading-camera");
+		stateText.gameObject.SetActive(false);
 	}
 
 	public void LaunchScan()
@@ -89,13 +89,13 @@ public class ScanPage : BasePage
 			target.GetComponentInChildren<Text>().color = MixUIManager.GetOne().ActiveColor;
 			m_LastFilter = target;
 
-			string one = m_LastFilter.name;
+			string filterName = m_LastFilter.name;
 			int mode = 1;
-			if (one.ToLower().Equals("static"))
+			if (filterName.ToLower().Equals("static"))
 			{
 				mode = 1;
 			}
-			else if (one.ToLower().Equals("dynamic"))
+			else if (filterName.ToLower().Equals("dynamic"))
 			{
 				mode = 2;
 			}
