@@ -207,19 +207,19 @@ public class ObjectCell : Tacticsoft.TableViewCell
     public void SetEditMode(bool edit)
     {
         m_EditMode = edit;
-        var image1 = m_LeftObject.transform.Find("Check").GetComponent<Image>();
-        var image2 = m_RightObject.transform.Find("Check").GetComponent<Image>();
+        var leftCheck = m_LeftObject.transform.Find("Check").GetComponent<Image>();
+        var rightCheck = m_RightObject.transform.Find("Check").GetComponent<Image>();
         if (m_EditMode)
         {
-            image1.enabled = true;
-            image2.enabled = true;
-            image1.sprite = m_UncheckImage;
-            image2.sprite = m_UncheckImage;
+            leftCheck.enabled = true;
+            rightCheck.enabled = true;
+            leftCheck.sprite = m_UncheckImage;
+            rightCheck.sprite = m_UncheckImage;
         }
         else
         {
-            image1.enabled = false;
-            image2.enabled = false;
+            leftCheck.enabled = false;
+            rightCheck.enabled = false;
         }
     }
 }
