@@ -475,8 +475,8 @@ public class ScanViewerPage : BasePage
 
                 if (bc != null)
                 {
-                    float px = bc.size.y;
-                    selTarget.transform.localPosition = new Vector3(0, -px, 0);
+                    float height = bc.size.y;
+                    selTarget.transform.localPosition = new Vector3(0, -height, 0);
                     selTarget.transform.DOLocalMoveY(0, 3f);
                     GameObject.Destroy(bc);
                 }
@@ -492,8 +492,8 @@ public class ScanViewerPage : BasePage
         {
             m_ItemInfo = (ItemInfo)info;
 
-            Text textobj = transform.Find("UIPanel/Title").GetComponent<Text>();
-            textobj.text = m_ItemInfo.title;
+            Text titleText = transform.Find("UIPanel/Title").GetComponent<Text>();
+            titleText.text = m_ItemInfo.title;
             m_FavoriteButton.CheckedOn = CoreConfig.GetOne().IsFavoritedItem(m_ItemInfo.id);
             CoreConfig.GetOne().AddHistoryItem(m_ItemInfo);
             CoreConfig.GetOne().RequsetHit(m_ItemInfo, null);
@@ -541,7 +541,7 @@ public class ScanViewerPage : BasePage
         MixDebug.Log("OnNewPageEvent!");
 
 
-        ResourseData rd = (ResourseData)info;
+        ResourseData resourceData = (ResourseData)info;
 
 
         UICoreMsg msg_req = new UICoreMsg();
@@ -551,15 +551,15 @@ public class ScanViewerPage : BasePage
 
 
         //  发送URL请求  
-        if (string.IsNullOrEmpty(rd.meta))
+        if (string.IsNullOrEmpty(resourceData.meta))
         {
             MixDebug.LogError("Empty Meta!");
             return;
         }
 
 
-        if (MixGoSDKMain.GetOne().getTopPage().mPageName != (HeritableEnum.HEnum)rd.meta)
-            SendMsg(UICoreMsg.MsgType.Async, (HeritableEnum.HEnum)rd.meta, msg_req);
+        if (MixGoSDKMain.GetOne().getTopPage().mPageName != (HeritableEnum.HEnum)resourceData.meta)
+            SendMsg(UICoreMsg.MsgType.Async, (HeritableEnum.HEnum)resourceData.meta, msg_req);
 
 
     }
@@ -567,14 +567,14 @@ public class ScanViewerPage : BasePage
 
     public virtual void OnModelSwitch(StringParam param)
     {
-        HeritableEnum.HEnum mDestPage = MixGoSDKMain.GetOne().getTopPage().mPageName;
+        HeritableEnum.HEnum destPage = MixGoSDKMain.GetOne().getTopPage().mPageName;
 
         UICoreMsg msg_request = new UICoreMsg();
         msg_request.mPeriod = 0;
         msg_request.mMessage = param;
         msg_request.mFromPage = this;
         msg_request.mMsgData = "exit";
-        SendMsg(UICoreMsg.MsgType.Sync, mDestPage, msg_request);
+        SendMsg(UICoreMsg.MsgType.Sync, destPage, msg_request);
     }
 
 
@@ -631,14 +631,14 @@ public class ScanViewerPage : BasePage
             else
             {
                 //切换动画
-                bool notleanimation = false;
+                bool hasAnimation = false;
 
                 GameObject selTarget = m_loader.getSelectTarget();
                 {
                     Animation[] animations = selTarget.GetComponentsInChildren<Animation>(true);
                     if (animations != null && animations.Length > 0)
                     {
-                        notleanimation = true;
+                        hasAnimation = true;
                         foreach (Animation anim in animations)
                         {
                             if (anim[anim.clip.name].speed == 0)
@@ -655,7 +655,7 @@ public class ScanViewerPage : BasePage
                 }
                 //tips
                 Transform tipsobj = transform.Find("UIPanel/Tips");
-                if (!notleanimation && tipsobj != null)
+                if (!hasAnimation && tipsobj != null)
                 {
                     DOTween.Sequence().Append(tipsobj.DOScaleX(1.0f, 0.2f))
                       .Insert(2.0f, tipsobj.DOScaleX(0.0f, 0.2f));
@@ -785,7 +785,6 @@ public class ScanViewerPage : BasePage
 
 
                 Vector3 var_postion = var_btn.position;
-                Vector3 var_scale = var_btn.localScale;
                 var var_move_pos = new Vector3(var_trans.position.x, var_trans.position.y + 50, var_trans.position.z);
 
                 DOTween.Sequence().Insert(0, var_btn.transform.DOMove(var_move_pos, 0.5f))
@@ -901,8 +900,8 @@ public class ScanViewerPage : BasePage
             {
                 int var_type = 2;
 
-                LineRenderer ins = m_loader.GetComponentInChildren<LineRenderer>(true);
-                if (ins != null)
+                LineRenderer lineRenderer = m_loader.GetComponentInChildren<LineRenderer>(true);
+                if (lineRenderer != null)
                 {
                     var_type = 1;
                 }
@@ -985,11 +984,11 @@ public class ScanViewerPage : BasePage
 
                         Material[] matOptions = lineRender.materials;
 
-                        foreach (Material oe in matOptions)
+                        foreach (Material material in matOptions)
                         {
-                            if (cell.matname.ToLower().Equals(oe.name.Replace("(Instance)", string.Empty).Trim().ToLower() + ".mat"))
+                            if (cell.matname.ToLower().Equals(material.name.Replace("(Instance)", string.Empty).Trim().ToLower() + ".mat"))
                             {
-                                p.material = oe;
+                                p.material = material;
                                 break;
                             }
                         }
@@ -1000,8 +999,8 @@ public class ScanViewerPage : BasePage
             {
                 if (m_loader != null)
                 {
-                    string ID = m_loader.getSelectTargetId().Key;
-                    m_loader.SwitchScene(ID, cell.matname.Split(new char[] { '.' })[0]);
+                    string id = m_loader.getSelectTargetId().Key;
+                    m_loader.SwitchScene(id, cell.matname.Split(new char[] { '.' })[0]);
                     m_loader.ResetBoxCollider();
                 }
             }
