@@ -833,8 +833,7 @@ public class ScanViewerPage : BasePage
             SnapDialog snap_dlg = (SnapDialog)MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().SnapViewDialog);
             snap_dlg.mCapturePath = path;
             MixGoSDKMain.GetOne().PushDialogPage(snap_dlg);
-            GameObject dlg_item = snap_dlg.gameObject;
-            RawImage img = dlg_item.GetComponentInChildren<RawImage>();
+            RawImage img = snap_dlg.gameObject.GetComponentInChildren<RawImage>();
             if (img != null && tex != null)
             {
                 img.texture = tex;

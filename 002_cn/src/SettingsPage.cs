@@ -117,8 +117,6 @@ public class SettingsPage : BasePage
 	{
 		int v = int.Parse(version);
 
-		string result = "v" + (v / 10) + "." + (v % 10);
-
-		return result;
+		return "v" + (v / 10) + "." + (v % 10);
 	}
 }

@@ -111,9 +111,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 			return 0;
 		}
 
-		int rows = list.Count / 2 + list.Count % 2;
-
-		return rows;
+		return list.Count / 2 + list.Count % 2;
 	}
 
 	public void OnEditClick()
