@@ -77,7 +77,7 @@ public class SettingsPage : BasePage
 		CoreConfig.GetOne().RequestVersionForce((info) =>
 		{
 			string current = CoreConfig.GetOne().V.Version;
-			if (info.status == 0)
+			if (info.status == (int)MixGoError.OK)
 			{
 				if (Application.platform == RuntimePlatform.IPhonePlayer)
 				{
@@ -117,8 +117,6 @@ public class SettingsPage : BasePage
 	{
 		int v = int.Parse(version);
 
-		string result = "v" + (v / 10) + "." + (v % 10);
-
-		return result;
+		return "v" + (v / 10) + "." + (v % 10);
 	}
 }

@@ -46,13 +46,13 @@ public class VisitRegisterPage : RegisterPage
             HttpProxy.SendPost<RegisterData>(url, body, (int status, string msg, RegisterData data) =>
             {
                 m_NextButton.interactable = true;
-                if (status == 0)
+                if (status == (int)LoginStatCode.Success)
                 {
                     msg = MultiLang.text("login/register-success");
                     MixUIManager.GetOne().PopPage();
                 }
                 m_Status.text = msg;
-            }, (Action<long, long, string>)null);
+            }, null);
             m_Status.text = MultiLang.text("login/processing");
             m_NextButton.interactable = false;
         };
