@@ -226,8 +226,8 @@ public class CoreConfig
         config["Scan"]["Split"].IntValue = 1;
         config["Scan"]["Subscribe"].StringValueArray = new string[] { "all" };
 
-        config["Notification"]["All"].StringValueArray = new List<string>().ToArray();
-        config["History"]["All"].StringValueArray = new List<string>().ToArray();
+        config["Notification"]["All"].StringValueArray = new string[0];
+        config["History"]["All"].StringValueArray = new string[0];
         config.SaveToBinaryFile(GetConfigPath());
     }
 
